@@ -1,0 +1,10 @@
+using UnityEngine;
+using Rewired;
+using DG.Tweening;
+
+/// <summary>
+/// Marker component with no behaviour of its own.
+/// </summary>
+public class CamZone : MonoBehaviour {
+
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class StalactiteStop : MonoBehaviour {
+
+	public GameObject Particle;
+
+	void OnTriggerEnter2D(Collider2D col)
+	{
+		if(col.gameObject.layer == LayerMask.NameToLayer("ground"))
+		{
+			// A 0.075 second delay lets the stalactite sink a little into the ground first.
+			Invoke("Stahp", 0.075f);
+			
+		}
+	}
+	
+	void Stahp()
+	{
+		Instantiate(Particle, this.transform.position, this.transform.rotation);
+		GameObject g = this.transform.parent.gameObject;
+		// Destroys the grandparent, removing the whole stalactite.
+		Destroy(g.transform.parent.gameObject);
+	}
+}
