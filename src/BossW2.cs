@@ -248,7 +248,7 @@ public class BossW2 : MonoBehaviour
 	{
 		// Box overlap test against the ground layer; the corners are the collider centre plus or
 		// minus half its size.
-		isGrounded = Physics2D.OverlapArea(boss.groundCheck.transform.position + boss.groundCheck.offset - boss.groundCheck.size / 2f, boss.groundCheck.transform.position + boss.groundCheck.offset + boss.groundCheck.size / 2f, layerList.layers.ground) != null;
+		isGrounded = Physics2D.OverlapArea((Vector2)boss.groundCheck.transform.position + boss.groundCheck.offset - boss.groundCheck.size / 2f, (Vector2)boss.groundCheck.transform.position + boss.groundCheck.offset + boss.groundCheck.size / 2f, layerList.layers.ground) != null;
 		// Guards against division by zero while the game is paused with timeScale 0.
 		if (Time.deltaTime > 0f)
 		{

@@ -611,6 +611,7 @@ public class BossW4 : MonoBehaviour
             Invoke("EndThrow", 0.2f);
         }
     }
+    void EndThrow() { isThrowing = false; currentTnt = null; }
     #endregion
 
     public void ExplodeBarrage()

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using I2.Loc;
 
 public class GuiManager : MonoBehaviour {
+	public static class Activated { public const int Map = 1; }
 	public static GuiManager instance;
 	public GameObject popupPrefab;
 	public Sprite bigCoinSpriteOn;

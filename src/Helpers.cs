@@ -43,7 +43,7 @@ public static class Helpers {
 	private static string milliTime = "--'--\"---";
 	private static string normalTime = "--'--";
 	private static string zero = "0";
-	public static string TimeString(float t, bool showMilli)
+	public static string TimeString(float t, bool showMilli = false)
 	{
 
 		// Exactly zero means no time recorded and shows the dash placeholder rather than 00'00.

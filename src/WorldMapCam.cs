@@ -125,7 +125,7 @@ public class WorldMapCam : MonoBehaviour
     /// realPos true uses pos directly; false projects pos along the camera's forward onto layer 8
     /// first and leaves wantedPos unchanged on a miss.
     /// </summary>
-    public void CenterOnPos(Vector3 pos, bool realPos)
+    public void CenterOnPos(Vector3 pos, bool realPos = true)
     {
         if (realPos)
         {

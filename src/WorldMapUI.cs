@@ -19,6 +19,7 @@ public class WorldMapUI : MonoBehaviour
     public static WorldMapUI Instance;
 
     public Transform TopUiContainer;
+    public Transform livesTopUI;
 
     [HideInInspector]
     public List<GameObject> overlayPanels = new List<GameObject>();

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Manager;
+using static Manager;
 
 /// <summary>
 /// Collecting calls the game manager on every Player trigger entry; repeat entries call it again.

@@ -1,0 +1,62 @@
+// The start: plays the host's part. It registers a builder for each scene the game loads, loads the
+// first scene (Splash unless one is named) and runs frames, then reads commands from standard input.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Scenes.Register();
+        Host.LoadScene(args.Length > 0 ? args[0] : "Splash");
+        Host.Frames(60);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+            Console.WriteLine(Run(line.Trim()));
+    }
+
+    public static string Run(string command)
+    {
+        string[] words = command.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        string verb = words.Length > 0 ? words[0] : "", arg = words.Length > 1 ? words[1] : "";
+        switch (verb)
+        {
+            case "frames":
+                Host.Frames(int.Parse(arg));
+                return "ok";
+            case "click":
+                Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == arg);
+                if (button == null) return "no active button " + arg;
+                if (!button.IsInteractable()) return "button " + arg + " is not interactable";
+                button.onClick.Invoke();
+                Host.Frame();
+                return "ok";
+            case "press":
+                Host.Press(arg);
+                return "ok";
+            case "release":
+                Host.Release(arg);
+                return "ok";
+            case "screen":
+                return ScreenText();
+            case "scene":
+                return SceneManager.GetActiveScene().name;
+            default:
+                return "commands: frames N, click NAME, press ACTION, release ACTION, screen, scene";
+        }
+    }
+
+    static string ScreenText()
+    {
+        var lines = UnityEngine.Object.FindObjectsOfType<GameObject>()
+            .Where(go => go.name.IndexOf("panel", StringComparison.OrdinalIgnoreCase) >= 0)
+            .Select(go => "panel " + go.name).ToList();
+        lines.AddRange(UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text)).Select(t => "text " + t.name + ": " + t.text));
+        lines.AddRange(UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>().Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text)).Select(t => "text " + t.name + ": " + t.text));
+        lines.AddRange(UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.IsInteractable()).Select(b => "button " + b.name));
+        return string.Join(Environment.NewLine, lines);
+    }
+}

@@ -1,0 +1,9 @@
+public enum Category
+{
+	Basic,
+	Characters,
+	Hats,
+	Premium,
+	Cogs,
+	Gems
+}

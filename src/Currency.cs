@@ -1,0 +1,6 @@
+public enum Currency
+{
+	RealMoney,
+	Gems,
+	Cogs
+}

@@ -1,0 +1,6 @@
+public enum GrappleShootMode
+{
+    BackAndForth,
+    ShootAndHang,
+    ShootAndFollow
+}

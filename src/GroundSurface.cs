@@ -1,0 +1,11 @@
+public enum GroundSurface
+{
+	Default,
+	Grass,
+	Sand,
+	Stone,
+	Wood,
+	Metal,
+	Snow,
+	Water
+}

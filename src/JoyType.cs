@@ -1,0 +1,5 @@
+public enum JoyType
+{
+	analog,
+	digital
+}

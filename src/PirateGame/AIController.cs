@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace PirateGame
+{
+    public class AIController : MonoBehaviour
+    {
+    }
+}
