@@ -1,11 +1,18 @@
-// The title's settings on the backend stand-in, as the game's PlayFab title holds them: its virtual currencies.
+// The title's settings on the backend stand-in, as the game's PlayFab title holds them.
 using PlayFab;
 
-public static class Backend
+public static partial class Backend
 {
     public static void Configure()
     {
         PlayFabBackend.SetCurrency("CO");
         PlayFabBackend.SetCurrency("GE");
+        ConfigureWorldMap();
+        ConfigureStore();
+        ConfigureSocial();
     }
+
+    static partial void ConfigureWorldMap();
+    static partial void ConfigureStore();
+    static partial void ConfigureSocial();
 }

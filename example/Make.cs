@@ -38,6 +38,20 @@ public static class Make
         return b;
     }
 
+    /// <summary>Missing art: a blank placeholder sprite.</summary>
+    public static Sprite Sprite(string name, int width = 64, int height = 64)
+    {
+        Sprite s = UnityEngine.Sprite.Create(new Texture2D(width, height), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
+        s.name = name;
+        return s;
+    }
+
+    /// <summary>Missing sound: a silent clip of one second.</summary>
+    public static AudioClip Clip(string name)
+    {
+        return AudioClip.Create(name, 44100, 1, 44100, false);
+    }
+
     public static AudioMixer Mixer(string name, string parameter)
     {
         return new AudioMixer(name, new[] { "Default", "Mute" }, parameter);

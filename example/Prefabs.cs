@@ -1,10 +1,10 @@
-// The prefabs the scenes instantiate: the persistent GameData hub and the loading screen.
+// The prefabs the scenes instantiate: the persistent GameData hub, the loading screen and the popup.
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class Prefabs
+public static partial class Prefabs
 {
-    static GameObject gameData, loadingScreen;
+    static GameObject gameData, loadingScreen, popup;
 
     /// <summary>The GameData prefab with the persistent managers; gameInfo is filled from LevelData.xml as the editor did.</summary>
     public static GameObject GameData()
@@ -19,10 +19,22 @@ public static class Prefabs
             root.AddComponent<PlayFabManager>();
             root.AddComponent<InternetReachabilityVerifier>();
             root.AddComponent<StatsManager>();
+            root.AddComponent<LivesManager>();
             root.AddComponent<SocialManager>();
+            root.AddComponent<CheatManager>();
+            root.AddComponent<ThemeManager>();
+            SetUpBoot(root);
+            SetUpWorldMap(root);
+            SetUpStore(root);
+            SetUpSocial(root);
             return root;
         });
     }
+
+    static partial void SetUpBoot(GameObject gameData);
+    static partial void SetUpWorldMap(GameObject gameData);
+    static partial void SetUpStore(GameObject gameData);
+    static partial void SetUpSocial(GameObject gameData);
 
     /// <summary>A scene's loading screen: LoadingAsync with its text, casque and fades.</summary>
     public static GameObject LoadingScreen()
@@ -35,6 +47,37 @@ public static class Prefabs
             loading.Casque = Make.Go("Casque", loading.transform, false);
             loading.ScreenFade = new[] { Make.Go("ScreenFade1", loading.transform, false), Make.Go("ScreenFade2", loading.transform, false) };
             return loading.gameObject;
+        });
+    }
+
+    /// <summary>The popup window with its title, text, picture, button and sounds; art is blank placeholders.</summary>
+    public static GameObject Popup()
+    {
+        return Make.Prefab(ref popup, () =>
+        {
+            Popup p = Make.Add<Popup>("Popup");
+            p.gameObject.AddComponent<AudioSource>();
+            p.popupWindow = Make.Go("PopupPanel", p.transform, false);
+            p.bg = Make.Add<Image>("Background", p.popupWindow.transform).gameObject;
+            p.bg.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.6f);
+            p.innerWindow = Make.Go("Window", p.popupWindow.transform);
+            p.title = Make.Text("PopupTitle", p.innerWindow.transform);
+            p.desc = Make.Text("PopupText", p.innerWindow.transform);
+            p.img = Make.Add<Image>("PopupImage", p.innerWindow.transform);
+            p.btn = Make.Button("PopupClose", p.innerWindow.transform, p, "ClosePopUp");
+            p.btnTxt = Make.Text("PopupCloseText", p.btn.transform, "OK");
+            p.notEnoughCogsPanel = Make.Go("NotEnoughCogsPanel", p.transform, false);
+            p.notEnoughGemsPanel = Make.Go("NotEnoughGemsPanel", p.transform, false);
+            p.noConnectionPanel = Make.Go("NoConnectionPanel", p.transform, false);
+            p.successSound = Make.Clip("success");
+            p.errorSound = Make.Clip("error");
+            p.lifeSprite = Make.Sprite("life");
+            p.errorSprite = Make.Sprite("error");
+            p.worldUnlockSprite = Make.Sprite("worldUnlock");
+            p.premiumSprite = Make.Sprite("premium");
+            p.disconnectSprite = Make.Sprite("disconnect");
+            p.mailSprite = Make.Sprite("mail");
+            return p.gameObject;
         });
     }
 }

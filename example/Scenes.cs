@@ -1,21 +1,38 @@
 // The scene builders: each makes only the objects and fields its scripts use, with buttons wired as the scene would.
+// Each scene and each shared part lives in its own file as a part of this class.
 using UnityEngine;
-using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static void Register()
     {
         Backend.Configure();
-        Host.RegisterScene("Splash", Splash);
+        Host.RegisterScene("Splash", () => Splash());
+        Host.RegisterScene("MainMenu", () => MainMenu());
+        Host.RegisterScene("Maximonde", () => Maximonde());
+        Host.RegisterScene("1-1", () => Level("1-1"));
+        Host.RegisterScene("RollBall", () => RollBall());
+        RegisterLevels();
     }
 
-    static void Splash()
+    static partial void Splash();
+    static partial void MainMenu();
+    static partial void Maximonde();
+    static partial void Level(string sceneName);
+    static partial void RegisterLevels();
+    static partial void RollBall();
+
+    /// <summary>The store window and the premium panel, in a scene that opens them.</summary>
+    static partial void AddStore(Transform canvas);
+    /// <summary>The social panels (friend list, inbox), in a scene that opens them.</summary>
+    static partial void AddSocial(Transform canvas);
+
+    /// <summary>A scene's UI root, with the event system and the popup every scene uses.</summary>
+    static Transform Canvas()
     {
-        SplashScreen splash = Make.Add<SplashScreen>("SplashScreen");
-        splash.gameDataPrefab = Prefabs.GameData();
-        splash.loadingSlider = Make.Add<Slider>("LoadingSlider", splash.transform);
-        splash.slideTxt = Make.Text("SlideText", splash.transform);
-        Object.Instantiate(Prefabs.LoadingScreen());
+        Transform canvas = Make.Go("Canvas").transform;
+        Make.Add<UnityEngine.EventSystems.EventSystem>("EventSystem");
+        Object.Instantiate(Prefabs.Popup(), canvas);
+        return canvas;
     }
 }
