@@ -29,7 +29,14 @@ public static class Program
                 return "ok";
             case "click":
                 Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == arg);
-                if (button == null) return "no active button " + arg;
+                if (button == null)
+                {
+                    var trigger = UnityEngine.Object.FindObjectsOfType<UnityEngine.EventSystems.EventTrigger>().FirstOrDefault(t => t.name == arg);
+                    if (trigger == null) return "no active button " + arg;
+                    trigger.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+                    Host.Frame();
+                    return "ok";
+                }
                 if (!button.IsInteractable()) return "button " + arg + " is not interactable";
                 button.onClick.Invoke();
                 Host.Frame();
