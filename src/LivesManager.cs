@@ -35,8 +35,10 @@ public class LivesManager : MonoBehaviour
         if (lives.count >= maxLives)
             return;
         DateTime complete;
-        if (!DateTime.TryParseExact(lives.timeToComplete, timeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out complete) || DateTime.Now >= complete)
+        if (!DateTime.TryParseExact(lives.timeToComplete, timeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out complete))
             AddLives(1);
+        else if (DateTime.Now >= complete)
+            AddLives(1 + (int)((DateTime.Now - complete).TotalMinutes / minutesPerLife));
     }
 
     public void AddLives(int nb)

@@ -242,6 +242,10 @@ public class WorldMapTests : GameTest
         Host.Frame();
         Assert.Equal(5, LivesManager.instance.lives.count);
         Assert.Equal(1, changes);
+        LivesManager.instance.lives.count = 1;
+        LivesManager.instance.lives.timeToComplete = System.DateTime.Now.AddMinutes(-50).ToString("yyyy-MM-dd HH:mm:ss");
+        Host.Frame();
+        Assert.Equal(4, LivesManager.instance.lives.count);
     }
 
     [Fact]
