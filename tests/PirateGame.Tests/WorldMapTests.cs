@@ -60,6 +60,23 @@ public class WorldMapTests : GameTest
     }
 
     [Fact]
+    public void LockedLevelsShowTheBlockedBoxAndComingSoonWorldsTheirPanelUnlessAllLevelsAreUnlocked()
+    {
+        Open();
+        Click("1-2");
+        Assert.True(Find("BlockedLevelPanel").activeSelf);
+        Assert.False(Find("LevelPanel").activeSelf);
+        Click("CloseBlockedLevelPanel");
+        Click("4-1");
+        Assert.True(Find("ComingSoonPanel").activeSelf);
+        Assert.Equal("Coming soon", Text("UnlockTitle"));
+        Click("CloseUnlock");
+        GameData.instance.gameSave.AllLevels = true;
+        Click("3-5");
+        Assert.Equal("Level 3 - 5", Text("LevelName"));
+    }
+
+    [Fact]
     public void LevelPanelShowsTheRecordsAndLeaderboardAndSwipesWithButtonsAndTriggers()
     {
         Scenes.Register();
