@@ -308,7 +308,7 @@ public class StoreProduct : MonoBehaviour
 		bool temp = false;
 		switch (category)
 		{
-			case Category.Characters:
+			case Category.Basic:
 				if (GameData.instance.gameSave.currentCharacter != string.Empty && GameData.instance.gameSave.currentCharacter == identifier || GameData.instance.gameSave.currentCharacter == string.Empty && this.gameObject.name == "char_maxim")
 				{
 					temp = true;
@@ -437,6 +437,7 @@ public class StoreProduct : MonoBehaviour
 				};
 				PlayFabClientAPI.GrantCharacterToUser(req, new System.Action<GrantCharacterToUserResult>((PlayFab.ClientModels.GrantCharacterToUserResult grantResult) =>
 				{
+					GameData.instance.userInfo.CharacterList.Add(new CharacterResult { CharacterType = identifier });
 					PlayFabManager.instance.UpdateInfo();
 				}), new System.Action<PlayFabError>((PlayFabError grantError) =>
 				{

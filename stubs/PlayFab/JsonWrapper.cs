@@ -1,4 +1,4 @@
-// Stand-in for PlayFab's JSON helper: hands on to Newtonsoft.Json.
+// Stand-in for PlayFab's JSON helper: hands on to Newtonsoft.Json; no text reads as null, as PlayFab's own parser gives.
 using Newtonsoft.Json;
 
 namespace PlayFab.Json
@@ -12,7 +12,7 @@ namespace PlayFab.Json
 
         public static T DeserializeObject<T>(string json)
         {
-            return JsonConvert.DeserializeObject<T>(json);
+            return json == null ? default(T) : JsonConvert.DeserializeObject<T>(json);
         }
     }
 }

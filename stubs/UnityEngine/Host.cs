@@ -106,7 +106,7 @@ namespace UnityEngine
             if (onReset != null) onReset();
         }
 
-        // As a domain reload would: the scripts' static events and object references start empty.
+        // As a domain reload would: the scripts' static events, object and interface references start empty.
         static void ClearScriptStatics()
         {
             string stubs = typeof(Host).Assembly.GetName().Name;
@@ -118,7 +118,7 @@ namespace UnityEngine
                 catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
                 foreach (Type t in types)
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.IsLiteral && !f.IsInitOnly && !t.ContainsGenericParameters && (typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(Object).IsAssignableFrom(f.FieldType)))
+                        if (!f.IsLiteral && !f.IsInitOnly && !t.ContainsGenericParameters && (typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsInterface))
                             f.SetValue(null, null);
             }
         }
