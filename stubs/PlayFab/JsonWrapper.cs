@@ -1,4 +1,4 @@
-// Stand-in for PlayFab's JSON helper: hands on to Newtonsoft.Json; no text reads as null, as PlayFab's own parser gives.
+// Stand-in for PlayFab's JSON helper: hands on to Newtonsoft.Json; a null text reads as null, as PlayFab's own parser gives.
 using Newtonsoft.Json;
 
 namespace PlayFab.Json

@@ -260,6 +260,9 @@ public class StoreTests : GameTest
         Click("Buy_hat_viking");
         Click("Select_hat_viking");
         Assert.Equal("hat_viking", GameData.instance.gameSave.currentHat);
+        string save = System.IO.File.ReadAllText(Application.persistentDataPath + "/GameSave.dat");
+        Assert.Contains("\"currentCharacter\":\"char_arthix\"", save);
+        Assert.Contains("\"currentHat\":\"hat_viking\"", save);
         PlayerHat[] wearers = { studio.characters["char_arthix"].GetComponent<PlayerHat>(), map.players["char_arthix"].GetComponent<PlayerHat>() };
         Assert.All(wearers, w => Assert.Equal("hat_viking(Clone)", w.hatContainer.GetChild(0).name));
         Assert.All(wearers, w => Assert.False(w.defaultHatContainer.gameObject.activeSelf));
