@@ -82,6 +82,7 @@ public static partial class Scenes
                 PlayerHat hat = Make.Add<PlayerHat>(name + "_map", art.transform, false);
                 hat.hatContainer = Make.Go("HatContainer", hat.transform).transform;
                 hat.defaultHatContainer = Make.Go("DefaultHat", hat.transform).transform;
+                Make.Add<Animator>("Model", hat.transform);
                 player.worldMapPrefab = hat.gameObject;
             }
             foreach (string name in hatNames) Make.Add<SpriteRenderer>(name, art.transform).sprite = Make.Sprite(name);

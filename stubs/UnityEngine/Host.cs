@@ -395,7 +395,8 @@ namespace UnityEngine
             GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject copy = null;
-            Build(() =>
+            building++;
+            try
             {
                 copy = CloneTree(source, map);
                 foreach (var pair in map.ToArray())
@@ -412,7 +413,14 @@ namespace UnityEngine
                     copy.transform.position = placement.Item1;
                     copy.transform.rotation = placement.Item2;
                 }
-            });
+            }
+            finally { building--; }
+            // Only the copy wakes now, as Instantiate does; objects of a scene still loading wake in their turn.
+            if (building == 0)
+                foreach (GameObject o in Tree(copy))
+                    if (o.activeInHierarchy)
+                        foreach (Component c in o.components.ToArray())
+                            if (c is MonoBehaviour b && !b.destroyed && o.activeInHierarchy) Wake(b);
             return (T)map[original];
         }
 
