@@ -69,6 +69,8 @@ public static partial class Prefabs
             p.notEnoughCogsPanel = Make.Go("NotEnoughCogsPanel", p.transform, false);
             p.notEnoughGemsPanel = Make.Go("NotEnoughGemsPanel", p.transform, false);
             p.noConnectionPanel = Make.Go("NoConnectionPanel", p.transform, false);
+            Make.Button("StoreCogs", p.notEnoughCogsPanel.transform, p, "OpenStoreCogsPanel");
+            Make.Button("StoreGems", p.notEnoughGemsPanel.transform, p, "OpenStoreGemsPanel");
             p.successSound = Make.Clip("success");
             p.errorSound = Make.Clip("error");
             p.lifeSprite = Make.Sprite("life");

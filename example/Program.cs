@@ -34,6 +34,12 @@ public static class Program
                 button.onClick.Invoke();
                 Host.Frame();
                 return "ok";
+            case "type":
+                string[] field = arg.Split(new[] { ' ' }, 2);
+                InputField input = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(i => i.name == field[0]);
+                if (input == null) return "no active input field " + field[0];
+                input.text = field.Length > 1 ? field[1] : "";
+                return "ok";
             case "press":
                 Host.Press(arg);
                 return "ok";
@@ -45,7 +51,7 @@ public static class Program
             case "scene":
                 return SceneManager.GetActiveScene().name;
             default:
-                return "commands: frames N, click NAME, press ACTION, release ACTION, screen, scene";
+                return "commands: frames N, click NAME, type NAME TEXT, press ACTION, release ACTION, screen, scene";
         }
     }
 

@@ -862,7 +862,7 @@ public class GameData : MonoBehaviour
                     dataOfFive.Add(dataName, dataValue);
 
 
-                    if (i > 0)
+                    if (i >= 0)
                     {
                         if (dataOfFive.Count == 10 || i == instance.gameSave.dataToUpdate.Count - 1)
                         {
