@@ -1,4 +1,4 @@
-// The "Splash" scene: the splash screen, its slider and text, and the loading screen.
+// The "Splash" scene: the splash screen, its slider and text, the language flag and the loading screen.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,6 +10,7 @@ public static partial class Scenes
         splash.gameDataPrefab = Prefabs.GameData();
         splash.loadingSlider = Make.Add<Slider>("LoadingSlider", splash.transform);
         splash.slideTxt = Make.Text("SlideText", splash.transform);
+        Make.Add<Animator>("LanguageFlag", splash.transform).gameObject.AddComponent<SplashLanguage>();
         Object.Instantiate(Prefabs.LoadingScreen());
     }
 }

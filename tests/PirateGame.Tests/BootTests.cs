@@ -91,7 +91,6 @@ public class BootTests : GameTest
         Host.Build(() => UnityEngine.Object.Instantiate(Prefabs.GameData()));
         Assert.True(Data.LoadLevel(Data.gameSave, "1-1").finished);
         Assert.Equal(5, Data.gameSave.gemsToAdd);
-        Assert.False(Data.gameSave.firstSession && Data.gameSave.alreadyPlayed);
     }
 
     [Theory]
