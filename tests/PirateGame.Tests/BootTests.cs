@@ -210,6 +210,13 @@ public class BootTests : GameTest
         Host.Frames(2);
         Assert.False(FB.IsLoggedIn);
         Assert.Equal("Connect", Find<Text>("FacebookConnectText").text);
+        FacebookTestUser.LogIn("fb1", "Anne", null);
+        Click("FacebookConnect");
+        Host.Frames(5);
+        Assert.Equal("Disconnect", Find<Text>("FacebookConnectText").text);
+        Click("FacebookConnect");
+        Assert.False(FB.IsLoggedIn);
+        Assert.Equal("Connect", Find<Text>("FacebookConnectText").text);
         Click("Quit");
         Assert.True(Host.QuitRequested);
         Assert.Empty(Host.Errors);
