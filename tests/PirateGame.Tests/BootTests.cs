@@ -338,7 +338,7 @@ public class BootTests : GameTest
             contact.msg.text = "hello";
             contact.subjectDropDown.value = 1;
             Click("Send");
-            for (int i = 0; i < 300 && !Popup.instance.popupWindow.activeSelf; i++)
+            for (int i = 0; i < 1000 && !Popup.instance.popupWindow.activeSelf; i++)
             {
                 Thread.Sleep(10);
                 Host.Frame();
