@@ -198,7 +198,6 @@ public class Message : MonoBehaviour {
 			};
 
 			PlayFabClientAPI.UpdateSharedGroupData (request, success => {
-				SocialManager.Instance.FriendNotification(ScriptLocalization.LifeResponse, fbId);
 
 				PlayFabClientAPI.UpdateSharedGroupData (suppRequest, 
 					response => 

@@ -126,6 +126,13 @@ namespace PlayFab
             g.Data[key] = (value, false);
         }
 
+        /// <summary>Adds players to a shared group (made if missing), as the title's server (AddSharedGroupMembers) or a member would; only members may update it.</summary>
+        public static void AddSharedGroupMembers(string sharedGroupId, params string[] playFabIds)
+        {
+            if (!Groups.TryGetValue(sharedGroupId, out var g)) Groups[sharedGroupId] = g = new Group();
+            foreach (var id in playFabIds) if (!g.Members.Contains(id)) g.Members.Add(id);
+        }
+
         static Account Known(string playFabId)
         {
             return Accounts.TryGetValue(playFabId, out var a) ? a : throw new ArgumentException("No PlayFab account " + playFabId);
