@@ -6,7 +6,32 @@ using UnityEngine.UI;
 
 public static partial class Prefabs
 {
+    static GameObject rank;
+
     static partial void SetUpSocial(GameObject gameData) { gameData.AddComponent<AchievementsAndLeaderboards>(); }
+
+    /// <summary>A leaderboard row (Rank) that a Ranking list instantiates: name, time, place, avatar and character.</summary>
+    public static Rank Rank()
+    {
+        return Make.Prefab(ref rank, () =>
+        {
+            Rank r = Make.Add<Rank>("Rank");
+            r.background = r.gameObject.AddComponent<Image>();
+            r.border = Make.Add<Image>("Border", r.transform);
+            r.rankNb = Make.Text("RankNumber", r.transform);
+            r.playerName = Make.Text("RankName", r.transform);
+            r.time = Make.Text("RankTime", r.transform);
+            r.avatarContainer = Make.Go("AvatarContainer", r.transform, false);
+            r.avatar = Make.Add<Image>("Avatar", r.avatarContainer.transform);
+            r.characterImg = Make.Add<Image>("Character", r.transform, false);
+            r.goldColor = new Color(1f, 0.84f, 0f, 1f);
+            r.silverColor = new Color(0.75f, 0.75f, 0.75f, 1f);
+            r.bronzeColor = new Color(0.8f, 0.5f, 0.2f, 1f);
+            r.playerColor = new Color(0.3f, 0.8f, 0.3f, 1f);
+            r.otherColor = Color.white;
+            return r.gameObject;
+        }).GetComponent<Rank>();
+    }
 }
 
 public static partial class Scenes

@@ -59,6 +59,73 @@ public class SocialTests : GameTest
         Assert.Equal("Cid Friend", SocialManager.Instance.GetFriend("CID").playerName);
         Assert.Equal(3, pictures);
         Assert.All(friends, f => Assert.NotNull(f.avatar));
+
+        Click("AskLives");
+        Click("InviteFriends");
+        SocialManager.Instance.FeedShare();
+        Host.Frame();
+        Assert.Contains("FB.AppRequest \"Come and play with me!\" to fb-bob,fb-cid", log);
+        Assert.Contains(log, l => l.StartsWith("FB.FeedShare https://fb.me/APP_LINK_ID") && l.EndsWith("posted"));
+        int logouts = 0;
+        SocialManager.OnFacebookLogOut += () => logouts++;
+        SocialManager.Instance.LogoutFB();
+        Assert.Equal(1, logouts);
+        Assert.Empty(SocialManager.Instance.friends);
+        Assert.False(FB.IsLoggedIn);
+        Assert.Empty(Host.Errors);
+    }
+
+    MessageContent Mail(string from, string msg, string name)
+    {
+        var m = new MessageContent { fromId = from, toId = Me, msg = msg, displayName = name, key = msg.Split('-')[0] + "-" + from };
+        PlayFabBackend.SetSharedGroupData("Messages_" + Me, m.key, JsonUtility.ToJson(m));
+        return m;
+    }
+
+    [Fact]
+    public void TheInboxShowsEachMessageAndAnswersOrUsesIt()
+    {
+        Start();
+        ConnectFacebook();
+        PlayFabBackend.AddSharedGroupMembers("Messages_BOB", "BOB", Me);
+        PlayFabBackend.AddSharedGroupMembers("Messages_CID", "CID", Me);
+        var world2 = GameData.instance.LoadLevel(GameData.instance.gameSave, "2-1");
+        world2.helperFriends.AddRange(new[] { "fb-dan", "fb-eve" });
+        GameData.instance.SaveLevel(world2, "2-1");
+        var map = new GameObject("WorldMapUI");
+        map.SetActive(false);
+        WorldMapUI.Instance = map.AddComponent<WorldMapUI>();
+        WorldMapUI.Instance.blockedLevelLightBox = new GameObject("BlockedLevelPanel");
+        WorldMapUI.Instance.blockedLevelLightBox.SetActive(false);
+        Mail("BOB", "LifeRequest", "Bob Friend");
+        Mail("CID", "WorldUnlockRequest-2", "Cid Friend");
+        Mail("BOB", "WorldUnlockResponse-2", "Bob Friend");
+        Click("OpenMessages");
+        Host.Frames(2);
+        var rows = Object.FindObjectsOfType<Message>().OrderBy(m => m.content.msg).ToList();
+        Assert.Equal(new[] { "Can you send me a life?", "Help me unlock a new world!", "I helped you unlock a new world!" }, rows.Select(m => m.msgDesc.text));
+        Assert.Equal(new[] { "Bob Friend", "Cid Friend", "Bob Friend" }, rows.Select(m => m.msgTitle.text));
+        Assert.Equal("3", Ui<Text>("MailIcon/MailBubble/MailCount").text);
+        Assert.True(Ui<Transform>("MessagesPanel/OnlinePanel").gameObject.activeSelf);
+
+        foreach (var row in rows) row.GetComponent<Button>().onClick.Invoke();
+        Host.Frames(4);
+        var life = JsonUtility.FromJson<MessageContent>(Group("BOB")["LifeResponse-" + Me]);
+        var help = JsonUtility.FromJson<MessageContent>(Group("CID")["WorldUnlockResponse-" + Me]);
+        Assert.Equal(("LifeResponse", "BOB"), (life.msg, life.toId));
+        Assert.Equal(("WorldUnlockResponse-2", "CID"), (help.msg, help.toId));
+        Assert.Equal(new[] { "FB.AppRequest \"I sent you a life!\" to fb-bob", "FB.AppRequest \"I helped you unlock a new world!\" to fb-cid" },
+            log.Where(l => l.StartsWith("FB.AppRequest")));
+        world2 = GameData.instance.LoadLevel(GameData.instance.gameSave, "2-1");
+        Assert.Equal(new[] { "fb-dan", "fb-eve", "fb-bob" }, world2.helperFriends);
+        Assert.True(world2.bought);
+        Assert.Contains("\"bought\":true", PlayFabBackend.Accounts[Me].Data["Level_2-1"]);
+        Assert.True(WorldMapUI.Instance.blockedLevelLightBox.activeSelf);
+        Assert.Empty(Group(Me));
+        Host.Seconds(1);
+        Assert.Empty(Object.FindObjectsOfType<Message>());
+        Assert.Equal("0", Ui<Text>("MailIcon/MailBubble/MailCount").text);
+        Assert.False(Ui<Transform>("MailIcon").gameObject.activeSelf);
         Assert.Empty(Host.Errors);
     }
 
@@ -104,5 +171,44 @@ public class SocialTests : GameTest
         PickBobAndSend();
         Assert.Empty(Group("BOB"));
         Assert.Contains(log, l => l == "Error sending msg : /Client/UpdateSharedGroupData: Only members of the group can update its data");
+    }
+
+    [Fact]
+    public void PlayGamesSignInRetriesAndLeaderboardRowsShowFriendsTimesAndCharacters()
+    {
+        Start();
+        var play = AchievementsAndLeaderboards.Instance;
+        Host.Seconds(3.5f);
+        Assert.Equal(4, log.Count(l => l == "Google Play Signed ERROR !"));
+        Assert.Equal(3, log.Count(l => l == "signInButton clicked!"));
+        play.SubmitCoins(27);
+        play.SubmitGems(5);
+        play.CompleteAchievement("CgkIyOWFkJ0OEAIQUQ");
+        Assert.Equal((27, 5), (StatsManager.instance.stats.collectedCoins, StatsManager.instance.stats.collectedGems));
+        play.LoadLevelLeaderBoard(1, 2);
+        play.ShowAchievements();
+        Host.Frames(2);
+        Assert.Contains("Google Play Games: ShowLeaderboardUI CgkIyOWFkJ0OEAIQEA, not signed in", log);
+        Assert.Contains("Google Play Games: ShowAchievementsUI, not signed in", log);
+        Assert.DoesNotContain(log, l => l.Contains("Completed Achievement") || l.Contains("IncrementAchievement"));
+
+        ConnectFacebook();
+        var store = new GameObject("StoreManager").AddComponent<StoreManager>();
+        for (int i = 0; i < 3; i++) store.characters.Add(new Character { characterNumber = i, icon = Make.Sprite("char" + i) });
+        PlayFabBackend.SetStatistic("BOB", "1-1", 1234502);
+        PlayFabBackend.SetStatistic("CID", "1-1", 2000001);
+        var ranking = new GameObject("Ranking").AddComponent<Ranking>();
+        ranking.rankPrefab = Prefabs.Rank();
+        ranking.levelName = "1-1";
+        ranking.GetLeaderboard();
+        Host.Frame();
+        var rows = ranking.GetComponentsInChildren<Rank>();
+        Assert.Equal(new[] { "1", "2" }, rows.Select(r => r.rankNb.text));
+        Assert.Equal(new[] { "Bob Friend", "Cid Friend" }, rows.Select(r => r.playerName.text));
+        Assert.Equal(new[] { Helpers.TimeString(12.345f, true), Helpers.TimeString(20f, true) }, rows.Select(r => r.time.text));
+        Assert.Equal(new[] { "char2", "char1" }, rows.Select(r => r.characterImg.sprite.name));
+        Assert.Same(SocialManager.Instance.GetFriend("BOB").avatar, rows[0].avatar.sprite);
+        Assert.True(rows[0].avatarContainer.activeSelf);
+        Assert.Empty(Host.Errors);
     }
 }
