@@ -3,6 +3,7 @@ using System.Linq;
 using Facebook.Unity;
 using PlayFab;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -13,15 +14,15 @@ public class SocialTests : GameTest
 
     public SocialTests() { Host.log = log.Add; }
 
-    /// <summary>The social panels in a scene with the GameData hub; the player logs in to the backend as the splash does.</summary>
-    void Start()
+    /// <summary>The social panels (and on the map the egg hunt) in a scene with the GameData hub; the player logs in to the backend as the splash does.</summary>
+    void Start(string scene = "Social")
     {
         PlayFabBackend.SetCurrency("CO");
         PlayFabBackend.SetCurrency("GE");
         PlayFabBackend.AddPlayer("BOB", "Bob Friend", "fb-bob");
         PlayFabBackend.AddPlayer("CID", "Cid Friend", "fb-cid");
-        Host.RegisterScene("Social", () => { Object.Instantiate(Prefabs.GameData()); canvas = Scenes.SocialScene(); });
-        Host.LoadScene("Social");
+        Host.RegisterScene(scene, () => { Object.Instantiate(Prefabs.GameData()); canvas = Scenes.SocialScene(); });
+        Host.LoadScene(scene);
         Host.Frame();
         PlayFabManager.instance.Login();
         Host.Frames(5);
@@ -209,6 +210,43 @@ public class SocialTests : GameTest
         Assert.Equal(new[] { "char2", "char1" }, rows.Select(r => r.characterImg.sprite.name));
         Assert.Same(SocialManager.Instance.GetFriend("BOB").avatar, rows[0].avatar.sprite);
         Assert.True(rows[0].avatarContainer.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void PickedEggsAreKeptAcrossMapVisitsAndAllOfThemGrantGemsOnlineOrOffline()
+    {
+        Start("Maximonde");
+        var ui = EasterUI.instance;
+        Assert.True(ui.startEggChasePanel.activeSelf);
+        void Tap(int egg) { ui.eggs[egg].GetComponent<EventTrigger>().OnPointerDown(new PointerEventData(EventSystem.current)); }
+        Tap(1);
+        Tap(3);
+        Tap(3);
+        Assert.Equal("02 / 5", ui.collectedEggsText.text);
+        Assert.Equal("{\"list\":[1,3]}", PlayerPrefs.GetString("EasterEggs"));
+
+        Host.LoadScene("Maximonde");
+        Host.Frame();
+        ui = EasterUI.instance;
+        Assert.Equal("02 / 5", ui.collectedEggsText.text);
+        Assert.False(ui.startEggChasePanel.activeSelf);
+        Assert.Equal(new[] { true, false, true, false, true }, ui.eggs.Select(e => e.gameObject.activeSelf));
+        foreach (int egg in new[] { 0, 2 }) Tap(egg);
+        Assert.False(ui.successEggChasePanel.activeSelf);
+        Tap(4);
+        Assert.True(ui.successEggChasePanel.activeSelf);
+        Assert.Equal(("+ 5", "+ 15"), (ui.successGemText.text, ui.successGemTextWithAds.text));
+
+        Click("GetGems");
+        Host.Frames(3);
+        Assert.Equal(5, PlayFabBackend.Accounts[Me].Balances["GE"]);
+        Assert.Equal(5, GameData.instance.gameSave.gems);
+        PlayFabBackend.Unreachable = true;
+        Click("WatchAdsForGems");
+        Host.Frames(3);
+        Assert.Equal(5, PlayFabBackend.Accounts[Me].Balances["GE"]);
+        Assert.Equal(15, GameData.instance.gameSave.gemsToAdd);
         Assert.Empty(Host.Errors);
     }
 }
