@@ -47,14 +47,15 @@ public class SocialTests : GameTest
     public void FacebookLoginLinksTheAccountAndListsFriendsWithTheirBackendIds()
     {
         Start();
-        int connects = 0, pictures = 0;
+        int connects = 0, updates = 0, pictures = 0;
         SocialManager.OnFacebookConnect += () => connects++;
+        SocialManager.OnFacebookFriendsUpdate += () => updates++;
         SocialManager.OnFacebookFriendsPicUpdate += f => pictures++;
         ConnectFacebook();
-        Assert.Equal(1, connects);
+        Assert.Equal((1, 1), (connects, updates));
         var friends = SocialManager.Instance.friends;
         Assert.Equal(new[] { "fb-ann", "fb-bob", "fb-cid" }, friends.Select(f => f.facebookID));
-        Assert.True(friends[0].isMe);
+        Assert.Equal((true, "Ann Player"), (friends[0].isMe, friends[0].playerName));
         Assert.Equal(GameData.instance.playerID, friends[0].ID);
         Assert.Equal("CID", SocialManager.Instance.GetFriend("CID").ID);
         Assert.Equal("Cid Friend", SocialManager.Instance.GetFriend("CID").playerName);
@@ -101,12 +102,14 @@ public class SocialTests : GameTest
         Mail("BOB", "LifeRequest", "Bob Friend");
         Mail("CID", "WorldUnlockRequest-2", "Cid Friend");
         Mail("BOB", "WorldUnlockResponse-2", "Bob Friend");
+        Host.Seconds(5);
+        Assert.Equal("3", Ui<Text>("MailIcon/MailBubble/MailCount").text);
+        Assert.True(Ui<Transform>("MailIcon").gameObject.activeSelf);
         Click("OpenMessages");
         Host.Frames(2);
         var rows = Object.FindObjectsOfType<Message>().OrderBy(m => m.content.msg).ToList();
         Assert.Equal(new[] { "Can you send me a life?", "Help me unlock a new world!", "I helped you unlock a new world!" }, rows.Select(m => m.msgDesc.text));
         Assert.Equal(new[] { "Bob Friend", "Cid Friend", "Bob Friend" }, rows.Select(m => m.msgTitle.text));
-        Assert.Equal("3", Ui<Text>("MailIcon/MailBubble/MailCount").text);
         Assert.True(Ui<Transform>("MessagesPanel/OnlinePanel").gameObject.activeSelf);
 
         foreach (var row in rows) row.GetComponent<Button>().onClick.Invoke();
@@ -144,6 +147,7 @@ public class SocialTests : GameTest
         Assert.Equal(2, Object.FindObjectsOfType<FacebookFriendElement>().Length);
         Assert.False(Ui<Button>("FriendListPanel/SendRequest").IsInteractable());
         bob.GetComponent<Toggle>().isOn = true;
+        Assert.Equal("friendOn", bob.backGround.sprite.name);
         Click("SendRequest");
         Host.Frames(3);
     }
@@ -164,9 +168,13 @@ public class SocialTests : GameTest
     }
 
     [Fact]
-    public void OnlyMembersOfAFriendsGroupMayWriteIntoIt()
+    public void ThePickerAsksToLogInAndOnlyMembersOfAFriendsGroupMayWriteIntoIt()
     {
         Start();
+        Click("AskLives");
+        Host.Frame();
+        Assert.Contains("Facebook login cancelled", log);
+        Assert.Empty(Object.FindObjectsOfType<FacebookFriendElement>());
         ConnectFacebook();
         PlayFabBackend.AddSharedGroupMembers("Messages_BOB", "BOB");
         PickBobAndSend();
