@@ -77,6 +77,21 @@ public class SocialTests : GameTest
         Assert.Empty(Host.Errors);
     }
 
+    [Fact]
+    public void AFacebookUserWithAnAccountSwitchesToItAndBringsThisDevice()
+    {
+        PlayFabBackend.AddPlayer("ANN", "Ann Player", "fb-ann");
+        Start();
+        string device = PlayFabBackend.Accounts[Me].CustomId;
+        Assert.NotEqual("ANN", Me);
+        ConnectFacebook();
+        Assert.Equal("ANN", Me);
+        Assert.Equal(device, PlayFabBackend.Accounts["ANN"].CustomId);
+        Assert.Equal("ANN", SocialManager.Instance.friends.Single(f => f.isMe).ID);
+        Assert.Equal(new[] { "BOB", "CID" }, SocialManager.Instance.friends.Where(f => !f.isMe).Select(f => f.ID));
+        Assert.Empty(Host.Errors);
+    }
+
     MessageContent Mail(string from, string msg, string name)
     {
         var m = new MessageContent { fromId = from, toId = Me, msg = msg, displayName = name, key = msg.Split('-')[0] + "-" + from };
