@@ -53,6 +53,7 @@ public class SocialTests : GameTest
         SocialManager.OnFacebookFriendsPicUpdate += f => pictures++;
         ConnectFacebook();
         Assert.Equal((1, 1), (connects, updates));
+        Assert.Equal("fb-ann", PlayFabBackend.Accounts[Me].FacebookId);
         var friends = SocialManager.Instance.friends;
         Assert.Equal(new[] { "fb-ann", "fb-bob", "fb-cid" }, friends.Select(f => f.facebookID));
         Assert.Equal((true, "Ann Player"), (friends[0].isMe, friends[0].playerName));
