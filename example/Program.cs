@@ -28,7 +28,8 @@ public static class Program
                 Host.Frames(int.Parse(arg));
                 return "ok";
             case "click":
-                Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == arg);
+                Button[] buttons = UnityEngine.Object.FindObjectsOfType<Button>();
+                Button button = buttons.FirstOrDefault(b => b.name == arg) ?? buttons.FirstOrDefault(b => b.GetComponentInChildren<Text>()?.text == arg);
                 if (button == null) return "no active button " + arg;
                 if (!button.IsInteractable()) return "button " + arg + " is not interactable";
                 button.onClick.Invoke();

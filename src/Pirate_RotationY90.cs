@@ -8,8 +8,7 @@ public class Pirate_RotationY90 : TransformationRule
     {
       base.GetTransform(socket, model, propTransform, random, out outPosition, out outRotation, out outScale);
 
-        // The upper bound of Range is exclusive, so this is always 0 and the rotation is never
-        // turned.
+        // Range includes its upper bound, so this is 0 or 90.
         int rotation_y = random.Range(0, 1) * 90; 
         
         Quaternion rotation = Quaternion.Euler(0, rotation_y, 0);

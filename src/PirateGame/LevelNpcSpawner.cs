@@ -11,7 +11,6 @@ namespace PirateGame
     public class LevelNpcSpawner : MonoBehaviour
     {
         public Transform parentObject;
-        public Vector3 npcOffset = Vector3.zero;
 
         private readonly List<GameObject> npcs = new List<GameObject>();
 
@@ -31,7 +30,7 @@ namespace PirateGame
             {
                 if (random.NextDouble() >= level.SpawnProbability) continue;
                 GameObject template = level.ennemis[random.Next(level.ennemis.Length)];
-                npcs.Add(Instantiate(template, waypoint.transform.position + npcOffset, Quaternion.identity, parentObject));
+                npcs.Add(Instantiate(template, waypoint.transform.position, Quaternion.identity, parentObject));
             }
         }
     }
