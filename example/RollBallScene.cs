@@ -15,8 +15,8 @@ public static partial class Scenes
     {
         if (GameData.instance == null) Object.Instantiate(Prefabs.GameData());
         MiniGamesData data = Make.Add<MiniGamesData>("MiniGamesData");
-        data.rollWorlds.Add(RollWorld(1, "Cabine", false, 1, 2, 10));
-        data.rollWorlds.Add(RollWorld(2, "Cale", true, 12, 15, 16));
+        data.rollWorlds.Add(RollWorld(1, "Cabine", false, 6, 12, 14));
+        data.rollWorlds.Add(RollWorld(2, "Cale", true, 3, 5, 13));
 
         GameController game = Make.Add<GameController>("Dungeon");
         game.dungeon = game.gameObject.AddComponent<DungeonArchitect.Dungeon>();
@@ -27,7 +27,8 @@ public static partial class Scenes
         GameObject ball = Make.Go("RollBall");
         ball.tag = GameTags.Player;
         ball.AddComponent<SphereCollider>();
-        ball.AddComponent<Rigidbody>().isKinematic = true;
+        ball.AddComponent<Rigidbody>().useGravity = false;
+        ball.AddComponent<BallRoller>();
 
         Transform canvas = Canvas();
         game.InGame = Make.Go("InGame", canvas, false);
@@ -96,7 +97,7 @@ public static partial class Scenes
         Make.Add<RollBallAnimators>("Animators").game = game;
     }
 
-    /// <summary>A level per seed (seeds whose layout has rooms); the medal times grow with the level's number.</summary>
+    /// <summary>A level per seed (seeds whose layout gets one chest); the medal times grow with the level's number.</summary>
     static RollWorldData RollWorld(int w, string name, bool turned, params uint[] seeds)
     {
         var theme = new Graph { name = name + "Theme" };
@@ -104,7 +105,8 @@ public static partial class Scenes
         theme.props.Add(new ThemeProp { marker = "Ground", template = FloorTile(), transformRule = turned ? new Pirate_RotationY90() : null, consumeOnAttach = false });
         theme.props.Add(new ThemeProp { marker = "Ground", template = Barrel(), probability = 0.1f, transformRule = spin });
         theme.props.Add(new ThemeProp { marker = "Wall", template = Make.Prefab(ref wallPiece, () => Make.Go("Wall")) });
-        theme.props.Add(new ThemeProp { marker = "RoomCenter", template = Chest() });
+        theme.props.Add(new ThemeProp { marker = "RoomCenter", template = Chest(), probability = 0.3f });
+        theme.props.Add(new ThemeProp { marker = "RoomCenter", template = Barrel(), transformRule = spin });
         theme.props.Add(new ThemeProp { marker = "CorridorCenter", template = Barrel(), transformRule = spin });
         var world = new RollWorldData { worldName = name, unlocked = true };
         for (int l = 1; l <= seeds.Length; l++)
@@ -166,6 +168,20 @@ public static partial class Scenes
     }
 
     static GameObject Crab() { return Make.Prefab(ref crab, () => Make.Add<AIController>("Crab").gameObject); }
+
+    /// <summary>Stands in for the ball prefab's roll controller, which src/ does not hold: the held buttons
+    /// Left/Right/Forward/Back roll it on the floor at a fixed speed.</summary>
+    public class BallRoller : MonoBehaviour
+    {
+        public float speed = 6f;
+
+        void Update()
+        {
+            float x = (Input.GetButton("Right") ? 1f : 0f) - (Input.GetButton("Left") ? 1f : 0f);
+            float z = (Input.GetButton("Forward") ? 1f : 0f) - (Input.GetButton("Back") ? 1f : 0f);
+            GetComponent<Rigidbody>().velocity = new Vector3(x, 0f, z) * speed;
+        }
+    }
 
     /// <summary>The host's part of the scene's animator controllers: the triggers and bools the game sets become
     /// state changes (which call the StateMachineBehaviours) and the casque's animation events.</summary>

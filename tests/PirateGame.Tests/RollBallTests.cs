@@ -55,15 +55,16 @@ public class RollBallTests : GameTest
     public void ALevelBuildsItsDungeonPlacesTheEnemiesAwayFromBallAndChestAndStartsTheChrono()
     {
         Start("1-2");
-        Assert.Equal(2u, game.GetComponent<GridDungeonConfig>().Seed);
+        Assert.Equal(12u, game.GetComponent<GridDungeonConfig>().Seed);
         var model = (GridDungeonModel)game.dungeon.ActiveModel;
         GameObject[] chests = GameObject.FindGameObjectsWithTag("LevelGoal");
-        Assert.Equal(model.Cells.Count(c => c.CellType == CellType.Room), chests.Length);
+        Vector3 chest = Assert.Single(chests).transform.position;
+        Assert.Contains(model.Cells, c => c.CellType == CellType.Room && chest == new Vector3((c.Bounds.Location.x + c.Bounds.Size.x / 2f) * 4f, 0f, (c.Bounds.Location.z + c.Bounds.Size.z / 2f) * 4f));
         Assert.NotEmpty(Object.FindObjectsOfType<Waypoint>());
         AIController[] enemies = Object.FindObjectsOfType<AIController>();
         Assert.NotEmpty(enemies);
         Vector3 ball = GameObject.FindGameObjectWithTag("Player").transform.position;
-        Assert.All(enemies, e => Assert.True(Vector3.Distance(e.transform.position, ball) >= 4 && Vector3.Distance(e.transform.position, chests[0].transform.position) >= 4));
+        Assert.All(enemies, e => Assert.True(Vector3.Distance(e.transform.position, ball) >= 4 && Vector3.Distance(e.transform.position, chest) >= 4));
         Assert.All(enemies, e => Assert.Contains(Object.FindObjectsOfType<Waypoint>(), w => w.transform.position == e.transform.position));
 
         Assert.Equal("Level 1 - 2", game.Level.text);
@@ -78,7 +79,7 @@ public class RollBallTests : GameTest
         game.LevelSelection();
         Click("1-3");
         Host.Frames(10);
-        Assert.Equal(10u, game.GetComponent<GridDungeonConfig>().Seed);
+        Assert.Equal(14u, game.GetComponent<GridDungeonConfig>().Seed);
         Assert.All(chests, c => Assert.True(c == null));
         Assert.All(enemies, e => Assert.True(e == null));
         Assert.NotEmpty(Object.FindObjectsOfType<AIController>());
@@ -126,7 +127,7 @@ public class RollBallTests : GameTest
         Host.Frames(10);
         Assert.False(game.deathPanel.activeSelf);
         Assert.True(dungeon == null);
-        Assert.Equal(1u, game.GetComponent<GridDungeonConfig>().Seed);
+        Assert.Equal(6u, game.GetComponent<GridDungeonConfig>().Seed);
         Assert.NotNull(game.dungeon.transform.Find("DungeonItems"));
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("00'00", game.labelChrono.text);
@@ -147,14 +148,23 @@ public class RollBallTests : GameTest
         Assert.Equal(scene, SceneManager.GetActiveScene().name);
     }
 
+    static void Roll(string button, System.Func<bool> until)
+    {
+        Host.Press(button);
+        for (int i = 0; i < 600 && !until(); i++) Host.Frame();
+        Host.Release(button);
+    }
+
     [Fact]
     public void TheBallReachingTheChestOpensItThenTheLevelSelectionThreeSecondsLater()
     {
         Start("1-1");
         GameObject chest = GameObject.FindGameObjectWithTag("LevelGoal");
-        GameObject.FindGameObjectWithTag("Player").transform.position = chest.transform.position;
-        Host.Frames(2);
-        Assert.True(chest.GetComponent<Animator>().GetBool("Open"));
+        Transform ball = GameObject.FindGameObjectWithTag("Player").transform;
+        Animator anim = chest.GetComponent<Animator>();
+        Roll(chest.transform.position.x - ball.position.x > 0 ? "Right" : "Left", () => Mathf.Abs(chest.transform.position.x - ball.position.x) < 0.3f);
+        Assert.False(anim.GetBool("Open"));
+        Roll(chest.transform.position.z - ball.position.z > 0 ? "Forward" : "Back", () => anim.GetBool("Open"));
         Assert.True(chest.transform.Find("ChestEffects").gameObject.activeSelf);
         Host.Seconds(2.9f);
         Assert.False(game.levelSelectionPanels.activeSelf);
