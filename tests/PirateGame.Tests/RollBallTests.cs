@@ -120,6 +120,8 @@ public class RollBallTests : GameTest
         Assert.False(game.pausePanel.activeSelf);
 
         Transform dungeon = game.dungeon.transform.Find("DungeonItems");
+        Transform ball = GameObject.FindGameObjectWithTag("Player").transform;
+        ball.position = Object.FindObjectOfType<AIController>().transform.position;
         Click("GiveUpButton");
         Assert.True(game.deathPanel.activeSelf);
         Assert.True(game.InGame.GetComponent<Animator>().GetBool("HideInGameUI"));
@@ -129,6 +131,8 @@ public class RollBallTests : GameTest
         Assert.True(dungeon == null);
         Assert.Equal(6u, game.GetComponent<GridDungeonConfig>().Seed);
         Assert.NotNull(game.dungeon.transform.Find("DungeonItems"));
+        Assert.Contains(Object.FindObjectsOfType<Waypoint>(), w => w.transform.position == ball.position);
+        Assert.All(Object.FindObjectsOfType<AIController>(), e => Assert.True(Vector3.Distance(e.transform.position, ball.position) >= 4));
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("00'00", game.labelChrono.text);
         Assert.Empty(Host.Errors);
