@@ -1,0 +1,284 @@
+// A level scene ("1-1"): the Manager, the player, the ground, the camera, the HUD with its panels and animators,
+// a sound manager, and the level's collectibles, checkpoint, kill zone and end. Level() builds the common part
+// that other scenes (props, enemies, boss arenas) build on.
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+public static partial class Scenes
+{
+    public class LevelParts
+    {
+        public Manager manager;
+        public PlayerManager player;
+        public GuiManager gui;
+        public Transform ground, canvas;
+        public CameraController cam;
+    }
+
+    static partial void Level(string sceneName)
+    {
+        LevelParts level = Level();
+        Floor(level.ground, 23f, 40f);
+        for (int i = 0; i < 2; i++) Pickup<PartCoin>("Coin" + i, 3f + i);
+        for (int i = 0; i < 3; i++) Pickup<Gem>("Gem" + i, 6f + i).gameObject.AddComponent<PartGem>();
+        Pickup<bigCoin>("BigCoin1", 10f).bigPiece = Manager.bigCoinSelect.bigCoin1;
+        Zone<CheckPoint>("CheckPoint", new Vector2(14f, 2f), new Vector2(1f, 4f));
+        Zone<KillZone>("KillZone", new Vector2(15f, -8f), new Vector2(60f, 2f));
+        Zone<LevelEnd>("LevelEnd", new Vector2(34f, 2f), new Vector2(1f, 4f));
+    }
+
+    /// <summary>The objects every level holds: GameData (when none exists), the Manager, the HUD, the sound manager,
+    /// the ground from x -10 to 20 (top at y 0), the player at the origin and the main camera following it.</summary>
+    public static LevelParts Level()
+    {
+        var level = new LevelParts();
+        if (GameData.instance == null && Object.FindObjectOfType<GameData>() == null)
+        {
+            GameObject data = Object.Instantiate(Prefabs.GameData());
+            if (data.GetComponent<StoreManager>() == null) Characters(data.AddComponent<StoreManager>());
+        }
+        level.manager = Make.Add<Manager>("Manager");
+        SoundManager sound = Make.Add<SoundManager>("SoundManager");
+        sound.levelMusic = Make.Add<AudioSource>("LevelMusic", sound.transform);
+        sound.bossMusic = Make.Add<AudioSource>("BossMusic", sound.transform);
+        level.ground = Make.Go("Ground").transform;
+        Floor(level.ground, -10f, 20f);
+
+        GameObject p = Make.Go("Player");
+        p.tag = "Player";
+        p.layer = LayerMask.NameToLayer("player");
+        p.transform.position = new Vector3(0f, 0.8f, 0f);
+        p.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1.6f);
+        p.AddComponent<Rigidbody2D>();
+        p.AddComponent<CharacterController2D>();
+        level.player = p.AddComponent<PlayerManager>();
+        level.player.anim = Make.Add<Animator>("Model", p.transform);
+        level.player.sounds.source = p.AddComponent<AudioSource>();
+
+        Camera camera = Make.Add<Camera>("Main Camera");
+        camera.tag = "MainCamera";
+        camera.orthographic = true;
+        camera.orthographicSize = 6f;
+        camera.transform.position = new Vector3(0f, 0f, -10f);
+        level.cam = camera.gameObject.AddComponent<CameraController>();
+
+        level.canvas = Canvas();
+        level.gui = Hud(level.canvas);
+        Object.Instantiate(Prefabs.LoadingScreen());
+        return level;
+    }
+
+    static void Characters(StoreManager store)
+    {
+        store.characters.Add(new Character { displayName = "Maxim", icon = Make.Sprite("char_maxim") });
+    }
+
+    public static void Floor(Transform ground, float fromX, float toX)
+    {
+        GameObject floor = Make.Go("Floor", ground);
+        floor.layer = LayerMask.NameToLayer("ground");
+        floor.transform.position = new Vector3((fromX + toX) / 2f, -0.5f, 0f);
+        floor.AddComponent<BoxCollider2D>().size = new Vector2(toX - fromX, 1f);
+    }
+
+    /// <summary>A pickup standing on the ground at x: a trigger circle.</summary>
+    public static T Pickup<T>(string name, float x) where T : Component
+    {
+        T t = Make.Add<T>(name);
+        t.transform.position = new Vector3(x, 0.8f, 0f);
+        CircleCollider2D c = t.gameObject.AddComponent<CircleCollider2D>();
+        c.radius = 0.3f;
+        c.isTrigger = true;
+        return t;
+    }
+
+    public static T Zone<T>(string name, Vector2 center, Vector2 size) where T : Component
+    {
+        T t = Make.Add<T>(name);
+        t.transform.position = center;
+        BoxCollider2D box = t.gameObject.AddComponent<BoxCollider2D>();
+        box.size = size;
+        box.isTrigger = true;
+        return t;
+    }
+
+    static Animator Animated(string name, Transform parent, bool active = true)
+    {
+        return Make.Add<Animator>(name, parent, active);
+    }
+
+    static Image Img(string name, Transform parent, bool active = true)
+    {
+        return Make.Add<Image>(name, parent, active);
+    }
+
+    static Image Tweened(string name, Transform parent, bool active = true)
+    {
+        Image i = Img(name, parent, active);
+        i.gameObject.AddComponent<DOTweenAnimation>().autoPlay = false;
+        return i;
+    }
+
+    /// <summary>GuiManager with the casque intro, the in-game HUD, the timer, and the death, pause and end panels.</summary>
+    static GuiManager Hud(Transform canvas)
+    {
+        GuiManager g = Make.Add<GuiManager>("GUI", canvas);
+        Transform t = g.transform;
+        g.popupPrefab = Prefabs.Popup();
+        g.bigCoinSpriteOn = Make.Sprite("bigCoinOn");
+        g.loadGradient = new Gradient();
+
+        Animator casque = Animated("CasqueUI", t);
+        g.casqueUI = casque.gameObject;
+        casque.gameObject.AddComponent<StateEvent>();
+        AnimatorPart.On(casque, "Intro").After("Intro", 1f, "Out", "ActiveInGame", "ActiveCompteur", "LaunchGame")
+            .Trigger(null, "checkpoint", "Intro").Trigger(null, "EndToRestart", "Restart")
+            .Behaviour("Restart", new StateToRestart());
+
+        Animator inGame = Animated("InGame", t, false);
+        g.InGame = inGame.gameObject;
+        Transform ig = inGame.transform;
+        AnimatorPart.On(inGame, "inGame").Trigger(null, "HideInGameUI", "Hidden");
+        g.labelLevelName = Make.Text("LevelName", ig);
+        g.labelCoins = Make.Text("Coins", ig);
+        g.iconCoins = Img("CoinsIcon", ig);
+        g.labelGems = Make.Text("Gems", ig);
+        g.iconLives = Img("LivesIcon", ig);
+        g.enemiesKilled = Make.Text("EnemiesKilled", ig);
+        g.bigCoin1 = Img("BigCoin1", ig);
+        g.bigCoin2 = Img("BigCoin2", ig);
+        g.bigCoin3 = Img("BigCoin3", ig);
+        g.centerCogWheelContainer = Make.Go("CenterCogWheelContainer", ig);
+        g.centerCogWheel = Tweened("CenterCogWheel", g.centerCogWheelContainer.transform).gameObject;
+        g.health0 = Img("Health0", ig);
+        g.health1 = Img("Health1", ig);
+        g.health2 = Img("Health2", ig);
+        g.healthSprites = new[] { g.health0, g.health1, g.health2 };
+        g.iconPouvoir = Img("PowerIcon", ig);
+        g.iconPouvoir2 = Img("PowerIcon2", ig);
+        g.pouvoirLoaderExt = Img("PowerLoaderExt", ig);
+        g.pouvoirLoaderInt = Img("PowerLoaderInt", ig);
+        g.touchControlsContainer = Make.Go("TouchControls", ig);
+        Transform tc = g.touchControlsContainer.transform;
+        g.analogJoy = Make.Go("AnalogJoy", tc);
+        g.digitalJoy = Make.Go("DigitalJoy", tc);
+        g.jumpButton = Make.Add<InGameButton>("JumpButton", tc);
+        g.iconJump = g.jumpButton.gameObject.AddComponent<Image>();
+        g.defaultJumpSprite = Make.Sprite("jump");
+        g.actionButton = Make.Add<InGameButton>("ActionButton", tc);
+        g.actionButton2 = Make.Add<InGameButton>("ActionButton2", tc);
+        g.zoomToggleButton = Make.Add<Button>("ZoomButton", ig);
+        g.zoomContainer = Make.Go("ZoomContainer", ig, false).AddComponent<RectTransform>();
+        g.zoomSlider = Make.Add<Slider>("ZoomSlider", g.zoomContainer);
+        g.zoomSlider.maxValue = 4f;
+        Make.Button("PauseButton", ig, g, "PauseMenu", true);
+
+        Animator compteur = Animated("Compteur", t, false);
+        g.Compteur = compteur.gameObject;
+        g.labelChrono = Make.Text("Chrono", compteur.transform);
+
+        Animator death = Animated("DeathPanel", t, false);
+        g.deathPanel = death.gameObject;
+        Transform d = death.transform;
+        AnimatorPart.On(death, "Death").Trigger("Death", "deathToCheckPoint", "ToCheckPoint").Trigger("Death", "restart", "ToRestart")
+            .After("ToCheckPoint", 0.5f, "Gone")
+            .Behaviour("ToCheckPoint", Restart(true)).Behaviour("ToCheckPoint", new disable_on_exit())
+            .Behaviour("ToRestart", new StateToCasqueRestart());
+        CheckPointByer byer = d.gameObject.AddComponent<CheckPointByer>();
+        g.respawnPanel = Make.Go("RespawnPanel", d);
+        Make.Button("RespawnButton", g.respawnPanel.transform, byer, "BuyCheckPointWithAd");
+        g.checkpointPremiumButton = Make.Button("CheckpointPremiumButton", d, null, null).gameObject;
+        g.noCheckPointPanel = Make.Go("NoCheckPointPanel", d);
+        Make.Button("RestartButton", d, death, "SetTrigger", "restart");
+        Make.Button("DeathMapButton", d, g, "BackToMap");
+        g.premiumPanel = Make.Go("PremiumPanel", t, false);
+        g.checkpointPremiumButton.GetComponent<Button>().onClick.AddPersistent(g.premiumPanel, "SetActive", true);
+        g.offlinePanel = Make.Go("OfflinePanel", t, false);
+
+        Animator pause = Animated("PausePanel", t, false);
+        g.pausePanel = pause.gameObject;
+        AnimatorPart.On(pause, "Open").Bool("Open", "Pause", false, "Closed").Behaviour("Open", new StatePauseMenu());
+        g.pauseLevelText = Make.Text("PauseLevel", pause.transform);
+        g.pauseTxt = Make.Text("PauseText", pause.transform, "Pause");
+        Make.Button("ResumeButton", pause.transform, g, "PauseMenu", false);
+        Make.Button("PauseRestartButton", pause.transform, g, "CasqueRestart");
+        Make.Button("PauseMapButton", pause.transform, g, "BackToMap");
+
+        EndPanel(g, t);
+
+        g.gemUpdateSound = Make.Add<AudioSource>("GemSound", t);
+        g.gemX2Sound = Make.Add<AudioSource>("GemX2Sound", t);
+        g.cogUpdateSound = Make.Add<AudioSource>("CogSound", t);
+        g.enemyUpdateSound = Make.Add<AudioSource>("EnemySound", t);
+        g.timeUpdateSound = Make.Add<AudioSource>("TimeSound", t);
+        return g;
+    }
+
+    static StateToRestart Restart(bool toCheckPoint)
+    {
+        StateToRestart s = new StateToRestart();
+        s.restartToCheckPoint = toCheckPoint;
+        return s;
+    }
+
+    static void EndPanel(GuiManager g, Transform t)
+    {
+        Animator end = Animated("EndPanel", t, false);
+        g.EndPanel = end.gameObject;
+        Transform e = end.transform;
+        AnimatorPart.On(end, "Hidden").Trigger("Hidden", "EndLevel", "Appeared").Trigger("Appeared", "Continue", "Leaving")
+            .Behaviour("Appeared", new StateAppearedState())
+            .Behaviour("Appeared", new StateEndToBack());
+        g.Star_1 = 0.3f;
+        g.Star_2 = 0.6f;
+        g.Star_3 = 0.9f;
+        g.ES_Classement = Make.Add<Ranking>("ES_Classement", e).transform;
+        g.ES_StageName = Make.Text("ES_StageName", e);
+        g.ES_Perfect = Make.Text("ES_Perfect", e, "Perfect !");
+        g.ES_Perfect.gameObject.SetActive(false);
+        g.ES_Coin = Img("ES_Coin", e);
+        g.ES_Coin_Active = Tweened("ES_Coin_Active", e, false);
+        g.ES_CoinCount = Make.Text("ES_CoinCount", e);
+        g.ES_GoldenNano = Img("ES_GoldenNano", e);
+        g.ES_GoldenNano_Active = Tweened("ES_GoldenNano_Active", e, false);
+        g.ES_GoldenNanoCount = Make.Text("ES_GoldenNanoCount", e);
+        g.ES_BigCoin_1 = Img("ES_BigCoin_1", e);
+        g.ES_BigCoin_2 = Img("ES_BigCoin_2", e);
+        g.ES_BigCoin_3 = Img("ES_BigCoin_3", e);
+        g.ES_BigCoin_Active_1 = Tweened("ES_BigCoin_Active_1", e, false);
+        g.ES_BigCoin_Active_2 = Tweened("ES_BigCoin_Active_2", e, false);
+        g.ES_BigCoin_Active_3 = Tweened("ES_BigCoin_Active_3", e, false);
+        g.ES_RubysIcon = Tweened("ES_RubysIcon", e);
+        g.ES_HeaderCont = Make.Go("ES_HeaderCont", e).transform;
+        g.ES_Rubys = Make.Text("ES_Rubys", e);
+        g.ES_Rubys.gameObject.AddComponent<DOTweenAnimation>().autoPlay = false;
+        g.ES_Rubys_x2 = Make.Text("ES_Rubys_x2", e, "x2");
+        g.ES_Rubys_x2.gameObject.SetActive(false);
+        g.ES_Rubys_Plus = Make.Text("ES_Rubys_Plus", e);
+        g.ES_Rubys_Plus.gameObject.AddComponent<DOTweenAnimation>().autoPlay = false;
+        g.ES_YourTime = Make.Text("ES_YourTime", e);
+        g.ES_YourMedal = Img("ES_YourMedal", e);
+        g.ES_YourMedal_bronze = Tweened("ES_YourMedal_bronze", e, false);
+        g.ES_YourMedal_argent = Tweened("ES_YourMedal_argent", e, false);
+        g.ES_YourMedal_or = Tweened("ES_YourMedal_or", e, false);
+        g.ES_GoldTime = Make.Text("ES_GoldTime", e);
+        g.ES_SilverTime = Make.Text("ES_SilverTime", e);
+        g.ES_BronzeTime = Make.Text("ES_BronzeTime", e);
+        g.ES_Star_1 = Tweened("ES_Star_1", e, false);
+        g.ES_Star_2 = Tweened("ES_Star_2", e, false);
+        g.ES_Star_3 = Tweened("ES_Star_3", e, false);
+        Make.Button("DoubleGemsButton", e, g, "ShowAds", "endLevelIncentive");
+        g.ShareButton = Make.Button("ShareButton", e, g, "FeedShareScore").gameObject;
+        Make.Button("ContinueButton", e, end, "SetTrigger", "Continue");
+    }
+}
+
+/// <summary>The host's part of the level's end flag, which no script in src holds: the player reaching it ends the stage.</summary>
+public class LevelEnd : MonoBehaviour
+{
+    void OnTriggerEnter2D(Collider2D col)
+    {
+        if (col.CompareTag("Player")) Manager.MasterGame.endStage();
+    }
+}
