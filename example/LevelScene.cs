@@ -132,7 +132,7 @@ public static partial class Scenes
         Animator casque = Animated("CasqueUI", t);
         g.casqueUI = casque.gameObject;
         casque.gameObject.AddComponent<StateEvent>();
-        AnimatorPart.On(casque, "Intro").After("Intro", 1f, "Out", "ActiveInGame", "ActiveCompteur", "LaunchGame")
+        AnimatorPart.On(casque, "Intro").After("Intro", 0.75f, "Out", "ActiveInGame", "ActiveCompteur", "LaunchGame")
             .Trigger(null, "checkpoint", "Intro").Trigger(null, "EndToRestart", "Restart")
             .Behaviour("Restart", new StateToRestart());
 
@@ -222,6 +222,8 @@ public static partial class Scenes
         return s;
     }
 
+    static GameObject rankRow;
+
     static void EndPanel(GuiManager g, Transform t)
     {
         Animator end = Animated("EndPanel", t, false);
@@ -233,7 +235,18 @@ public static partial class Scenes
         g.Star_1 = 0.3f;
         g.Star_2 = 0.6f;
         g.Star_3 = 0.9f;
-        g.ES_Classement = Make.Add<Ranking>("ES_Classement", e).transform;
+        Ranking ranking = Make.Add<Ranking>("ES_Classement", e);
+        ranking.rankPrefab = Make.Prefab(ref rankRow, () =>
+        {
+            Rank r = Make.Add<Rank>("Rank");
+            r.playerName = Make.Text("RankName", r.transform);
+            r.time = Make.Text("RankTime", r.transform);
+            r.rankNb = Make.Text("RankNb", r.transform);
+            r.background = r.gameObject.AddComponent<Image>();
+            r.characterImg = Img("RankCharacter", r.transform);
+            return r.gameObject;
+        }).GetComponent<Rank>();
+        g.ES_Classement = ranking.transform;
         g.ES_StageName = Make.Text("ES_StageName", e);
         g.ES_Perfect = Make.Text("ES_Perfect", e, "Perfect !");
         g.ES_Perfect.gameObject.SetActive(false);
