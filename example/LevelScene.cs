@@ -1,4 +1,4 @@
-// A level scene ("1-1"): the Manager, the player, the ground, the camera, the HUD with its panels and animators,
+// A level scene ("1-1"): the Manager, the player, the ground, the camera, the HUD with its panels and animators (GuiManager brings the popup),
 // a sound manager, and the level's collectibles, checkpoint, kill zone and end. Level() builds the common part
 // that other scenes (props, enemies, boss arenas) build on.
 using UnityEngine;
@@ -63,7 +63,8 @@ public static partial class Scenes
         camera.transform.position = new Vector3(0f, 0f, -10f);
         level.cam = camera.gameObject.AddComponent<CameraController>();
 
-        level.canvas = Canvas();
+        level.canvas = Make.Go("Canvas").transform;
+        Make.Add<UnityEngine.EventSystems.EventSystem>("EventSystem");
         level.gui = Hud(level.canvas);
         Object.Instantiate(Prefabs.LoadingScreen());
         return level;

@@ -68,6 +68,9 @@ public class LevelTests : GameTest
         Assert.Equal("0 / 0", Text("EnemiesKilled"));
         Assert.True(gui.touchControlsContainer.activeSelf);
         Assert.True(gui.analogJoy.activeSelf && !gui.digitalJoy.activeSelf);
+        GameData.instance.options.joyType = JoyType.digital;
+        Options.OnOptionChange();
+        Assert.True(!gui.analogJoy.activeSelf && gui.digitalJoy.activeSelf);
         Host.Seconds(2f);
         Assert.Equal("00'02", Text("Chrono"));
         gui.zoomSlider.value = 2f;
@@ -257,6 +260,9 @@ public class LevelTests : GameTest
         Assert.Equal(Helpers.TimeString(Mathf.Floor(GameData.instance.tempLevel.bestTime * 1000f) / 1000f, true), row.time.text);
         int gems = int.Parse(Text("ES_Rubys"));
         Assert.True(gems > 0);
+        Click("ShareButton");
+        Host.Seconds(3.5f);
+        Assert.Equal(gems.ToString(), Text("ES_Rubys"));
         Click("DoubleGemsButton");
         Host.Seconds(3.5f);
         Assert.Equal((gems * 2).ToString(), Text("ES_Rubys"));
