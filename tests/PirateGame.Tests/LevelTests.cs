@@ -102,6 +102,14 @@ public class LevelTests : GameTest
         gui.jumpButton.SendMessage("OnPress", true);
         Host.Frame();
         Assert.True(player._velocity.y > 10f);
+        GameObject pad = new GameObject("Pad");
+        pad.layer = LayerMask.NameToLayer("ground");
+        pad.transform.position = new Vector3(-6f, 0.1f, 0f);
+        pad.AddComponent<BoxCollider2D>().size = new Vector2(2f, 0.2f);
+        pad.AddComponent<JumpPlatform>();
+        player.transform.position = new Vector3(-6f, 3f, 0f);
+        Until(() => player.transform.position.y < 1.5f, 120);
+        Until(() => player._velocity.y > 4f, 60);
         Assert.Empty(Host.Errors);
     }
 
