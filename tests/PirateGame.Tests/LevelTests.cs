@@ -189,8 +189,8 @@ public class LevelTests : GameTest
     {
         Play();
         CheckPoint recorded = null;
-        int respawns = 0;
-        manager.OnCheckPoint += c => recorded = c;
+        int respawns = 0, checkpoints = 0;
+        manager.OnCheckPoint += c => { recorded = c; checkpoints++; };
         manager.OnRespawn += () => respawns++;
         RunTo(22f);
         Assert.Same(manager.lastCheckPoint, recorded);
@@ -206,13 +206,20 @@ public class LevelTests : GameTest
         Host.Seconds(1.1f);
         Assert.True(player._states.canPlay);
         Assert.False(gui.deathPanel.activeSelf);
+        Assert.Equal(1, checkpoints);
         Assert.Empty(Host.Errors);
     }
 
     [Fact]
     public void PauseStopsTimeAndResumeGivesItBack()
     {
-        Play();
+        Load();
+        Host.Frame();
+        gui.PauseMenu(true);
+        Host.Frame();
+        Assert.False(gui.pausePanel.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Host.Seconds(1.1f);
         Click("PauseButton");
         Assert.True(gui.pausePanel.activeSelf);
         Assert.Equal(0f, Time.timeScale);
@@ -258,6 +265,8 @@ public class LevelTests : GameTest
         Host.Press("Horizontal+");
         Host.Press("Jump");
         Until(() => gui.EndPanel.activeSelf);
+        manager.kill(false, 300f);
+        Assert.False(player._states.isDead);
         Host.Seconds(12f);
         LevelSaveData saved = GameData.instance.LoadLevel(GameData.instance.gameSave, "1-1");
         Assert.True(saved.finished && saved.gold && saved.GoldenNano);
