@@ -289,4 +289,20 @@ public class LevelTests : GameTest
         Assert.Equal("Maximonde", SceneManager.GetActiveScene().name);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void OfflineTheRewardWaitsInTheSaveAndDoublingNeedsTheNet()
+    {
+        Play();
+        RunTo(11f);
+        manager.endStage();
+        Host.Seconds(8f);
+        int rubys = int.Parse(Text("ES_Rubys"));
+        Assert.Equal(2, GameData.instance.gameSave.cogsToAdd);
+        Assert.Equal(rubys + 3, GameData.instance.gameSave.gemsToAdd);
+        InternetReachabilityVerifier.SetStatus(InternetReachabilityVerifier.Status.Offline);
+        Click("DoubleGemsButton");
+        Assert.True(gui.offlinePanel.activeSelf);
+        Assert.Empty(Advertisement.shown);
+    }
 }
