@@ -129,6 +129,7 @@ public static partial class Scenes
         g.popupPrefab = Prefabs.Popup();
         g.bigCoinSpriteOn = Make.Sprite("bigCoinOn");
         g.loadGradient = new Gradient();
+        g.gameObject.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1920f, 1080f);
 
         Animator casque = Animated("CasqueUI", t);
         g.casqueUI = casque.gameObject;
@@ -163,6 +164,7 @@ public static partial class Scenes
         g.touchControlsContainer = Make.Go("TouchControls", ig);
         Transform tc = g.touchControlsContainer.transform;
         g.analogJoy = Make.Go("AnalogJoy", tc);
+        Joystick(g.analogJoy);
         g.digitalJoy = Make.Go("DigitalJoy", tc);
         g.jumpButton = Make.Add<InGameButton>("JumpButton", tc);
         g.iconJump = g.jumpButton.gameObject.AddComponent<Image>();
@@ -214,6 +216,27 @@ public static partial class Scenes
         g.enemyUpdateSound = Make.Add<AudioSource>("EnemySound", t);
         g.timeUpdateSound = Make.Add<AudioSource>("TimeSound", t);
         return g;
+    }
+
+    /// <summary>The analog stick at (200, 200): a circle of 200 with a knob of 80.</summary>
+    static void Joystick(GameObject analog)
+    {
+        UIJoystick joy = analog.AddComponent<UIJoystick>();
+        joy.joyCanvasGroup = analog.AddComponent<CanvasGroup>();
+        joy.joyBackground = Rect("JoyBackground", analog.transform, 100f);
+        joy.joyBackground.position = new Vector3(200f, 200f, 0f);
+        joy.cercleImage = Rect("JoyCircle", joy.joyBackground, 200f);
+        joy.joy = Rect("JoyKnob", joy.joyBackground, 80f);
+        joy.moveScale = 1.2f;
+        joy.deadZone = 10f;
+    }
+
+    static RectTransform Rect(string name, Transform parent, float size)
+    {
+        RectTransform r = Make.Go(name, parent).AddComponent<RectTransform>();
+        r.sizeDelta = new Vector2(size, size);
+        r.gameObject.AddComponent<Image>();
+        return r;
     }
 
     static StateToRestart Restart(bool toCheckPoint)

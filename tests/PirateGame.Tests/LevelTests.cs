@@ -3,6 +3,7 @@ using System.Linq;
 using PlayFab;
 using UnityEngine;
 using UnityEngine.Advertisements;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -99,6 +100,14 @@ public class LevelTests : GameTest
         }
         Assert.Equal(2, jumps);
         Until(() => player._states.grounded);
+        UIJoystick stick = gui.analogJoy.GetComponent<UIJoystick>();
+        var touch = new PointerEventData(EventSystem.current) { position = new Vector2(400f, 200f) };
+        stick.OnPointerDown(touch);
+        Host.Seconds(0.5f);
+        Assert.Equal(1f, UIJoystick.input.x);
+        Assert.Equal(1, player._states.facing);
+        Assert.True(player._velocity.x > 7f);
+        stick.OnPointerUp(touch);
         gui.jumpButton.SendMessage("OnPress", true);
         Host.Frame();
         Assert.True(player._velocity.y > 10f);
