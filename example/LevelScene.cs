@@ -70,6 +70,7 @@ public static partial class Scenes
         return level;
     }
 
+    /// <summary>The store with the one character a level needs (icon, rank), when the GameData prefab holds no store.</summary>
     static void Characters(StoreManager store)
     {
         store.characters.Add(new Character { displayName = "Maxim", icon = Make.Sprite("char_maxim") });
