@@ -98,6 +98,7 @@ namespace UnityEngine
             building = 0;
             fixedClock = 0f;
             Time.Reset();
+            Random.source = new System.Random(0);
             Input.Reset();
             PlayerPrefs.Reset();
             Application.Reset();
@@ -106,21 +107,59 @@ namespace UnityEngine
             if (onReset != null) onReset();
         }
 
-        // As a domain reload would: the scripts' static events, object and interface references start empty.
+        static List<KeyValuePair<FieldInfo, object>> initialStatics;
+
+        // As a domain reload would: the scripts' static fields start again from their first values
+        // (events, object and interface references empty; collections refilled with what they first held).
         static void ClearScriptStatics()
         {
-            string stubs = typeof(Host).Assembly.GetName().Name;
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            if (initialStatics == null)
             {
-                if (!a.GetReferencedAssemblies().Any(r => r.Name == stubs)) continue;
-                Type[] types;
-                try { types = a.GetTypes(); }
-                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-                foreach (Type t in types)
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.IsLiteral && !f.IsInitOnly && !t.ContainsGenericParameters && (typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsInterface))
-                            f.SetValue(null, null);
+                initialStatics = new List<KeyValuePair<FieldInfo, object>>();
+                string stubs = typeof(Host).Assembly.GetName().Name;
+                Func<Assembly[]> scripts = () => AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(r => r.Name == stubs)).ToArray();
+                foreach (Assembly a in scripts())
+                    foreach (AssemblyName r in a.GetReferencedAssemblies())
+                        try { Assembly.Load(r); }
+                        catch (Exception) { }
+                foreach (Assembly a in scripts())
+                {
+                    Type[] types;
+                    try { types = a.GetTypes(); }
+                    catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                    foreach (Type t in types.Where(t => !t.ContainsGenericParameters))
+                    {
+                        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                        foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                            if (!f.IsLiteral && !(f.IsInitOnly && !(f.GetValue(null) is IList || f.GetValue(null) is IDictionary)))
+                                initialStatics.Add(new KeyValuePair<FieldInfo, object>(f, CopyStatic(f.GetValue(null))));
+                    }
+                }
             }
+            foreach (var pair in initialStatics)
+            {
+                FieldInfo f = pair.Key;
+                object first = typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsInterface ? null : pair.Value;
+                if (!f.IsInitOnly) f.SetValue(null, CopyStatic(first));
+                else if (f.GetValue(null) is Array array) Array.Copy((Array)first, array, array.Length);
+                else if (f.GetValue(null) is IList list)
+                {
+                    list.Clear();
+                    foreach (object o in (IList)first) list.Add(o);
+                }
+                else if (f.GetValue(null) is IDictionary dict)
+                {
+                    dict.Clear();
+                    foreach (DictionaryEntry e in (IDictionary)first) dict[e.Key] = e.Value;
+                }
+            }
+        }
+
+        static object CopyStatic(object v)
+        {
+            if (v is Array a) return a.Clone();
+            if (v is IList || v is IDictionary) return Activator.CreateInstance(v.GetType(), v);
+            return v;
         }
 
         internal static void Later(Action action) { later.Add(action); }
