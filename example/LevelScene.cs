@@ -26,6 +26,7 @@ public static partial class Scenes
         Zone<CheckPoint>("CheckPoint", new Vector2(14f, 2f), new Vector2(1f, 4f));
         Zone<KillZone>("KillZone", new Vector2(15f, -8f), new Vector2(60f, 2f));
         Zone<LevelEnd>("LevelEnd", new Vector2(34f, 2f), new Vector2(1f, 4f));
+        LevelProps.Add(level);
     }
 
     /// <summary>The objects every level holds: GameData (when none exists), the Manager, the HUD, the sound manager,

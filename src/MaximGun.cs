@@ -27,7 +27,7 @@ public class MaximGun : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-
+		currentWaitTimeBeforeShoot -= Time.deltaTime;
 	}
 
 	void TryToShoot()

@@ -188,6 +188,7 @@ public class PlayerManager : MonoBehaviour {
 		} else if (_states.isJumpDashing) {
 			// Janox moves the controller during the dash.
 			wasDashing = true;
+			_states.againstWall = _controller.collisionState.left || _controller.collisionState.right;
 		} else {
 			if (wasDashing) {
 				wasDashing = false;

@@ -51,6 +51,7 @@ public class RollingStone : MonoBehaviour {
         transform.position = startPos;
         if (rocherRoulant != null)
             rocherRoulant.activated = false;
+        if (rocherRoulant != null) rocherRoulant.CancelInvoke("RocBoum");
         // Cleared on respawn, so any tag given after release does not carry over.
         gameObject.tag = string.Empty;
         deathCol.enabled = false;

@@ -14,9 +14,9 @@ public class Rouleaux_Mine : MonoBehaviour {
         {
             if (rouleau != null) { rouleau.Kill(); }
             float sens = invertRoll ? -1 : 1;
-            // Each frame the player stays, the previous tween is not killed and a new 720° spin
-            // starts on top.
-            rouleau_stop = transform.DOLocalRotate(Vector3.forward * 720 * sens, 360, RotateMode.LocalAxisAdd).SetSpeedBased(true).SetEase(Ease.OutQuad);
+            // Each frame the player stays, the previous tween is killed and a new 720° spin
+            // starts from there.
+            rouleau = rouleau_stop = transform.DOLocalRotate(Vector3.forward * 720 * sens, 360, RotateMode.LocalAxisAdd).SetSpeedBased(true).SetEase(Ease.OutQuad);
         }
     }
 }

@@ -22,8 +22,8 @@ public class StatueFlechette : MonoBehaviour {
 		{
 			Possible = false;
 			Invoke("Repossible", ShootRate);
-			// Fires at once and then every ShootRate seconds until the player leaves.
-			InvokeRepeating("Lancer", 0, ShootRate);
+			// Fires at once, then again each time Possible re-arms, until the player leaves.
+			Invoke("Lancer", 0);
 		}
 	}
 
