@@ -1,4 +1,4 @@
-// A level scene ("1-1"): the Manager, the player, the ground, the camera, the HUD with its panels and animators,
+// A level scene ("1-1"): the Manager, the player, the ground, the camera, the HUD with its panels and animators (GuiManager brings the popup),
 // a sound manager, and the level's collectibles, checkpoint, kill zone and end. Level() builds the common part
 // that other scenes (props, enemies, boss arenas) build on.
 using UnityEngine;
@@ -64,7 +64,8 @@ public static partial class Scenes
         camera.transform.position = new Vector3(0f, 0f, -10f);
         level.cam = camera.gameObject.AddComponent<CameraController>();
 
-        level.canvas = Canvas();
+        level.canvas = Make.Go("Canvas").transform;
+        Make.Add<UnityEngine.EventSystems.EventSystem>("EventSystem");
         level.gui = Hud(level.canvas);
         Object.Instantiate(Prefabs.LoadingScreen());
         return level;
@@ -133,7 +134,7 @@ public static partial class Scenes
         Animator casque = Animated("CasqueUI", t);
         g.casqueUI = casque.gameObject;
         casque.gameObject.AddComponent<StateEvent>();
-        AnimatorPart.On(casque, "Intro").After("Intro", 1f, "Out", "ActiveInGame", "ActiveCompteur", "LaunchGame")
+        AnimatorPart.On(casque, "Intro").After("Intro", 0.75f, "Out", "ActiveInGame", "ActiveCompteur", "LaunchGame")
             .Trigger(null, "checkpoint", "Intro").Trigger(null, "EndToRestart", "Restart")
             .Behaviour("Restart", new StateToRestart());
 
@@ -223,6 +224,8 @@ public static partial class Scenes
         return s;
     }
 
+    static GameObject rankRow;
+
     static void EndPanel(GuiManager g, Transform t)
     {
         Animator end = Animated("EndPanel", t, false);
@@ -234,7 +237,18 @@ public static partial class Scenes
         g.Star_1 = 0.3f;
         g.Star_2 = 0.6f;
         g.Star_3 = 0.9f;
-        g.ES_Classement = Make.Add<Ranking>("ES_Classement", e).transform;
+        Ranking ranking = Make.Add<Ranking>("ES_Classement", e);
+        ranking.rankPrefab = Make.Prefab(ref rankRow, () =>
+        {
+            Rank r = Make.Add<Rank>("Rank");
+            r.playerName = Make.Text("RankName", r.transform);
+            r.time = Make.Text("RankTime", r.transform);
+            r.rankNb = Make.Text("RankNb", r.transform);
+            r.background = r.gameObject.AddComponent<Image>();
+            r.characterImg = Img("RankCharacter", r.transform);
+            return r.gameObject;
+        }).GetComponent<Rank>();
+        g.ES_Classement = ranking.transform;
         g.ES_StageName = Make.Text("ES_StageName", e);
         g.ES_Perfect = Make.Text("ES_Perfect", e, "Perfect !");
         g.ES_Perfect.gameObject.SetActive(false);
