@@ -11,7 +11,7 @@ public static class LevelProps
     public const float Start = 1000f, Bay = 40f;
     public static readonly string[] Kinds = { "Liane", "BarreGym", "JumpPlatform", "TapisGlissant", "bounceCloud", "Plateforme", "Rail", "OneWay",
         "Stomp", "Laser", "MovingLava", "RocherRoulant", "Eboulement", "Pont_pierre", "Stalactite", "Rouleaux_Mine", "Canon", "Sabord",
-        "popBoulet", "SpawnOnTrig", "StatueFlechette", "bigCoin", "HiddenArea" };
+        "popBoulet", "SpawnOnTrig", "StatueFlechette", "HiddenArea" };
 
     /// <summary>Where a kind's bay starts: its floor's top is at y = 0 there.</summary>
     public static Vector3 At(string kind) { return new Vector3(Start + Bay * Array.IndexOf(Kinds, kind), 0f, 0f); }
@@ -25,7 +25,8 @@ public static class LevelProps
         Stomp(At("Stomp")); Laser(At("Laser")); MovingLava(At("MovingLava")); RocherRoulant(At("RocherRoulant"));
         Eboulement(At("Eboulement")); Pont_pierre(At("Pont_pierre")); Stalactite(At("Stalactite")); Rouleaux_Mine(At("Rouleaux_Mine"));
         Canon(At("Canon")); Sabord(At("Sabord")); popBoulet(At("popBoulet")); SpawnOnTrig(At("SpawnOnTrig"));
-        StatueFlechette(At("StatueFlechette")); bigCoin(At("bigCoin"), level.gui); HiddenArea(At("HiddenArea"));
+        StatueFlechette(At("StatueFlechette")); HiddenArea(At("HiddenArea"));
+        BigCoinSlots(level.gui);
         foreach (PartGem gem in UnityEngine.Object.FindObjectsOfType<PartGem>()) gem.particle = Particle("GemSpark");
         foreach (PartCoin coin in UnityEngine.Object.FindObjectsOfType<PartCoin>()) coin.particle = Particle("CoinSpark");
         Make.Add<SpawnChariot>("SpawnChariot");
@@ -249,6 +250,12 @@ public static class LevelProps
             return loft.gameObject;
         });
         go.SetActive(true);
+        GameObject terrain = Child("FerrTerrain", null, at + V(4f, -3f));
+        terrain.AddComponent<Ferr2D_Path>().pathVerts.AddRange(new[] { Vector2.zero, new Vector2(12f, 0f), new Vector2(12f, -2f) });
+        terrain.AddComponent<Ferr2DT_PathTerrain>();
+        var follow = terrain.AddComponent<FerrPathFollow>();
+        follow.info = new FerrPathFollow.PathInfo { nodes = new System.Collections.Generic.List<FerrPathFollow.NodeInfo>() };
+        follow.dummy = Child("FerrDummy", null, at).transform;
         return rail;
     }
 
@@ -452,8 +459,8 @@ public static class LevelProps
 
     // ---- Pickups and areas ----
 
-    /// <summary>The level's second and third big coins (the first is near the start), and the three coin slots of the HUD.</summary>
-    public static bigCoin bigCoin(Vector3 at, GuiManager gui)
+    /// <summary>The HUD's three big-coin slots, lit by the level's big coins.</summary>
+    static void BigCoinSlots(GuiManager gui)
     {
         Image[] slots = { gui.bigCoin1, gui.bigCoin2, gui.bigCoin3 };
         for (int i = 0; i < 3; i++)
@@ -461,12 +468,8 @@ public static class LevelProps
             slots[i].gameObject.AddComponent<Animator>().enabled = false;
             var slot = slots[i].gameObject.AddComponent<bigCoinGui>();
             slot.bigPiece = (Manager.bigCoinSelect)i;
-            slot.imageOn = Make.Sprite("BigCoinOn");
+            slot.imageOn = gui.bigCoinSpriteOn;
         }
-        var coin = Box("BigCoin2", at + V(4f, 1f), new Vector2(1f, 1f), "TrigZone", null, true).AddComponent<bigCoin>();
-        coin.bigPiece = Manager.bigCoinSelect.bigCoin2;
-        Box("BigCoin3", at + V(8f, 1f), new Vector2(1f, 1f), "TrigZone", null, true).AddComponent<bigCoin>().bigPiece = Manager.bigCoinSelect.bigCoin3;
-        return coin;
     }
 
     public static HiddenArea HiddenArea(Vector3 at)
@@ -474,21 +477,5 @@ public static class LevelProps
         GameObject go = Box("HiddenArea", at + V(4f, 2f), new Vector2(4f, 4f), "TrigZone", null, true);
         go.AddComponent<MeshRenderer>().sharedMaterial = new Material("HiddenWall");
         return go.AddComponent<HiddenArea>();
-    }
-
-    /// <summary>A popup that starts hidden and shows with its opening tween; its Close button hides it.</summary>
-    public static LightBox LightBox(Transform canvas, string name)
-    {
-        GameObject go = Make.Go(name, canvas);
-        go.AddComponent<CanvasGroup>();
-        var grow = go.AddComponent<DOTweenAnimation>();
-        grow.animationType = DOTweenAnimation.AnimationType.Scale;
-        grow.endValueV3 = Vector3.one;
-        grow.duration = 0.3f;
-        grow.autoPlay = false;
-        grow.autoKill = false;
-        var box = go.AddComponent<LightBox>();
-        Make.Button("Close", go.transform, box, "Hide");
-        return box;
     }
 }

@@ -24,7 +24,7 @@ public class RollingStone : MonoBehaviour {
 
     private void OnDestroy()
     {
-        Manager.MasterGame.OnRespawn -= Reset;
+        if (Manager.MasterGame) Manager.MasterGame.OnRespawn -= Reset;
     }
 
     private void Update()

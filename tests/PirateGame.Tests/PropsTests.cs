@@ -303,6 +303,9 @@ public class PropsTests : GameTest
         Assert.Equal(Vector2.zero, points[0]);
         Assert.True(points[points.Length - 1].x > 10f);
         Assert.NotNull(rail.loft);
+        FerrPathFollow follow = Find<FerrPathFollow>();
+        Assert.Equal(14f, follow.info.TotalLength, 0.01f);
+        Assert.Same(follow.transform, follow.dummy.parent);
         Put("Rail", 6f, 4f);
         Host.Seconds(1f);
         Assert.Same(rail.col, player._controller.standingOn);
@@ -550,13 +553,14 @@ public class PropsTests : GameTest
     public void BigCoinLightsItsHudSlot()
     {
         Load();
-        bigCoinGui slot = GuiManager.instance.bigCoin2.GetComponent<bigCoinGui>();
-        Put("bigCoin", 4f);
-        Assert.True(GameData.instance.tempLevel.bigPiece2);
-        Assert.False(GameData.instance.tempLevel.bigPiece3);
-        Assert.Same(slot.imageOn, GuiManager.instance.bigCoin2.sprite);
+        bigCoinGui slot = GuiManager.instance.bigCoin1.GetComponent<bigCoinGui>();
+        Assert.Same(slot, Manager.MasterGame.bigCoins[0]);
+        player.transform.position = Find<bigCoin>().transform.position;
+        Host.Frame();
+        Assert.True(GameData.instance.tempLevel.bigPiece1);
+        Assert.Same(slot.imageOn, GuiManager.instance.bigCoin1.sprite);
         Assert.True(slot.GetComponent<Animator>().enabled);
-        Assert.False(GuiManager.instance.bigCoin3.GetComponent<Animator>().enabled);
+        Assert.False(GuiManager.instance.bigCoin2.GetComponent<Animator>().enabled);
     }
 
     [Fact]
