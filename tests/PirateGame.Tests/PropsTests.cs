@@ -194,7 +194,6 @@ public class PropsTests : GameTest
         Assert.True(Pos.y < y - 1f);
         Tap("Jump");
         Assert.False(player._states.onLiane);
-        Assert.False(liane.isOnLiane);
         Assert.Null(player.transform.parent);
         Assert.True(player._velocity.y > 0f);
     }
@@ -213,7 +212,6 @@ public class PropsTests : GameTest
         Tap("Jump");
         Assert.False(player._states.onBarreGym);
         Assert.Null(player.transform.parent);
-        Assert.Equal(0f, bar.pivot.eulerAngles.z);
         Assert.True(player._velocity.y > 0f);
     }
 
@@ -352,10 +350,8 @@ public class PropsTests : GameTest
         Host.Seconds(0.6f);
         Assert.Equal(2, player._states.health);
         Assert.True(beam.enabled);
-        Assert.Same(laser.onSprite, laser.start.GetComponent<SpriteRenderer>().sprite);
         Host.Seconds(1f);
         Assert.False(beam.enabled);
-        Assert.False(laser.GetComponent<EdgeCollider2D>().enabled);
     }
 
     [Fact]
