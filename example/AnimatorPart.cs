@@ -5,6 +5,7 @@ using UnityEngine;
 
 public class AnimatorPart : MonoBehaviour
 {
+    [System.Serializable]
     class Rule
     {
         public string from, to, trigger, boolName;
@@ -13,8 +14,8 @@ public class AnimatorPart : MonoBehaviour
         public string[] events;
     }
 
-    readonly List<Rule> rules = new List<Rule>();
-    Animator anim;
+    [SerializeField] List<Rule> rules = new List<Rule>();
+    [SerializeField] Animator anim;
     string state;
     float enteredAt;
 

@@ -27,11 +27,14 @@ public class BossW2_TrigNextPos : MonoBehaviour
 
             if (type == TrigType.MoveNextPos)
             {
-                BossW2.instance.TrigNextPosition();
+                if (BossW2.instance) BossW2.instance.TrigNextPosition();
+                if (BossW4.instance) BossW4.instance.TrigNextPosition();
+                if (BossW5.instance) BossW5.instance.TrigNextPosition();
+                if (BossW6.instance) BossW6.instance.TrigNextPosition();
             }
             else if (type == TrigType.AnimatorNext)
             {
-                BossW2.instance.boss.anim.SetTrigger(state_Next);
+                (BossW2.instance ? BossW2.instance.boss : BossW4.instance ? BossW4.instance.boss : BossW5.instance ? BossW5.instance.boss : BossW6.instance.boss).anim.SetTrigger(state_Next);
             }
         }
     }

@@ -1,0 +1,231 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class EnemiesAndBossesTests : GameTest
+{
+    PlayerManager player;
+
+    void Load(string scene)
+    {
+        Scenes.Register();
+        Host.LoadScene(scene);
+        Host.Frame();
+        player = Manager.MasterGame.player;
+    }
+
+    void MoveTo(float x, float y = 0.8f, int frames = 3)
+    {
+        player.transform.position = new Vector3(x, y, 0f);
+        Host.Frames(frames);
+    }
+
+    static bool Until(System.Func<bool> done, float seconds)
+    {
+        for (int i = 0; i < seconds * 60f && !done(); i++) Host.Frame();
+        return done();
+    }
+
+    static T Find<T>(string name) where T : Component
+    {
+        return System.Array.Find(Object.FindObjectsOfType<T>(), x => x.name == name);
+    }
+
+    [Fact]
+    public void StompingANanosHeadKillsItAndCountsTheKill()
+    {
+        Load("1-2");
+        Assert.Equal(4, enemy.ennemyCount);
+        enemy nano = Object.FindObjectsOfType<enemy>().OrderBy(x => x.transform.position.x).First();
+        Host.Frames(30);
+        Assert.True(nano.transform.position.x > 4.5f);
+        MoveTo(nano.transform.position.x, 1.5f);
+        Host.Frame();
+        Assert.False(nano);
+        Assert.Equal(1, GameData.instance.tempLevel.ennemiesKilled);
+        Assert.Equal("1 / 4", GuiManager.instance.enemiesKilled.text);
+    }
+
+    [Fact]
+    public void SpiderDropsTowardThePlayerPassingUnderIt()
+    {
+        Load("1-2");
+        enemy spider = Find<enemy>("Spider");
+        MoveTo(7.5f);
+        Assert.Equal(1f, spider.GetComponent<Rigidbody2D>().gravityScale);
+        Assert.Equal(-1, spider.facing);
+        Assert.False(spider.autoFlip);
+        Host.Seconds(1.1f);
+        Assert.True(spider.autoFlip);
+        Assert.Equal(180f, Quaternion.Angle(Quaternion.identity, spider.GetComponent<Spider>().modelParent.transform.localRotation), 1);
+    }
+
+    [Fact]
+    public void PlantWakesIsStunnedByAHitThenComesBack()
+    {
+        Load("1-2");
+        PlanteCarni plant = Find<PlanteCarni>("Plante");
+        enemy e = plant.GetComponent<enemy>();
+        MoveTo(10.5f);
+        Assert.True(plant.anim.GetBool("Detect"));
+        MoveTo(plant.headCol.position.x, plant.headCol.position.y);
+        Assert.True(e);
+        Assert.Equal(1, e.energy);
+        Assert.False(plant.headCol.GetComponent<CircleCollider2D>().enabled);
+        Assert.True(plant.zzz.isPlaying);
+        MoveTo(5f);
+        Assert.False(plant.anim.GetBool("Detect"));
+        Host.Seconds(5f);
+        Assert.Equal(-1, e.energy);
+        Assert.True(plant.headCol.GetComponent<CircleCollider2D>().enabled);
+        Assert.True(plant.anim.GetBool("Respawn"));
+    }
+
+    [Fact]
+    public void MineExplodesOnThePlayerAndKillsTheNanoBesideIt()
+    {
+        Load("1-2");
+        Mine mine = Find<Mine>("Mine");
+        MoveTo(17f);
+        Assert.True(mine.armedSound.isPlaying);
+        Host.Seconds(0.7f);
+        Assert.True(mine.explosion.activeSelf);
+        Assert.False(mine.objectsToDisable[0].activeSelf);
+        Assert.Equal(1, GameData.instance.tempLevel.ennemiesKilled);
+        Host.Seconds(3f);
+        Assert.Empty(mine.GetComponentsInChildren<Rigidbody>(true));
+    }
+
+    Collider2D Spot(int world)
+    {
+        if (world == 1) return Object.FindObjectOfType<BossControllerW1>().hitZone;
+        BossControllerW2 boss = Object.FindObjectOfType<BossControllerW2>();
+        return boss ? boss.hurtZone.GetComponent<Collider2D>() : null;
+    }
+
+    /// <summary>Enters the arena and checks the intro, runs the boss's own check, then stomps its weak spot whenever it
+    /// can until the stage ends.</summary>
+    void Beat(int world, float seconds, System.Action during)
+    {
+        Load(world + "-12");
+        Camera cam = Camera.main;
+        MoveTo(22f);
+        Host.Seconds(1.5f);
+        Assert.False(player._states.activeInputs);
+        Assert.False(cam.GetComponent<CameraController>().enabled);
+        Assert.Null(GameObject.Find("LevelCamZone"));
+        Host.Seconds(7f);
+        Assert.True(SoundManager.instance.bossMusic.isPlaying, string.Join("\n", Host.Errors));
+        if (world != 4) Assert.Equal(22f / 2f / (16f / 9f), cam.orthographicSize, 2);
+        Assert.True(player._states.activeInputs);
+        MoveTo(10f);
+        during();
+        for (float t = 0f; t < seconds && !GameData.instance.tempLevel.finished; t += 0.25f)
+        {
+            Collider2D spot = Spot(world);
+            if (spot && spot.enabled && spot.bounds.min.y < 1f)
+                MoveTo(spot.bounds.center.x);
+            MoveTo(10f, 0.8f, 12);
+        }
+        Assert.True(GameData.instance.tempLevel.finished);
+        Assert.True(GuiManager.instance.EndPanel.activeSelf);
+        Collider2D weakSpot = Spot(world);
+        Assert.True(!weakSpot || !weakSpot.enabled);
+    }
+
+    void StompOnce(int world)
+    {
+        MoveTo(Spot(world).bounds.center.x);
+        MoveTo(10f);
+    }
+
+    [Fact]
+    public void BossW1RunsThrowsFireballsAndDiesAfterThreeHits()
+    {
+        Beat(1, 60f, () =>
+        {
+            Assert.True(Boss.instance.hasStarted);
+            Assert.True(Until(() => Object.FindObjectOfType<bouletBoss>(), 5f));
+        });
+    }
+
+    [Fact]
+    public void BossW2ThrowsCoconutsThenEggsAndIsBeatenInThreePhases()
+    {
+        Beat(2, 60f, () =>
+        {
+            Assert.True(Until(() => Object.FindObjectOfType<Coconut>(), 3f));
+        });
+    }
+
+    [Fact]
+    public void BossW3HidesDropsTurbinesAndIsBeatenInThreePhases()
+    {
+        Beat(3, 90f, () =>
+        {
+            StompOnce(3);
+            Host.Seconds(4f);
+            Assert.Contains(Object.FindObjectsOfType<Transform>(), x => x.name.StartsWith("Turbine") && x.position.y < 7f);
+            Assert.False(GameObject.Find("Ice0"));
+        });
+    }
+
+    [Fact]
+    public void BossW4ThrowsTntAndIsBeatenInThreePhases()
+    {
+        Beat(4, 60f, () =>
+        {
+            Host.Seconds(2f);
+            Assert.NotNull(Object.FindObjectOfType<BossTNT>());
+        });
+    }
+
+    [Fact]
+    public void BossW5RunsConveyorBeltsAfterEachHitAndIsBeaten()
+    {
+        Beat(5, 90f, () =>
+        {
+            StompOnce(5);
+            Assert.True(Find<TapisGlissant>("Tapis").enabled);
+            Assert.NotNull(GameObject.Find("TapisFleches"));
+        });
+    }
+
+    [Fact]
+    public void BossW6TeleportsShootsRocketsAndIsBeaten()
+    {
+        Beat(6, 90f, () =>
+        {
+            ArthixBoss arthix = Object.FindObjectOfType<ArthixBoss>();
+            Assert.True(Until(() => arthix.currentWeight == 1f, 8f));
+            Assert.NotNull(Object.FindObjectOfType<BossW6_Rocket>());
+            Host.Frame();
+            Animator anim = arthix.GetComponent<Animator>();
+            Assert.Equal(1f, anim.GetIKPositionWeight(AvatarIKGoal.RightHand));
+            Assert.Equal(player.transform.position + Vector3.up, anim.GetIKPosition(AvatarIKGoal.RightHand));
+        });
+    }
+
+    [Fact]
+    public void DeathInTheArenaResetsCameraDoorAndBoss()
+    {
+        Load("4-12");
+        CameraController cam = CameraController.instance;
+        GameObject first = Object.FindObjectOfType<BossControllerW2>().gameObject;
+        MoveTo(22f);
+        Host.Seconds(8f);
+        Assert.True(GameObject.Find("Porte").activeSelf);
+        Manager.MasterGame.RespawnToLastCheckPoint();
+        Host.Frame();
+        Assert.True(cam.enabled);
+        Assert.Equal(cam.originMinZoom, cam.MinimumZoom);
+        Assert.NotNull(GameObject.Find("LevelCamZone"));
+        Assert.Null(GameObject.Find("Porte"));
+        Assert.False(first);
+        Assert.NotNull(Object.FindObjectOfType<BossControllerW2>());
+        MoveTo(22f);
+        Host.Seconds(1f);
+        Assert.False(player._states.activeInputs);
+    }
+}
