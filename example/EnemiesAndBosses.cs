@@ -63,9 +63,53 @@ public static partial class Scenes
         return UnityEngine.Object.Instantiate(prefab, new Vector3(x, y, 0f), Quaternion.identity).GetComponent<T>();
     }
 
-    /// <summary>A nano walking at x 4, a spider hanging at x 8, a carnivorous plant at x 12 and a sea mine at x 17 beside a nano.</summary>
+    /// <summary>A beehive at x -9, a spear thrower walking from x -6, a SpringFish in a pool above x 2, a nano walking at x 4,
+    /// a spider hanging at x 8, a carnivorous plant at x 12 and a sea mine at x 17 beside a nano.</summary>
     public static LevelParts Enemies(LevelParts level)
     {
+        Ruche hive = Make.Add<Ruche>("Ruche");
+        hive.transform.position = new Vector3(-9f, 5f, 0f);
+        hive.flyZone = Dummy<DummyManager>("FlyZone", hive.transform, new Vector2(0f, -2f), new Vector2(4f, 3f));
+        hive.rucheCollider = Dummy<DummyManager>("RucheCollider", hive.transform, Vector2.zero, new Vector2(1f, 1f));
+        hive.rucheCollider.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
+        hive.beePrefab = Make.Prefab(ref bee, () =>
+        {
+            NanoBee b = Make.Add<NanoBee>("Bee");
+            b.model = Make.Go("BeeModel", b.transform).transform;
+            return b.gameObject;
+        });
+
+        enemy tarzan = Place<enemy>(Nano(), -6f, 0.5f);
+        tarzan.name = "NanoTarzan";
+        UnityEngine.Object.DestroyImmediate(tarzan.GetComponent<BoxCollider2D>());
+        tarzan.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
+        NanoTarzan t = tarzan.gameObject.AddComponent<NanoTarzan>();
+        t.anim = Make.Add<Animator>("TarzanModel", tarzan.transform);
+        t.anim.gameObject.AddComponent<EnemyAction>();
+        AnimatorPart.On(t.anim, "Walk").Trigger("Walk", "throw", "Throw").After("Throw", 0.3f, "Walk", "Shoot");
+        t.viewFrustrum = Dummy<DummyManager>("ViewFrustrum", tarzan.transform, new Vector2(2.5f, 0.5f), new Vector2(4f, 2f));
+        t.spearParent = Make.Go("SpearParent", tarzan.transform);
+        t.spearParent.transform.localPosition = new Vector3(0.3f, 1f, 0f);
+        t.spearParent.transform.localEulerAngles = new Vector3(-45f, 90f, 0f);
+        BoxCollider2D spear = Box("Spear", t.spearParent.transform, Vector2.zero, new Vector2(0.2f, 0.2f), false);
+        t.spear = spear.gameObject;
+        t.colWood = spear;
+        spear.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
+        t.spearHurt = Box("col", spear.transform, Vector2.zero, new Vector2(0.3f, 0.3f), true, "ennemys").gameObject;
+        spear.gameObject.AddComponent<NanoTarzanSpear>().hurtCol = t.spearHurt;
+
+        GameObject water = Box("Water", null, new Vector2(2f, 5.8f), new Vector2(8f, 8f), true).gameObject;
+        water.tag = "Water";
+        water.layer = 25;
+        SpringFish fish = Box("SpringFish", null, new Vector2(2f, 6f), new Vector2(6f, 3f), true).gameObject.AddComponent<SpringFish>();
+        fish.fish = Make.Go("Fish", fish.transform);
+        fish.model = Make.Add<Animator>("FishModel", fish.fish.transform).transform;
+        fish.model.localEulerAngles = new Vector3(0f, 90f, 0f);
+        fish.lookFrustrum = Dummy<DummyManager>("LookFrustrum", fish.transform, Vector2.zero, new Vector2(6f, 3f));
+        fish.chargeSound = Make.Add<AudioSource>("ChargeSound", fish.transform);
+        fish.attackSound = Make.Add<AudioSource>("AttackSound", fish.transform);
+        fish.chargeSound.clip = fish.attackSound.clip = Make.Clip("fish");
+
         Place<enemy>(Nano(), 4f, 0.5f);
 
         enemy s = Place<enemy>(Nano(), 8f, 4f);

@@ -36,15 +36,62 @@ public class EnemiesAndBossesTests : GameTest
     public void StompingANanosHeadKillsItAndCountsTheKill()
     {
         Load("1-2");
-        Assert.Equal(4, enemy.ennemyCount);
-        enemy nano = Object.FindObjectsOfType<enemy>().OrderBy(x => x.transform.position.x).First();
+        Assert.Equal(5, enemy.ennemyCount);
+        enemy nano = Object.FindObjectsOfType<enemy>().OrderBy(x => Mathf.Abs(x.transform.position.x - 4f)).First();
         Host.Frames(30);
         Assert.True(nano.transform.position.x > 4.5f);
         MoveTo(nano.transform.position.x, 1.5f);
         Host.Frame();
         Assert.False(nano);
         Assert.Equal(1, GameData.instance.tempLevel.ennemiesKilled);
-        Assert.Equal("1 / 4", GuiManager.instance.enemiesKilled.text);
+        Assert.Equal("1 / 5", GuiManager.instance.enemiesKilled.text);
+    }
+
+    [Fact]
+    public void SpearThrowerStopsThrowsItsSpearAtThePlayerAndWalksOn()
+    {
+        Load("1-2");
+        enemy tarzan = Find<enemy>("NanoTarzan");
+        NanoTarzan thrower = tarzan.GetComponent<NanoTarzan>();
+        MoveTo(tarzan.transform.position.x + 3f);
+        Assert.False(tarzan.walking);
+        Host.Seconds(0.4f);
+        Rigidbody2D spear = thrower.spear.GetComponent<Rigidbody2D>();
+        Assert.Null(spear.transform.parent);
+        Assert.False(spear.isKinematic);
+        Assert.True(spear.velocity.x > 0f && spear.velocity.y > 0f);
+        Assert.False(thrower.anim.GetBool("hasSpear"));
+        Assert.True(thrower.spearHurt.activeSelf);
+        Host.Seconds(0.7f);
+        Assert.True(tarzan.walking);
+    }
+
+    [Fact]
+    public void BeehivePopsItsBeesThatFlyInsideTheirZone()
+    {
+        Load("1-2");
+        Ruche hive = Find<Ruche>("Ruche");
+        Assert.Equal(5, hive.bees.Count);
+        Host.Seconds(3f);
+        Collider2D zone = hive.flyZone.GetComponent<Collider2D>();
+        Assert.All(hive.bees, b => Assert.True(zone.OverlapPoint(b.GetComponent<NanoBee>().target)));
+        Assert.Contains(hive.bees, b => b.position.y < 4.5f);
+    }
+
+    [Fact]
+    public void SpringFishWandersThenChargesAtThePlayerInItsWater()
+    {
+        Load("1-2");
+        SpringFish fish = Find<SpringFish>("SpringFish");
+        Host.Seconds(1f);
+        Assert.NotEqual(new Vector3(2f, 6f, 0f), fish.fish.transform.position);
+        MoveTo(2f, 6f);
+        Assert.True(fish.chargeSound.isPlaying);
+        Assert.True(fish.model.GetComponent<Animator>().GetBool("Attack"));
+        for (int i = 0; i < 90 && !fish.attackSound.isPlaying; i++) MoveTo(2f, 6f, 1);
+        Assert.True(fish.attackSound.isPlaying);
+        for (int i = 0; i < 30; i++) MoveTo(2f, 6f, 1);
+        Assert.InRange(Vector2.Distance(fish.fish.transform.position, player.transform.position), 0.5f, 1.5f);
     }
 
     [Fact]
