@@ -3,6 +3,7 @@ using System.Linq;
 using PlayFab;
 using UnityEngine;
 using UnityEngine.Advertisements;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -99,9 +100,25 @@ public class LevelTests : GameTest
         }
         Assert.Equal(2, jumps);
         Until(() => player._states.grounded);
+        UIJoystick stick = gui.analogJoy.GetComponent<UIJoystick>();
+        var touch = new PointerEventData(EventSystem.current) { position = new Vector2(400f, 200f) };
+        stick.OnPointerDown(touch);
+        Host.Seconds(0.5f);
+        Assert.Equal(1f, UIJoystick.input.x);
+        Assert.Equal(1, player._states.facing);
+        Assert.True(player._velocity.x > 7f);
+        stick.OnPointerUp(touch);
         gui.jumpButton.SendMessage("OnPress", true);
         Host.Frame();
         Assert.True(player._velocity.y > 10f);
+        GameObject pad = new GameObject("Pad");
+        pad.layer = LayerMask.NameToLayer("ground");
+        pad.transform.position = new Vector3(-6f, 0.1f, 0f);
+        pad.AddComponent<BoxCollider2D>().size = new Vector2(2f, 0.2f);
+        pad.AddComponent<JumpPlatform>();
+        player.transform.position = new Vector3(-6f, 3f, 0f);
+        Until(() => player.transform.position.y < 1.5f, 120);
+        Until(() => player._velocity.y > 4f, 60);
         Assert.Empty(Host.Errors);
     }
 
@@ -181,8 +198,8 @@ public class LevelTests : GameTest
     {
         Play();
         CheckPoint recorded = null;
-        int respawns = 0;
-        manager.OnCheckPoint += c => recorded = c;
+        int respawns = 0, checkpoints = 0;
+        manager.OnCheckPoint += c => { recorded = c; checkpoints++; };
         manager.OnRespawn += () => respawns++;
         RunTo(22f);
         Assert.Same(manager.lastCheckPoint, recorded);
@@ -198,13 +215,20 @@ public class LevelTests : GameTest
         Host.Seconds(1.1f);
         Assert.True(player._states.canPlay);
         Assert.False(gui.deathPanel.activeSelf);
+        Assert.Equal(1, checkpoints);
         Assert.Empty(Host.Errors);
     }
 
     [Fact]
     public void PauseStopsTimeAndResumeGivesItBack()
     {
-        Play();
+        Load();
+        Host.Frame();
+        gui.PauseMenu(true);
+        Host.Frame();
+        Assert.False(gui.pausePanel.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Host.Seconds(1.1f);
         Click("PauseButton");
         Assert.True(gui.pausePanel.activeSelf);
         Assert.Equal(0f, Time.timeScale);
@@ -250,6 +274,8 @@ public class LevelTests : GameTest
         Host.Press("Horizontal+");
         Host.Press("Jump");
         Until(() => gui.EndPanel.activeSelf);
+        manager.kill(false, 300f);
+        Assert.False(player._states.isDead);
         Host.Seconds(12f);
         LevelSaveData saved = GameData.instance.LoadLevel(GameData.instance.gameSave, "1-1");
         Assert.True(saved.finished && saved.gold && saved.GoldenNano);
@@ -271,5 +297,21 @@ public class LevelTests : GameTest
         Host.Seconds(1.2f);
         Assert.Equal("Maximonde", SceneManager.GetActiveScene().name);
         Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void OfflineTheRewardWaitsInTheSaveAndDoublingNeedsTheNet()
+    {
+        Play();
+        RunTo(11f);
+        manager.endStage();
+        Host.Seconds(8f);
+        int rubys = int.Parse(Text("ES_Rubys"));
+        Assert.Equal(2, GameData.instance.gameSave.cogsToAdd);
+        Assert.Equal(rubys + 3, GameData.instance.gameSave.gemsToAdd);
+        InternetReachabilityVerifier.SetStatus(InternetReachabilityVerifier.Status.Offline);
+        Click("DoubleGemsButton");
+        Assert.True(gui.offlinePanel.activeSelf);
+        Assert.Empty(Advertisement.shown);
     }
 }
