@@ -397,6 +397,7 @@ public static partial class Scenes
                 x.hurtCollider.enabled = false;
                 x.GetComponent<Rigidbody2D>().isKinematic = true;
             });
+            Zone<BossW2_TrigNextPos>("TrigNextPos", new Vector2(30f, 2f), new Vector2(1f, 4f)).transform.SetParent(t);
             b.speed = 10f;
             b.throwDir = new Vector2(-1f, 1f);
             b.hurtSound = Make.Add<AudioSource>("HurtSound", t);

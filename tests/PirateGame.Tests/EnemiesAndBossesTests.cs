@@ -255,7 +255,7 @@ public class EnemiesAndBossesTests : GameTest
     }
 
     [Fact]
-    public void DeathInTheArenaResetsCameraDoorAndBoss()
+    public void TriggerZonesReachTheirBossAndDeathInTheArenaResetsIt()
     {
         Load("4-12");
         CameraController cam = CameraController.instance;
@@ -263,6 +263,10 @@ public class EnemiesAndBossesTests : GameTest
         MoveTo(22f);
         Host.Seconds(8f);
         Assert.True(GameObject.Find("Porte").activeSelf);
+        BossW2_TrigNextPos zone = Find<BossW2_TrigNextPos>("TrigNextPos");
+        MoveTo(30f);
+        Assert.True(zone.isActive);
+        Assert.True(BossW4.instance.isTrigged);
         Manager.MasterGame.RespawnToLastCheckPoint();
         Host.Frame();
         Assert.True(cam.enabled);
@@ -271,6 +275,7 @@ public class EnemiesAndBossesTests : GameTest
         Assert.Null(GameObject.Find("Porte"));
         Assert.False(first);
         Assert.NotNull(Object.FindObjectOfType<BossControllerW2>());
+        Assert.False(zone.isActive);
         MoveTo(22f);
         Host.Seconds(1f);
         Assert.False(player._states.activeInputs);
