@@ -63,7 +63,7 @@ public static partial class Scenes
         return UnityEngine.Object.Instantiate(prefab, new Vector3(x, y, 0f), Quaternion.identity).GetComponent<T>();
     }
 
-    /// <summary>A beehive at x -9, a spear thrower walking from x -6, a SpringFish in a pool above x 2, a nano walking at x 4,
+    /// <summary>A beehive at x -9, a spear thrower walking from x -6, a SpringFish in a pool above x 2, a nano taking two hits walking at x 4,
     /// a spider hanging at x 8, a carnivorous plant at x 12 and a sea mine at x 17 beside a nano.</summary>
     public static LevelParts Enemies(LevelParts level)
     {
@@ -110,7 +110,7 @@ public static partial class Scenes
         fish.attackSound = Make.Add<AudioSource>("AttackSound", fish.transform);
         fish.chargeSound.clip = fish.attackSound.clip = Make.Clip("fish");
 
-        Place<enemy>(Nano(), 4f, 0.5f);
+        Place<enemy>(Nano(), 4f, 0.5f).energy = 2;
 
         enemy s = Place<enemy>(Nano(), 8f, 4f);
         s.name = "Spider";

@@ -33,13 +33,16 @@ public class EnemiesAndBossesTests : GameTest
     }
 
     [Fact]
-    public void StompingANanosHeadKillsItAndCountsTheKill()
+    public void StompingANanosHeadCountsItsEnergyDownKillsItAndCountsTheKill()
     {
         Load("1-2");
         Assert.Equal(5, enemy.ennemyCount);
         enemy nano = Object.FindObjectsOfType<enemy>().OrderBy(x => Mathf.Abs(x.transform.position.x - 4f)).First();
         Host.Frames(30);
         Assert.True(nano.transform.position.x > 4.5f);
+        MoveTo(nano.transform.position.x, 1.5f);
+        Assert.Equal(1, nano.energy);
+        MoveTo(0f, 0.8f, 40);
         MoveTo(nano.transform.position.x, 1.5f);
         Host.Frame();
         Assert.False(nano);
@@ -179,6 +182,7 @@ public class EnemiesAndBossesTests : GameTest
         Assert.True(GuiManager.instance.EndPanel.activeSelf);
         Collider2D weakSpot = Spot(world);
         Assert.True(!weakSpot || !weakSpot.enabled);
+        Assert.Empty(Host.Errors);
     }
 
     void StompOnce(int world)
