@@ -207,6 +207,9 @@ public class EnemiesAndBossesTests : GameTest
         Beat(2, 60f, () =>
         {
             Assert.True(Until(() => Object.FindObjectOfType<Coconut>(), 3f));
+            StompOnce(2);
+            Assert.True(Until(() => Object.FindObjectsOfType<Coconut>().Any(c => c.nanoPrefab), 8f));
+            Assert.True(Until(() => BossW2.instance.nanos.Count > 0, 3f));
         });
     }
 
