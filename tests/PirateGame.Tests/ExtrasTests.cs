@@ -1,0 +1,194 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.UI;
+using Xunit;
+
+public class ExtrasTests : GameTest
+{
+    static T Made<T>(string name) where T : Component
+    {
+        T c = null;
+        Host.Build(() => c = new GameObject(name).AddComponent<T>());
+        return c;
+    }
+
+    [Fact]
+    public void ThemesShowOnlyTheRemoteThemesObjects()
+    {
+        RemoteSettings.SetString("Theme", "Christmas");
+        GameObject tree = null, pumpkin = null, rock = null, snowRock = null;
+        Host.Build(() =>
+        {
+            var themed = new GameObject("Themed").AddComponent<ThemeObject>();
+            tree = new GameObject("Tree");
+            pumpkin = new GameObject("Pumpkin");
+            themed.themes = new[]
+            {
+                new ThemeObject.Theme { themeName = "Christmas", objects = new[] { tree } },
+                new ThemeObject.Theme { themeName = "Halloween", objects = new[] { pumpkin } },
+            };
+            var swap = new GameObject("Swap").AddComponent<ThemeSwap>();
+            Transform parent = new GameObject("Decor").transform;
+            rock = new GameObject("Rock");
+            rock.transform.SetParent(parent);
+            rock.transform.position = new Vector3(3, 1, 0);
+            snowRock = Host.Prefab(new GameObject("SnowRock"));
+            swap.objectToReplace = rock;
+            swap.themes = new[] { new ThemeSwap.ThemeSwapElement { theme = ThemeSwap.ThemeName.Christmas, randomPrefabs = new[] { snowRock } } };
+        });
+        Host.Frame();
+
+        Assert.True(tree.activeSelf);
+        Assert.False(pumpkin.activeSelf);
+        Assert.False(rock.activeSelf);
+        GameObject spawned = rock.transform.parent.Cast<Transform>().Single(t => t.gameObject != rock).gameObject;
+        Assert.StartsWith("SnowRock", spawned.name);
+        Assert.Equal(new Vector3(3, 1, 0), spawned.transform.position);
+    }
+
+    [Fact]
+    public void ThemeManagerKeepsTheEasterFlagAcrossScenes()
+    {
+        Host.RegisterScene("A", () => new GameObject("Themes").AddComponent<ThemeManager>());
+        Host.LoadScene("A");
+        ThemeManager.Instance.easterHasInit = true;
+        Host.LoadScene("A");
+        Host.Frame();
+        Assert.True(ThemeManager.Instance.easterHasInit);
+        Assert.Single(Object.FindObjectsOfType<ThemeManager>());
+    }
+
+    [Fact]
+    public void CinematiqueReportsStartAndSkip()
+    {
+        var cinematic = Made<Cinematique>("Intro");
+        cinematic.gameObject.SetActive(false);
+        cinematic.cinematiqueName = "intro";
+        cinematic.gameObject.SetActive(true);
+        cinematic.Skip();
+        Assert.Equal(new[] { "cutscene_start", "cutscene_skip" }, AnalyticsEvent.sent.Select(e => e.Key).ToArray());
+    }
+
+    [Fact]
+    public void SoundOnEnabledPlaysAndStopsWithItsObject()
+    {
+        var sound = Made<PlaySoundOnEnabled>("Sound");
+        AudioSource source = sound.gameObject.AddComponent<AudioSource>();
+        source.clip = AudioClip.Create("loop", 44100 * 10, 1, 44100, false);
+        Host.Frame();
+        Assert.True(source.isPlaying);
+        sound.gameObject.SetActive(false);
+        Assert.False(source.isPlaying);
+        sound.gameObject.SetActive(true);
+        Assert.True(source.isPlaying);
+    }
+
+    [Fact]
+    public void SpatializedSourcesFadeOutOfRangeAndBack()
+    {
+        SpatializedListener listener = Made<SpatializedListener>("Listener");
+        AudioSource source = null;
+        Host.Build(() =>
+        {
+            source = new GameObject("Waterfall").AddComponent<AudioSource>();
+            source.volume = 0.8f;
+            source.transform.position = new Vector3(50, 0, 0);
+            source.gameObject.AddComponent<SpatializedSource>();
+        });
+        Host.Frame();
+        Assert.Equal(0f, source.volume);
+
+        listener.transform.position = new Vector3(40, 0, 0);
+        Host.Seconds(2f);
+        Assert.Equal(0.8f, source.volume, 3);
+
+        listener.transform.position = Vector3.zero;
+        Host.Seconds(2f);
+        Assert.Equal(0f, source.volume, 3);
+    }
+
+    [Fact]
+    public void VisualHelpersApplyTheirSettings()
+    {
+        Camera cam = null;
+        Renderer water = null;
+        Transform far = null, rotor = null;
+        ParticlePlayer sparks = null;
+        Animator intro = null;
+        Host.Build(() =>
+        {
+            cam = new GameObject("Main Camera").AddComponent<Camera>();
+            cam.tag = "MainCamera";
+            cam.gameObject.AddComponent<EnableDepthBuffer>();
+            var light = new GameObject("Light").AddComponent<LightingParams>();
+            light.useGradient = true;
+            light.skyColor = Color.red;
+            water = new GameObject("Water").AddComponent<MeshRenderer>();
+            water.sharedMaterials = new[] { new Material("rock"), new Material("water") };
+            water.gameObject.AddComponent<scrollTexture>().scrollSpeed = 0.6f;
+            var parallax = new GameObject("Parallax").AddComponent<BackgroundParallaxDistance>();
+            parallax.parallaxScale = 1f;
+            parallax.parallaxReductionFactor = 1f;
+            far = new GameObject("Far").transform;
+            far.position = new Vector3(0, 0, 10.2f);
+            parallax.backgroundGroups = new[] { far };
+            var rotate = new GameObject("Rotor").AddComponent<rotateHelper>();
+            rotate.rotation = new Vector3(0, 0, 90);
+            rotate.duree = 1f;
+            rotor = rotate.transform;
+            sparks = new GameObject("Sparks").AddComponent<ParticlePlayer>();
+            sparks.gameObject.AddComponent<ParticleSystem>();
+            intro = new GameObject("Intro").AddComponent<Animator>();
+            intro.AddBehaviour("End", ScriptableBehaviour<States_EndIntro>());
+        });
+        Host.Frame();
+        Assert.Equal(DepthTextureMode.Depth, cam.depthTextureMode);
+        Assert.Equal(UnityEngine.Rendering.AmbientMode.Trilight, RenderSettings.ambientMode);
+        Assert.Equal(Color.red, RenderSettings.ambientSkyColor);
+
+        cam.transform.position = new Vector3(2, 0, 0);
+        Host.Seconds(0.5f);
+        Assert.Equal(31 / 60f * 0.6f, water.sharedMaterials[1].GetTextureOffset("_MainTex").x, 3);
+        Assert.Equal(1f, far.position.x, 3);
+        Assert.Equal(45f, rotor.localEulerAngles.z, 0);
+
+        sparks.activate();
+        Assert.True(sparks.GetComponent<ParticleSystem>().isPlaying);
+        sparks.deactivate(true);
+        Assert.False(sparks.GetComponent<ParticleSystem>().isPlaying);
+
+        intro.Play("End");
+        Host.Frame();
+        Assert.False(intro.gameObject.activeSelf);
+    }
+
+    static T ScriptableBehaviour<T>() where T : StateMachineBehaviour, new() { return new T(); }
+
+    [Fact]
+    public void LoadingAnimBuildsItsDotsAndLanguageFlagFollowsTheSystem()
+    {
+        GameObject dot = null;
+        LoadingAnim spinner = null;
+        Animator splash = null;
+        Application.systemLanguage = SystemLanguage.French;
+        Host.Build(() =>
+        {
+            dot = Host.Prefab(new GameObject("Dot"));
+            new GameObject("Image").AddComponent<Image>().transform.SetParent(dot.transform);
+            spinner = new GameObject("Spinner").AddComponent<LoadingAnim>();
+            spinner.circlePrefab = dot;
+            spinner.pointsNb = 4;
+            spinner.pointsColor = Color.red;
+            splash = new GameObject("Splash").AddComponent<Animator>();
+            splash.gameObject.AddComponent<SplashLanguage>();
+            new GameObject("Menu").AddComponent<ScreenVisit>().screenName = "menu";
+        });
+        Host.Frame();
+        Assert.Equal(4, spinner.transform.childCount);
+        Assert.All(spinner.GetComponentsInChildren<Image>(), i => Assert.Equal(Color.red, i.color));
+        Assert.Equal(100f, spinner.transform.GetChild(0).GetChild(0).localPosition.y, 3);
+        Assert.True(splash.GetBool("fr"));
+        Assert.Contains(AnalyticsEvent.sent, e => e.Key == "screen_visit");
+    }
+}
