@@ -151,7 +151,7 @@ public class ExtrasTests : GameTest
         Host.Seconds(0.5f);
         Assert.Equal(31 / 60f * 0.6f, water.sharedMaterials[1].GetTextureOffset("_MainTex").x, 3);
         Assert.Equal(1f, far.position.x, 3);
-        Assert.Equal(45f, rotor.localEulerAngles.z, 0);
+        Assert.Equal(31 / 60f * 90f, rotor.localEulerAngles.z, 1);
 
         sparks.activate();
         Assert.True(sparks.GetComponent<ParticleSystem>().isPlaying);
