@@ -191,4 +191,31 @@ public class ExtrasTests : GameTest
         Assert.True(splash.GetBool("fr"));
         Assert.Contains(AnalyticsEvent.sent, e => e.Key == "screen_visit");
     }
+
+    [Fact]
+    public void FerrObjectGeneratorScattersSpritesAlongThePath()
+    {
+        FerrObjectGenerator generator = null;
+        Host.Build(() =>
+        {
+            Transform level = new GameObject("Level").transform;
+            generator = new GameObject("Ground").AddComponent<FerrObjectGenerator>();
+            generator.transform.SetParent(level);
+            generator.gameObject.AddComponent<MeshRenderer>();
+            generator.gameObject.AddComponent<Ferr2DT_PathTerrain>();
+            generator.gameObject.AddComponent<Ferr2D_Path>().pathVerts.AddRange(new[] { Vector2.zero, new Vector2(10, 0) });
+            Sprite grass = Sprite.Create(new Texture2D(128, 64), new Rect(0, 0, 128, 64), new Vector2(0.5f, 0.5f));
+            grass.name = "Grass";
+            generator.sprites.Add(grass);
+            generator.spacingMin = generator.spacingMax = 1f;
+            generator.emptyRatio = 0f;
+        });
+        Host.Frame();
+        generator.Generate();
+
+        Transform placed = generator.container;
+        Assert.Equal(new[] { 0.64f, 2.92f, 5.2f, 7.48f }, placed.Cast<Transform>().Select(t => (float)System.Math.Round(t.position.x, 2)).ToArray());
+        Assert.All(placed.Cast<Transform>(), t => Assert.Equal("Grass", t.name));
+        Assert.False(generator.gameObject.activeSelf);
+    }
 }
