@@ -218,4 +218,42 @@ public class ExtrasTests : GameTest
         Assert.All(placed.Cast<Transform>(), t => Assert.Equal("Grass", t.name));
         Assert.False(generator.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void LevelCinematicPlaysOnceAtTheStartUnlessTheLevelIsFinishedAndMusicStopFadesTheMusic()
+    {
+        LevelCinematic intro = null, onEntry = null;
+        Scenes.LevelParts level = null;
+        Host.RegisterScene("1-1", () =>
+        {
+            level = Scenes.Level();
+            intro = Make.Add<LevelCinematic>("Intro");
+            intro.launchAtStartLevel = true;
+            intro.firstCinematicElement = Make.Go("Comic", intro.transform, false);
+            onEntry = Scenes.Zone<LevelCinematic>("Cutscene", new Vector2(5, 1), new Vector2(1, 2));
+            onEntry.firstCinematicElement = Make.Go("Scene", onEntry.transform, false);
+            Scenes.Zone<MusicStop>("MusicStop", new Vector2(8, 1), new Vector2(1, 2));
+        });
+        Host.LoadScene("1-1");
+        AudioSource music = SoundManager.instance.levelMusic;
+        music.clip = AudioClip.Create("theme", 44100 * 60, 1, 44100, false);
+        music.Play();
+        Host.Seconds(1.1f);
+        Assert.True(intro.firstCinematicElement.activeSelf);
+        intro.firstCinematicElement.SetActive(false);
+        Manager.MasterGame.EnablePlayer();
+        Assert.False(intro.firstCinematicElement.activeSelf);
+
+        level.player.transform.position = new Vector3(5, 0.8f, 0);
+        Host.Frames(2);
+        Assert.True(onEntry.firstCinematicElement.activeSelf);
+
+        level.player.transform.position = new Vector3(8, 0.8f, 0);
+        Host.Seconds(3.2f);
+        Assert.False(music.isPlaying);
+
+        GameData.instance.currentLevelData.finished = true;
+        GameData.OnFinishSyncing();
+        Assert.False(intro.gameObject.activeSelf);
+    }
 }
