@@ -108,7 +108,7 @@ public static partial class Scenes
         Ranking ranking = (ui.LevelSelectionRankingContainer = Make.Add<RectTransform>("RankingPanel", parent.transform).gameObject).AddComponent<Ranking>();
         ranking.rankPrefab = Rank().GetComponent<Rank>();
 
-        ui.blockedLevelLightBox = Popup(ui.transform, "BlockedLevelPanel");
+        ui.blockedLevelLightBox = LightBox(ui.transform, "BlockedLevelPanel");
         Popup popup = canvas.GetComponentInChildren<Popup>(true);
         ui.notEnoughCogsPanel = popup.notEnoughCogsPanel;
         ui.notEnoughGemsPanel = popup.notEnoughGemsPanel;
@@ -202,6 +202,22 @@ public static partial class Scenes
         GameObject p = Make.Go(name, parent, false);
         p.AddComponent<OverlayPanel>();
         Make.Button("Close" + name, p.transform, p, "SetActive", false);
+        return p;
+    }
+
+    /// <summary>A light box: it hides itself at start, grows in when shown and fades out on its close button.</summary>
+    static GameObject LightBox(Transform parent, string name)
+    {
+        GameObject p = Make.Go(name, parent);
+        p.transform.localScale = Vector3.zero;
+        p.AddComponent<OverlayPanel>();
+        p.AddComponent<CanvasGroup>();
+        DOTweenAnimation grow = p.AddComponent<DOTweenAnimation>();
+        grow.animationType = DOTweenAnimation.AnimationType.Scale;
+        grow.endValueV3 = Vector3.one;
+        grow.duration = 0.3f;
+        grow.autoPlay = grow.autoKill = false;
+        Make.Button("Close" + name, p.transform, p.AddComponent<LightBox>(), "Hide");
         return p;
     }
 

@@ -64,9 +64,13 @@ public class WorldMapTests : GameTest
     {
         Open();
         Click("1-2");
-        Assert.True(Find("BlockedLevelPanel").activeSelf);
+        GameObject box = Find("BlockedLevelPanel");
+        Assert.True(box.activeSelf);
+        Assert.Equal(Vector3.one, box.transform.localScale);
         Assert.False(Find("LevelPanel").activeSelf);
         Click("CloseBlockedLevelPanel");
+        Assert.False(box.activeSelf);
+        Assert.Equal(Vector3.zero, box.transform.localScale);
         Click("4-1");
         Assert.True(Find("ComingSoonPanel").activeSelf);
         Assert.Equal("Coming soon", Text("UnlockTitle"));
