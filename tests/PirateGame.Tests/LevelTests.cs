@@ -220,6 +220,22 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void APremiumPlayerRevivesAtTheCheckpointWithoutAnAd()
+    {
+        Play();
+        GameData.instance.gameSave.GamePremium = true;
+        int respawns = 0;
+        manager.OnRespawn += () => respawns++;
+        RunTo(22f);
+        Until(() => gui.deathPanel.activeSelf);
+        StatsManager.instance.adCooldown = 0f;
+        Click("RespawnButton");
+        Assert.Empty(Advertisement.shown);
+        Assert.Equal(1, respawns);
+        Assert.Equal(14f, player.transform.position.x);
+    }
+
+    [Fact]
     public void PauseStopsTimeAndResumeGivesItBack()
     {
         Load();
