@@ -66,9 +66,6 @@ public class Manager : MonoBehaviour {
 
 	void OnDestroy() {
 		enemy.OnDest -= OnEnemyDestroyed;
-		if (MasterGame == this) {
-			MasterGame = null;
-		}
 	}
 
 	void Update() {

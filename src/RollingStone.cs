@@ -24,7 +24,7 @@ public class RollingStone : MonoBehaviour {
 
     private void OnDestroy()
     {
-        if (Manager.MasterGame) Manager.MasterGame.OnRespawn -= Reset;
+        Manager.MasterGame.OnRespawn -= Reset;
     }
 
     private void Update()
