@@ -89,11 +89,6 @@ namespace PlayFab
             CouponItems[code] = itemIds;
         }
 
-        public static void SetTitleData(string key, string value)
-        {
-            TitleData[key] = value;
-        }
-
         /// <summary>Another player of the title. Players with a Facebook id are the Facebook friends of any Facebook-linked player.</summary>
         public static void AddPlayer(string playFabId, string displayName, string facebookId = null)
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.Android;
         public static SystemLanguage systemLanguage { get; internal set; } = SystemLanguage.English;
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate = -1;
         public static string version { get { return "1.0"; } }

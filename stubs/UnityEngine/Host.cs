@@ -77,7 +77,6 @@ namespace UnityEngine
         public static void Press(string button) { Input.SetButton(button, true); }
         public static void Release(string button) { Input.SetButton(button, false); }
         public static void SetAxis(string axis, float value) { Input.SetAxis(axis, value); }
-        public static void SetMouse(Vector3 position) { Input.mousePosition = position; }
 
         public static void Reset()
         {
@@ -418,13 +417,11 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToArray())
                 if (!go.destroyed && !go.isAsset && go.transform.parentTransform == null && go.ownScene != Scene.dontDestroy) DestroyNow(go);
             SceneManager.active = new Scene(name);
-            Time.levelLoadTime = Time.time;
             Build(builders[name]);
             if (op != null) op.isDone = true;
             SceneManager.RaiseLoaded(SceneManager.active);
         }
 
-        internal static int SceneIndex(string name) { return sceneNames.IndexOf(name); }
         internal static string SceneName(int index) { return index >= 0 && index < sceneNames.Count ? sceneNames[index] : null; }
 
         internal static T Clone<T>(T original, Transform parent, bool worldPositionStays, Tuple<Vector3, Quaternion> placement) where T : Object

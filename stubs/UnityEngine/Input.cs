@@ -13,10 +13,8 @@ namespace UnityEngine
         public static bool GetButtonDown(string buttonName) { return held.Contains(buttonName) && !heldLastFrame.Contains(buttonName); }
         public static bool GetButtonUp(string buttonName) { return !held.Contains(buttonName) && heldLastFrame.Contains(buttonName); }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
         public static bool GetMouseButton(int button) { return GetButton("mouse" + button); }
         public static bool GetMouseButtonDown(int button) { return GetButtonDown("mouse" + button); }
-        public static bool GetMouseButtonUp(int button) { return GetButtonUp("mouse" + button); }
 
         internal static void SetButton(string name, bool down)
         {

@@ -45,9 +45,6 @@ namespace UnityEngine
         }
         public void CancelInvoke() { invocations.Clear(); }
         public void CancelInvoke(string methodName) { invocations.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking() { return invocations.Count > 0; }
-        public bool IsInvoking(string methodName) { return invocations.Exists(i => i.method == methodName); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

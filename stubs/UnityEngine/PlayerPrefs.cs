@@ -26,20 +26,13 @@ namespace UnityEngine
             Save();
         }
         public static void SetString(string key, string value) { Set(key, value); }
-        public static void SetInt(string key, int value) { Set(key, (long)value); }
         public static void SetFloat(string key, float value) { Set(key, (double)value); }
         public static string GetString(string key, string defaultValue = "") { return Prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-        public static int GetInt(string key, int defaultValue = 0) { return Prefs.TryGetValue(key, out object v) && v is long l ? (int)l : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { return Prefs.TryGetValue(key, out object v) && v is double d ? (float)d : defaultValue; }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
         public static void DeleteKey(string key)
         {
             Prefs.Remove(key);
-            Save();
-        }
-        public static void DeleteAll()
-        {
-            Prefs.Clear();
             Save();
         }
         public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(Prefs)); }

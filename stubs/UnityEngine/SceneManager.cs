@@ -17,8 +17,6 @@ namespace UnityEngine.SceneManagement
             this.name = name;
             handle = ++nextHandle;
         }
-        public int buildIndex { get { return Host.SceneIndex(name); } }
-        public bool IsValid() { return handle != 0; }
         public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
         public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
         public override bool Equals(object o) { return o is Scene s && s == this; }

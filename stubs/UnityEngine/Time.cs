@@ -11,19 +11,16 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-        internal static float levelLoadTime;
         public static float fixedTime { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameLength * scale; } }
         public static float unscaledDeltaTime { get { return frameLength; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
 
         internal static void Reset()
         {
             scale = 1f;
             fixedDeltaTime = frameLength;
-            time = unscaledTime = fixedTime = levelLoadTime = 0f;
+            time = unscaledTime = fixedTime = 0f;
             frameCount = 0;
             inFixedStep = false;
         }

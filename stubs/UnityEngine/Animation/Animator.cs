@@ -95,7 +95,6 @@ namespace UnityEngine
         public bool IsInTransition(int layerIndex) { return false; }
 
         public float GetLayerWeight(int layerIndex) { return layerIndex == 0 ? 1f : layerIndex > 0 && layerIndex < layers.Count ? RunOf(layerIndex).weight : 0f; }
-        public void SetLayerWeight(int layerIndex, float weight) { if (layerIndex > 0 && layerIndex < layers.Count) RunOf(layerIndex).weight = weight; }
 
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { ikPositions[(int)goal] = goalPosition; }
         public Vector3 GetIKPosition(AvatarIKGoal goal) { return ikPositions[(int)goal]; }

@@ -15,8 +15,6 @@ namespace UnityEngine
 
         string shortName { get { return path.Substring(path.LastIndexOf('.') + 1); } }
 
-        public int fullPathHash { get { return path == null ? 0 : Animator.StringToHash(path); } }
-        public int shortNameHash { get { return path == null ? 0 : Animator.StringToHash(shortName); } }
         public float length { get { return stateLength; } }
         public float normalizedTime { get { return stateLength > 0f ? time / stateLength : 0f; } }
 

@@ -9,7 +9,6 @@ namespace UnityEngine.Events
         internal override Type[] argumentTypes { get { return Type.EmptyTypes; } }
 
         public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
         public void Invoke() { InvokeAll(new object[0], d => ((UnityAction)d)()); }
     }
 
@@ -19,7 +18,6 @@ namespace UnityEngine.Events
         internal override Type[] argumentTypes { get { return new[] { typeof(T0) }; } }
 
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
         public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }, d => ((UnityAction<T0>)d)(arg0)); }
     }
 }

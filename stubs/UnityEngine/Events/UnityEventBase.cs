@@ -33,7 +33,6 @@ namespace UnityEngine.Events
         public void RemoveAllListeners() { m_RuntimeCalls.Clear(); }
 
         internal void AddCall(Delegate call) { if (call != null) m_RuntimeCalls.Add(call); }
-        internal void RemoveCall(Delegate call) { m_RuntimeCalls.Remove(call); }
 
         internal void InvokeAll(object[] args, Action<Delegate> runtime)
         {

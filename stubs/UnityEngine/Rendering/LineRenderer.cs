@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public float startWidth { get { return m_StartWidth; } set { m_StartWidth = value; } }
         public float endWidth { get { return m_EndWidth; } set { m_EndWidth = value; } }
-        public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, Math.Max(0, value)); } }
 
         public void SetPosition(int index, Vector3 position)
         {
