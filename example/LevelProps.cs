@@ -1,35 +1,40 @@
-// The level's props and hazards, and the character powers: one of each kind, each in its own bay (with its own
-// floor) past the level's start; the sparks of the level's gems and coins, and the HUD's big-coin slots. The level builder calls Add.
+// Level "1-3": the level's props and hazards along its path, one of each kind in its own bay (with its own floor and checkpoint,
+// a gap with a kill zone under it before the next), and the character powers that each character prefab carries.
 using System;
 using DG.Tweening;
 using DigitalRuby.ThunderAndLightning;
 using UnityEngine;
-using UnityEngine.UI;
 
 public static class LevelProps
 {
-    public const float Start = 1000f, Bay = 40f;
+    public const float Start = 28f, Bay = 26f;
     public static readonly string[] Kinds = { "Liane", "BarreGym", "JumpPlatform", "TapisGlissant", "bounceCloud", "Plateforme", "Rail", "OneWay",
         "Stomp", "Laser", "MovingLava", "RocherRoulant", "Eboulement", "Pont_pierre", "Stalactite", "Rouleaux_Mine", "Canon", "Sabord",
         "popBoulet", "SpawnOnTrig", "StatueFlechette", "HiddenArea" };
 
-    /// <summary>Where a kind's bay starts: its floor's top is at y = 0 there.</summary>
+    /// <summary>Where a kind's bay starts: its floor's top is at y = 0 there, from x - 6 to x + 18.</summary>
     public static Vector3 At(string kind) { return new Vector3(Start + Bay * Array.IndexOf(Kinds, kind), 0f, 0f); }
 
-    public static void Add(Scenes.LevelParts level)
+    /// <summary>Two enemies on the start's ground, then the bays; returns where the path ends.</summary>
+    public static float Add(Scenes.LevelParts level)
     {
-        Dummies(level.player);
-        foreach (string kind in Kinds) Box("Floor " + kind, At(kind) + V(0f, -0.5f), new Vector2(Bay - 2f, 1f));
+        Enemy(V(8f, 0f));
+        Enemy(V(14f, 0f), 2);
+        foreach (string kind in Kinds)
+        {
+            float x = At(kind).x, pit = kind == "MovingLava" ? 2f : kind == "Pont_pierre" ? 5f : 18f;
+            Scenes.Floor(level.ground, x - 6f, x + pit);
+            if (pit < 18f) Scenes.Floor(level.ground, x + (kind == "MovingLava" ? 6f : 11f), x + 18f);
+            CheckPoint(At(kind));
+        }
         Liane(At("Liane")); BarreGym(At("BarreGym")); JumpPlatform(At("JumpPlatform")); TapisGlissant(At("TapisGlissant"));
         bounceCloud(At("bounceCloud")); Plateforme(At("Plateforme")); Rail(At("Rail")); OneWay(At("OneWay"));
         Stomp(At("Stomp")); Laser(At("Laser")); MovingLava(At("MovingLava")); RocherRoulant(At("RocherRoulant"));
         Eboulement(At("Eboulement")); Pont_pierre(At("Pont_pierre")); Stalactite(At("Stalactite")); Rouleaux_Mine(At("Rouleaux_Mine"));
         Canon(At("Canon")); Sabord(At("Sabord")); popBoulet(At("popBoulet")); SpawnOnTrig(At("SpawnOnTrig"));
         StatueFlechette(At("StatueFlechette")); HiddenArea(At("HiddenArea"));
-        BigCoinSlots(level.gui);
-        foreach (PartGem gem in UnityEngine.Object.FindObjectsOfType<PartGem>()) gem.particle = Particle("GemSpark");
-        foreach (PartCoin coin in UnityEngine.Object.FindObjectsOfType<PartCoin>()) coin.particle = Particle("CoinSpark");
         Make.Add<SpawnChariot>("SpawnChariot");
+        return At("HiddenArea").x + 14f;
     }
 
     static Vector3 V(float x, float y) { return new Vector3(x, y, 0f); }
@@ -53,7 +58,7 @@ public static class LevelProps
         return go;
     }
 
-    static GameObject Particle(string name)
+    public static GameObject Particle(string name)
     {
         GameObject made = null;
         return Make.Prefab(ref made, () => Make.Add<ParticleSystem>(name).gameObject);
@@ -69,6 +74,14 @@ public static class LevelProps
         a.endValueFloat = toFloat;
         a.autoPlay = false;
         a.autoKill = false;
+        return a;
+    }
+
+    static DOTweenAnimation Loop(DOTweenAnimation a, LoopType type)
+    {
+        a.autoPlay = true;
+        a.loops = -1;
+        a.loopType = type;
         return a;
     }
 
@@ -88,7 +101,7 @@ public static class LevelProps
 
     public static MultiJumps MultiJumps(PlayerManager p, int jumps)
     {
-        Info(p).alternateJumpIcon = Make.Sprite("DoubleJumpIcon");
+        p.GetComponent<PlayerInfo>().alternateJumpIcon = Make.Sprite("DoubleJumpIcon");
         var m = p.gameObject.AddComponent<MultiJumps>();
         m.nbJumps = jumps;
         return m;
@@ -96,11 +109,13 @@ public static class LevelProps
 
     public static Mecaptain Mecaptain(PlayerManager p)
     {
-        Info(p).alternateJumpIcon = Make.Sprite("HelicopterIcon");
-        if (p.anim.GetComponent<AttackEvents>() == null) p.anim.gameObject.AddComponent<AttackEvents>();
+        p.GetComponent<PlayerInfo>().alternateJumpIcon = Make.Sprite("HelicopterIcon");
+        p.anim.gameObject.AddComponent<AttackEvents>();
+        AnimatorPart.On(p.anim, "Idle").Bool("Idle", "SwordHit", true, "Sword").After("Sword", 0.1f, "SwordStrike", "WeaponOn")
+            .After("SwordStrike", 0.3f, "Idle", "WeaponOff");
         var m = p.gameObject.AddComponent<Mecaptain>();
-        m.swordStart = Child("SwordStart", p.transform, V(0.5f, 0f)).transform;
-        m.swordEnd = Child("SwordEnd", p.transform, V(2.5f, 1.5f)).transform;
+        m.swordStart = Child("SwordStart", p.anim.transform, new Vector3(0f, 0f, 0.5f)).transform;
+        m.swordEnd = Child("SwordEnd", p.anim.transform, new Vector3(0f, 1.5f, 2.5f)).transform;
         m.hitLayers = LayerMask.GetMask("ennemys");
         m.OnHitParticle = Make.Add<ParticleSystem>("SwordSparks", p.transform);
         return m;
@@ -145,16 +160,6 @@ public static class LevelProps
         return l;
     }
 
-    /// <summary>The points of the player's body that vines and bars hold (the hands and the left foot), and the zone that shots hit.</summary>
-    static void Dummies(PlayerManager p)
-    {
-        p._dummies.GymHang = Child("GymHang", p.transform, V(0f, 1.6f)).transform;
-        p._dummies.LeftFoot = Child("LeftFoot", p.transform, V(-0.2f, 0f)).transform;
-        Box("HurtZone", Vector3.zero, p.GetComponent<BoxCollider2D>().size, "playerHurtZone", p.transform, true);
-    }
-
-    static PlayerInfo Info(PlayerManager p) { return p.GetComponent<PlayerInfo>() ?? p.gameObject.AddComponent<PlayerInfo>(); }
-
     // ---- Traversal ----
 
     public static Liane Liane(Vector3 at)
@@ -170,7 +175,7 @@ public static class LevelProps
 
     public static BarreGym BarreGym(Vector3 at)
     {
-        GameObject go = Child("BarreGym", null, at + V(4f, 6f));
+        GameObject go = Child("BarreGym", null, at + V(4f, 5f));
         var bar = go.AddComponent<BarreGym>();
         bar.pivot = Child("Pivot", go.transform, Vector3.zero).transform;
         bar.dummy = Child("SwingDummy", bar.pivot, V(0f, -2f)).transform;
@@ -273,10 +278,7 @@ public static class LevelProps
         GameObject go = Child("Stomp", null, at + V(4f, 0f));
         var stomp = go.AddComponent<Stomp>();
         GameObject crusher = Box("Crusher", V(0f, 5f), new Vector2(2f, 1f), "ground", go.transform);
-        var move = Tween(crusher, DOTweenAnimation.AnimationType.LocalMove, "", 1f, V(0f, 1.5f));
-        move.autoPlay = true;
-        move.loops = -1;
-        move.loopType = LoopType.Yoyo;
+        Loop(Tween(crusher, DOTweenAnimation.AnimationType.LocalMove, "", 1f, V(0f, 1.5f)), LoopType.Yoyo);
         GameObject bottom = Box("Bottom", V(0f, 0.15f), new Vector2(2f, 0.3f), "TrigZone", go.transform);
         stomp.crushZones.Add(new Stomp.CrushZoneDuo { crushZone1 = crusher.GetComponent<BoxCollider2D>(), crushZone2 = bottom.GetComponent<BoxCollider2D>(), staticZone2 = true });
         return stomp;
@@ -306,12 +308,11 @@ public static class LevelProps
 
     public static MovingLava MovingLava(Vector3 at)
     {
-        GameObject lava = Box("Lava", at + V(4f, -12f), new Vector2(6f, 2f), "Default", null, true);
+        GameObject lava = Box("Lava", at + V(4f, -12f), new Vector2(4f, 2f), "Default", null, true);
         lava.AddComponent<KillZone>();
         var m = lava.AddComponent<MovingLava>();
         m.relativeMove = V(0f, 5f);
         m.duration = 10f;
-        CheckPoint(at);
         return m;
     }
 
@@ -319,7 +320,6 @@ public static class LevelProps
 
     public static RocherRoulant RocherRoulant(Vector3 at)
     {
-        CheckPoint(at);
         var rocher = Box("BoulderTrigger", at + V(4f, 1f), new Vector2(2f, 2f), "TrigZone", null, true).AddComponent<RocherRoulant>();
         rocher.timeToExplode = 3f;
         rocher.explosion = Particle("BoulderExplosion");
@@ -366,7 +366,9 @@ public static class LevelProps
 
     public static Rouleaux_Mine Rouleaux_Mine(Vector3 at)
     {
-        return Box("MineRoller", at + V(4f, 1f), new Vector2(2f, 2f), "TrigZone", null, true).AddComponent<Rouleaux_Mine>();
+        GameObject roller = Box("MineRoller", at + V(4f, 1f), new Vector2(2f, 2f), "TrigZone", null, true);
+        Box("Log", V(0f, -0.25f), new Vector2(2f, 1.5f), "ground", roller.transform);
+        return roller.AddComponent<Rouleaux_Mine>();
     }
 
     static GameObject Ball(ref GameObject cache, string name, Action<GameObject> extra)
@@ -393,29 +395,36 @@ public static class LevelProps
         canon.origin.localEulerAngles = new Vector3(0f, 90f, 0f);
         canon.projectile = CanonBall();
         canon.timeBetweenShoot = 2f;
-        Box("Wall", at + V(12f, 2f), new Vector2(1f, 4f));
+        Box("Wall", at + V(12f, 1f), new Vector2(1f, 2f));
         return canon;
     }
 
     public static Sabord Sabord(Vector3 at)
     {
         GameObject go = Box("Sabord", at + V(4f, 1f), new Vector2(6f, 4f), "TrigZone", null, true);
-        go.AddComponent<Animator>();
+        AnimatorPart.On(go.AddComponent<Animator>(), "Idle").Trigger("Idle", "Fire", "Shoot").After("Shoot", 0.2f, "Idle", "Fire");
         var sabord = go.AddComponent<Sabord>();
-        sabord.launcher = Child("Launcher", go.transform, V(3f, 2f)).transform;
+        sabord.launcher = Child("Launcher", go.transform, V(3f, 0f)).transform;
         sabord.launcher.localEulerAngles = new Vector3(0f, -90f, 0f);
         sabord.startVelocity = 10f;
-        sabord.projectile = Make.Prefab(ref sabordBall, () => { var b = Make.Add<Rigidbody>("SabordBall").gameObject; b.AddComponent<SphereCollider>(); return b; });
+        sabord.projectile = Make.Prefab(ref sabordBall, () =>
+        {
+            var b = Make.Add<Rigidbody>("SabordBall").gameObject;
+            b.AddComponent<SphereCollider>();
+            b.AddComponent<CircleCollider2D>().isTrigger = true;
+            b.tag = "Piques";
+            return b;
+        });
         sabord.Particules = Particle("SabordSmoke");
         return sabord;
     }
 
     public static popBoulet popBoulet(Vector3 at)
     {
-        var pop = Child("PopCanon", null, at + V(4f, 3f)).AddComponent<popBoulet>();
+        var pop = Child("PopCanon", null, at + V(4f, 1f)).AddComponent<popBoulet>();
         pop.pos = Child("Mouth", pop.transform, Vector3.right);
         pop.boulet = CanonBall();
-        Box("Wall", at + V(16f, 3f), new Vector2(1f, 6f));
+        Box("Wall", at + V(12f, 1f), new Vector2(1f, 2f));
         return pop;
     }
 
@@ -429,9 +438,8 @@ public static class LevelProps
             b.AddComponent<BouleDeNeige>().bouleParticule = Make.Add<ParticleSystem>("Snow", b.transform);
         }).transform;
         GameObject cart = Box("Chariot", at + V(-12f, 4f), new Vector2(2f, 1f), "ground");
-        var body = cart.AddComponent<Rigidbody2D>();
-        body.gravityScale = 0f;
-        body.velocity = new Vector2(8f, 0f);
+        cart.AddComponent<Rigidbody2D>().isKinematic = true;
+        Loop(Tween(cart, DOTweenAnimation.AnimationType.LocalMove, "", 3.25f, at + V(14f, 4f)), LoopType.Restart).easeType = Ease.Linear;
         return spawn;
     }
 
@@ -452,25 +460,12 @@ public static class LevelProps
             f.model = Make.Add<SpriteRenderer>("model", d.transform).transform;
             return d;
         });
-        Box("DartWall", at + V(2f, 2f), new Vector2(1f, 4f));
+        Box("DartWall", at + V(2f, 1f), new Vector2(1f, 2f));
         Box("Ledge", at + V(12f, 2.75f), new Vector2(3f, 0.5f));
         return statue;
     }
 
-    // ---- Pickups and areas ----
-
-    /// <summary>The HUD's three big-coin slots, lit by the level's big coins.</summary>
-    static void BigCoinSlots(GuiManager gui)
-    {
-        Image[] slots = { gui.bigCoin1, gui.bigCoin2, gui.bigCoin3 };
-        for (int i = 0; i < 3; i++)
-        {
-            slots[i].gameObject.AddComponent<Animator>().enabled = false;
-            var slot = slots[i].gameObject.AddComponent<bigCoinGui>();
-            slot.bigPiece = (Manager.bigCoinSelect)i;
-            slot.imageOn = gui.bigCoinSpriteOn;
-        }
-    }
+    // ---- Areas ----
 
     public static HiddenArea HiddenArea(Vector3 at)
     {

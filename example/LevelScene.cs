@@ -10,52 +10,43 @@ public static partial class Scenes
     public class LevelParts
     {
         public Manager manager;
-        public PlayerManager player;
         public GuiManager gui;
         public Transform ground, canvas;
         public CameraController cam;
     }
 
+    /// <summary>"1-1": coins, gems, a big coin and a checkpoint before the flag at x 34; "1-3": the props and hazards (LevelProps) before it.</summary>
     static partial void Level(string sceneName)
     {
         LevelParts level = Level();
-        Floor(level.ground, 23f, 40f);
-        for (int i = 0; i < 2; i++) Pickup<PartCoin>("Coin" + i, 3f + i);
-        for (int i = 0; i < 3; i++) Pickup<Gem>("Gem" + i, 6f + i).gameObject.AddComponent<PartGem>();
-        Pickup<bigCoin>("BigCoin1", 10f).bigPiece = Manager.bigCoinSelect.bigCoin1;
-        Zone<CheckPoint>("CheckPoint", new Vector2(14f, 2f), new Vector2(1f, 4f));
-        Zone<KillZone>("KillZone", new Vector2(15f, -8f), new Vector2(60f, 2f));
-        Zone<LevelEnd>("LevelEnd", new Vector2(34f, 2f), new Vector2(1f, 4f));
-        LevelProps.Add(level);
+        float end = 34f;
+        if (sceneName == "1-3") end = LevelProps.Add(level);
+        else
+        {
+            Floor(level.ground, 23f, 40f);
+            for (int i = 0; i < 2; i++) Pickup<PartCoin>("Coin" + i, 3f + i).particle = LevelProps.Particle("CoinSpark");
+            for (int i = 0; i < 3; i++) Pickup<Gem>("Gem" + i, 6f + i).gameObject.AddComponent<PartGem>().particle = LevelProps.Particle("GemSpark");
+            Pickup<bigCoin>("BigCoin1", 10f).bigPiece = Manager.bigCoinSelect.bigCoin1;
+            Zone<CheckPoint>("CheckPoint", new Vector2(14f, 2f), new Vector2(1f, 4f));
+        }
+        Zone<KillZone>("KillZone", new Vector2(end / 2f, -8f), new Vector2(end + 30f, 2f));
+        Zone<LevelEnd>("LevelEnd", new Vector2(end, 2f), new Vector2(1f, 4f));
     }
 
-    /// <summary>The objects every level holds: GameData (when none exists), the Manager, the HUD, the sound manager,
-    /// the ground from x -10 to 20 (top at y 0), the player at the origin and the main camera following it.</summary>
+    /// <summary>The objects every level holds: GameData (when none exists), the store's characters, the Manager (which spawns
+    /// the chosen character at the origin), the HUD, the sound manager, the ground from x -10 to 20 (top at y 0) and the main camera.</summary>
     public static LevelParts Level()
     {
         var level = new LevelParts();
-        if (GameData.instance == null && Object.FindObjectOfType<GameData>() == null)
-        {
-            GameObject data = Object.Instantiate(Prefabs.GameData());
-            if (data.GetComponent<StoreManager>() == null) Characters(data.AddComponent<StoreManager>());
-        }
+        if (GameData.instance == null && Object.FindObjectOfType<GameData>() == null) Object.Instantiate(Prefabs.GameData());
+        Store();
         level.manager = Make.Add<Manager>("Manager");
+        level.manager.transform.position = new Vector3(0f, 0.8f, 0f);
         SoundManager sound = Make.Add<SoundManager>("SoundManager");
         sound.levelMusic = Make.Add<AudioSource>("LevelMusic", sound.transform);
         sound.bossMusic = Make.Add<AudioSource>("BossMusic", sound.transform);
         level.ground = Make.Go("Ground").transform;
         Floor(level.ground, -10f, 20f);
-
-        GameObject p = Make.Go("Player");
-        p.tag = "Player";
-        p.layer = LayerMask.NameToLayer("player");
-        p.transform.position = new Vector3(0f, 0.8f, 0f);
-        p.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1.6f);
-        p.AddComponent<Rigidbody2D>();
-        p.AddComponent<CharacterController2D>();
-        level.player = p.AddComponent<PlayerManager>();
-        level.player.anim = Make.Add<Animator>("Model", p.transform);
-        level.player.sounds.source = p.AddComponent<AudioSource>();
 
         Camera camera = Make.Add<Camera>("Main Camera");
         camera.tag = "MainCamera";
@@ -71,10 +62,34 @@ public static partial class Scenes
         return level;
     }
 
-    /// <summary>The store with the one character a level needs (icon, rank), when the GameData prefab holds no store.</summary>
-    static void Characters(StoreManager store)
+    /// <summary>A character's level player as its prefab holds it: the body, the model facing right, the hat's place, the points
+    /// of the body that vines and bars hold (the hands and the left foot) and the zone that shots hit.</summary>
+    public static PlayerManager Player(string name, Transform parent)
     {
-        store.characters.Add(new Character { displayName = "Maxim", icon = Make.Sprite("char_maxim") });
+        GameObject p = Make.Go(name, parent);
+        p.tag = "Player";
+        p.layer = LayerMask.NameToLayer("player");
+        Vector2 size = p.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1.6f);
+        p.AddComponent<Rigidbody2D>();
+        p.AddComponent<CharacterController2D>();
+        PlayerManager player = p.AddComponent<PlayerManager>();
+        player.anim = Make.Add<Animator>("Model", p.transform);
+        player.anim.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
+        player.sounds.source = p.AddComponent<AudioSource>();
+        PlayerHat hat = p.AddComponent<PlayerHat>();
+        hat.hatContainer = Make.Go("HatContainer", player.anim.transform).transform;
+        hat.hatContainer.localPosition = new Vector3(0f, 0.8f, 0f);
+        hat.defaultHatContainer = Make.Go("DefaultHat", hat.hatContainer.parent).transform;
+        player._dummies.GymHang = Make.Go("GymHang", p.transform).transform;
+        player._dummies.GymHang.localPosition = new Vector3(0f, 1.6f, 0f);
+        player._dummies.LeftFoot = Make.Go("LeftFoot", p.transform).transform;
+        player._dummies.LeftFoot.localPosition = new Vector3(-0.2f, 0f, 0f);
+        GameObject hurt = Make.Go("HurtZone", p.transform);
+        hurt.layer = LayerMask.NameToLayer("playerHurtZone");
+        BoxCollider2D zone = hurt.AddComponent<BoxCollider2D>();
+        zone.size = size;
+        zone.isTrigger = true;
+        return player;
     }
 
     public static void Floor(Transform ground, float fromX, float toX)
@@ -153,6 +168,7 @@ public static partial class Scenes
         g.bigCoin1 = Img("BigCoin1", ig);
         g.bigCoin2 = Img("BigCoin2", ig);
         g.bigCoin3 = Img("BigCoin3", ig);
+        BigCoinSlots(g);
         g.centerCogWheelContainer = Make.Go("CenterCogWheelContainer", ig);
         g.centerCogWheel = Tweened("CenterCogWheel", g.centerCogWheelContainer.transform).gameObject;
         g.health0 = Img("Health0", ig);
@@ -218,6 +234,19 @@ public static partial class Scenes
         g.enemyUpdateSound = Make.Add<AudioSource>("EnemySound", t);
         g.timeUpdateSound = Make.Add<AudioSource>("TimeSound", t);
         return g;
+    }
+
+    /// <summary>The HUD's three big-coin slots, lit by the level's big coins.</summary>
+    static void BigCoinSlots(GuiManager gui)
+    {
+        Image[] slots = { gui.bigCoin1, gui.bigCoin2, gui.bigCoin3 };
+        for (int i = 0; i < 3; i++)
+        {
+            slots[i].gameObject.AddComponent<Animator>().enabled = false;
+            var slot = slots[i].gameObject.AddComponent<bigCoinGui>();
+            slot.bigPiece = (Manager.bigCoinSelect)i;
+            slot.imageOn = gui.bigCoinSpriteOn;
+        }
     }
 
     /// <summary>The analog stick at (200, 200): a circle of 200 with a knob of 80.</summary>
@@ -310,14 +339,5 @@ public static partial class Scenes
         Make.Button("DoubleGemsButton", e, g, "ShowAds", "endLevelIncentive");
         g.ShareButton = Make.Button("ShareButton", e, g, "FeedShareScore").gameObject;
         Make.Button("ContinueButton", e, end, "SetTrigger", "Continue");
-    }
-}
-
-/// <summary>The host's part of the level's end flag, which no script in src holds: the player reaching it ends the stage.</summary>
-public class LevelEnd : MonoBehaviour
-{
-    void OnTriggerEnter2D(Collider2D col)
-    {
-        if (col.CompareTag("Player")) Manager.MasterGame.endStage();
     }
 }

@@ -71,6 +71,11 @@ public static class Program
         lines.AddRange(UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text)).Select(t => "text " + t.name + ": " + t.text));
         lines.AddRange(UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>().Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text)).Select(t => "text " + t.name + ": " + t.text));
         lines.AddRange(UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.IsInteractable()).Select(b => "button " + b.name));
+        PlayerManager p = Manager.MasterGame != null ? Manager.MasterGame.player : null;
+        if (p != null) lines.Add(string.Format("player {0} at x {1:F1} y {2:F1}, health {3}{4}{5}{6}{7}{8}{9}, hat {10}", p.name, p.transform.position.x, p.transform.position.y - 0.8f,
+            p._states.health, p._states.grounded ? ", on the ground" : "", p._states.onLiane ? ", on the vine" : "", p._states.onBarreGym ? ", on the bar" : "",
+            p._states.isInHelicopterMode ? ", gliding" : "", p._states.isJumpDashing ? ", dashing" : "", p._states.isDead ? ", dead" : "",
+            string.Join(",", p.GetComponent<PlayerHat>().hatContainer.Cast<Transform>().Select(t => t.name).DefaultIfEmpty("none"))));
         return string.Join(Environment.NewLine, lines);
     }
 }

@@ -169,20 +169,6 @@ public static partial class Scenes
 
     static GameObject Crab() { return Make.Prefab(ref crab, () => Make.Add<AIController>("Crab").gameObject); }
 
-    /// <summary>Stands in for the ball prefab's roll controller, which src/ does not hold: the held buttons
-    /// Left/Right/Forward/Back roll it on the floor at a fixed speed.</summary>
-    public class BallRoller : MonoBehaviour
-    {
-        public float speed = 6f;
-
-        void Update()
-        {
-            float x = (Input.GetButton("Right") ? 1f : 0f) - (Input.GetButton("Left") ? 1f : 0f);
-            float z = (Input.GetButton("Forward") ? 1f : 0f) - (Input.GetButton("Back") ? 1f : 0f);
-            GetComponent<Rigidbody>().velocity = new Vector3(x, 0f, z) * speed;
-        }
-    }
-
     /// <summary>The host's part of the scene's animator controllers: the triggers and bools the game sets become
     /// state changes (which call the StateMachineBehaviours) and the casque's animation events.</summary>
     public class RollBallAnimators : MonoBehaviour

@@ -11,6 +11,7 @@ public static partial class Scenes
         Host.RegisterScene("MainMenu", () => MainMenu());
         Host.RegisterScene("Maximonde", () => Maximonde());
         Host.RegisterScene("1-1", () => Level("1-1"));
+        Host.RegisterScene("1-3", () => Level("1-3"));
         Host.RegisterScene("RollBall", () => RollBall());
         RegisterLevels();
     }

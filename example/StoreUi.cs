@@ -19,15 +19,7 @@ public static partial class Scenes
 
     static partial void AddStore(Transform canvas)
     {
-        GameObject art = StoreArt();
-        StoreManager manager = Make.Add<StoreManager>("StoreManager");
-        for (int i = 0; i < characterNames.Length; i++)
-        {
-            GameObject prefab = art.transform.Find(characterNames[i]).gameObject;
-            manager.characters.Add(new Character { charName = characterNames[i], displayName = characterNames[i].Substring(5), characterNumber = i, prefab = prefab,
-                icon = Make.Sprite(characterNames[i]), worldmapPrefab = prefab.GetComponent<PlayerInfo>().worldMapPrefab });
-        }
-        foreach (string hat in hatNames) manager.hats.Add(new Hat { hatName = hat, hatPrefab = art.transform.Find(hat).gameObject });
+        Store();
 
         Boutique store = Make.Add<Boutique>("Boutique", canvas, false);
         store.charactersPanel = Tab(store, "Characters");
@@ -69,7 +61,22 @@ public static partial class Scenes
         Make.Button("CloseNoConnection", popup.noConnectionPanel.transform, popup.noConnectionPanel, "SetActive", false);
     }
 
-    /// <summary>The characters' and hats' placeholder prefabs; a character's map model wears the current hat.</summary>
+    /// <summary>The scene's StoreManager with the characters and hats.</summary>
+    static void Store()
+    {
+        GameObject art = StoreArt();
+        StoreManager manager = Make.Add<StoreManager>("StoreManager");
+        for (int i = 0; i < characterNames.Length; i++)
+        {
+            GameObject prefab = art.transform.Find(characterNames[i]).gameObject;
+            manager.characters.Add(new Character { charName = characterNames[i], displayName = characterNames[i].Substring(5), characterNumber = i, prefab = prefab,
+                icon = Make.Sprite(characterNames[i]), worldmapPrefab = prefab.GetComponent<PlayerInfo>().worldMapPrefab });
+        }
+        foreach (string hat in hatNames) manager.hats.Add(new Hat { hatName = hat, hatPrefab = art.transform.Find(hat).gameObject });
+    }
+
+    /// <summary>The characters' and hats' placeholder prefabs. A character's prefab is its level player with its powers: Maxim's gun
+    /// and double jump, Konx's sword and glide (Mecaptain), Arthix's dash (Janox) and lightning; its map model wears the current hat.</summary>
     static GameObject StoreArt()
     {
         return Make.Prefab(ref storeArt, () =>
@@ -77,13 +84,29 @@ public static partial class Scenes
             GameObject art = Make.Go("StoreArt");
             foreach (string name in characterNames)
             {
-                PlayerInfo player = Make.Add<PlayerInfo>(name, art.transform);
-                player.headIcon = Make.Sprite(name);
+                PlayerManager player = Player(name, art.transform);
+                PlayerInfo info = player.gameObject.AddComponent<PlayerInfo>();
+                info.headIcon = Make.Sprite(name);
+                info.powerIcon = Make.Sprite(name + "_power");
+                info.hasPowerLoading = name == "char_maxim";
+                if (name == "char_maxim")
+                {
+                    LevelProps.MaximGun(player);
+                    LevelProps.MultiJumps(player, 2);
+                }
+                else if (name == "char_konx") LevelProps.Mecaptain(player);
+                else
+                {
+                    LevelProps.Janox(player);
+                    LevelProps.Lightning(player);
+                    info.hasPower2 = true;
+                    info.powerIcon2 = Make.Sprite(name + "_power2");
+                }
                 PlayerHat hat = Make.Add<PlayerHat>(name + "_map", art.transform, false);
                 hat.hatContainer = Make.Go("HatContainer", hat.transform).transform;
                 hat.defaultHatContainer = Make.Go("DefaultHat", hat.transform).transform;
                 Make.Add<Animator>("Model", hat.transform);
-                player.worldMapPrefab = hat.gameObject;
+                info.worldMapPrefab = hat.gameObject;
             }
             foreach (string name in hatNames) Make.Add<SpriteRenderer>(name, art.transform).sprite = Make.Sprite(name);
             return art;

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    static GameObject mapCharacter, rank;
+    static GameObject rank;
 
     static partial void Maximonde()
     {
@@ -57,7 +57,6 @@ public static partial class Scenes
         Transform canvas = Canvas();
         AddStore(canvas);
         wm.boutiqueContainer = GameObject.Find("Boutique");
-        if (Object.FindObjectOfType<StoreManager>() == null) Character(Make.Add<StoreManager>("StoreManager"));
         WorldMapCharacterManager chars = Make.Add<WorldMapCharacterManager>("WorldMapCharacterManager");
         FactoryStudio studio = Make.Add<FactoryStudio>("FactoryStudio", canvas);
         studio.container = Make.Go("Studio", studio.transform).transform;
@@ -226,19 +225,6 @@ public static partial class Scenes
         panel.AddComponent<Animator>();
         panel.AddComponent<CloseAnimation>().hides = hides;
         return panel;
-    }
-
-    static void Character(StoreManager store)
-    {
-        GameObject model = Make.Prefab(ref mapCharacter, () =>
-        {
-            GameObject m = Make.Go("MaximMap");
-            Make.Add<Animator>("Model", m.transform);
-            return m;
-        });
-        PlayerInfo info = Make.Add<PlayerInfo>("char_maxim", store.transform, false);
-        info.worldMapPrefab = model;
-        store.characters.Add(new Character { charName = "char_maxim", displayName = "Maxim", icon = Make.Sprite("maxim"), prefab = info.gameObject, worldmapPrefab = model });
     }
 
     static GameObject Rank()

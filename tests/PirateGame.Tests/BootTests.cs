@@ -112,6 +112,7 @@ public class BootTests : GameTest
         Host.Frames(5);
         if (cloudChanged)
             Account.Data["Level_1-2"] = JsonWrapper.SerializeObject(new LevelSaveData { levelName = "1-2", unlocked = true, bestTime = 55f });
+        Account.Balances["CO"] = 0;
         Account.Balances["GE"] = 10;
 
         PlayFabBackend.Unreachable = false;

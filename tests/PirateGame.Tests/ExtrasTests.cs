@@ -244,11 +244,11 @@ public class ExtrasTests : GameTest
         Manager.MasterGame.EnablePlayer();
         Assert.False(intro.firstCinematicElement.activeSelf);
 
-        level.player.transform.position = new Vector3(5, 0.8f, 0);
+        Manager.MasterGame.player.transform.position = new Vector3(5, 0.8f, 0);
         Host.Frames(2);
         Assert.True(onEntry.firstCinematicElement.activeSelf);
 
-        level.player.transform.position = new Vector3(8, 0.8f, 0);
+        Manager.MasterGame.player.transform.position = new Vector3(8, 0.8f, 0);
         Host.Seconds(3.2f);
         Assert.False(music.isPlaying);
 

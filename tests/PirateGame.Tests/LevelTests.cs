@@ -82,7 +82,7 @@ public class LevelTests : GameTest
     [Fact]
     public void PlayerRunsFacesAndJumpsAsManyTimesAsMultiJumpsAllows()
     {
-        Play(() => UnityEngine.Object.FindObjectOfType<PlayerManager>().gameObject.AddComponent<MultiJumps>().gameObject.AddComponent<PlayerInfo>());
+        Play();
         Host.Press("Horizontal-");
         Host.Seconds(0.3f);
         Assert.True(player.transform.position.x < -1f);

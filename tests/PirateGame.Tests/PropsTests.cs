@@ -4,15 +4,17 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The character powers, the level's props, hazards and pickups, each run on the level scene's player.</summary>
+/// <summary>The character powers, the level's props, hazards and pickups, each run on the player that the level spawns.</summary>
 public class PropsTests : GameTest
 {
     PlayerManager player;
 
-    void Load()
+    void Load(string character = "char_maxim", string scene = "1-3")
     {
         Scenes.Register();
-        Host.LoadScene("1-1");
+        Object.Instantiate(Prefabs.GameData());
+        GameData.instance.gameSave.currentCharacter = character;
+        Host.LoadScene(scene);
         player = Manager.MasterGame.player;
         Host.Seconds(1.2f);
         Assert.True(player._states.canPlay);
@@ -45,47 +47,69 @@ public class PropsTests : GameTest
     // ---- Powers ----
 
     [Fact]
-    public void MultiJumpsGiveAirJumpsAndShowTheirIconWhileOneIsLeft()
+    public void EachStoreCharacterBringsItsPowersAndTheChosenHatIntoTheLevel()
+    {
+        Load("char_arthix");
+        Assert.Equal("char_arthix(Clone)", player.name);
+        Assert.NotNull(player.GetComponent<Janox>());
+        Assert.NotNull(player.GetComponentInChildren<Lightning>());
+        Assert.Null(player.GetComponent<Mecaptain>());
+        Assert.Empty(player.GetComponent<PlayerHat>().hatContainer.Cast<Transform>());
+
+        StoreManager.instance.EquipHat("hat_viking");
+        Assert.Equal("hat_viking(Clone)", player.GetComponent<PlayerHat>().hatContainer.GetChild(0).name);
+        Host.LoadScene("1-3");
+        player = Manager.MasterGame.player;
+        Host.Frame();
+        Assert.Equal("hat_viking(Clone)", player.GetComponent<PlayerHat>().hatContainer.GetChild(0).name);
+    }
+
+    [Fact]
+    public void MaximsDoubleJumpShowsItsIconWhileTheAirJumpIsLeft()
     {
         Load();
-        Build(() => LevelProps.MultiJumps(player, 3));
         Image icon = GuiManager.instance.iconJump;
         Sprite extra = player.GetComponent<PlayerInfo>().alternateJumpIcon;
-        for (int i = 1; i <= 3; i++)
-        {
-            Tap("Jump");
-            Host.Frames(8);
-            Assert.True(player._velocity.y > 0f);
-            Assert.Equal(i, player._states.currentJumpNb);
-            Assert.Same(i < 3 ? extra : GuiManager.instance.defaultJumpSprite, icon.sprite);
-        }
+        Tap("Jump");
+        Host.Frames(8);
+        Assert.Equal(1, player._states.currentJumpNb);
+        Assert.Same(extra, icon.sprite);
+        float y = Pos.y;
+        Tap("Jump");
+        Host.Frames(8);
+        Assert.True(Pos.y > y + 1f);
+        Assert.Equal(2, player._states.currentJumpNb);
+        Assert.Same(GuiManager.instance.defaultJumpSprite, icon.sprite);
         Host.Frames(30);
         Tap("Jump");
         Assert.True(player._velocity.y < 0f);
     }
 
     [Fact]
-    public void MecaptainSwordKillsTheEnemyInItsReachWhileTheWeaponIsActive()
+    public void KonxsSwingStrikesTheEnemyOnTheSideHeFaces()
     {
-        Load();
-        Mecaptain m = Build(() => LevelProps.Mecaptain(player));
+        Load("char_konx");
+        Mecaptain m = player.GetComponent<Mecaptain>();
         enemy foe = Build(() => LevelProps.Enemy(Pos + new Vector3(1.6f, -0.8f, 0f)));
+        enemy behind = Build(() => LevelProps.Enemy(Pos + new Vector3(-1.6f, -0.8f, 0f)));
         Host.Frame();
         Tap("Fire");
-        Host.Frames(5);
-        Assert.True(foe);
-        player.anim.GetComponent<AttackEvents>().WeaponOn();
         Host.Frames(3);
+        Assert.True(foe);
+        Host.Frames(10);
         Assert.False(foe);
+        Assert.True(behind);
         Assert.Equal(1, GameData.instance.tempLevel.ennemiesKilled);
         Assert.True(m.OnHitParticle.isPlaying);
+        Host.Seconds(0.5f);
+        Assert.False(player.anim.GetComponent<AttackEvents>().weaponActive);
     }
 
     [Fact]
-    public void MecaptainGlidesWithJumpHeldAfterItWasReleasedAndStopsSpinningWhenLetGo()
+    public void KonxGlidesWithJumpHeldAfterItWasReleasedAndStopsSpinningWhenLetGo()
     {
-        Load();
-        Mecaptain m = Build(() => LevelProps.Mecaptain(player));
+        Load("char_konx");
+        Mecaptain m = player.GetComponent<Mecaptain>();
         Host.Press("Jump");
         Host.Frames(15);
         Assert.False(player._states.isInHelicopterMode);
@@ -106,10 +130,9 @@ public class PropsTests : GameTest
     }
 
     [Fact]
-    public void JanoxDashesOnceInTheAirUntilGroundAndIsCancelledByAWallOrAHurt()
+    public void ArthixDashesOnceInTheAirUntilGroundAndIsCancelledByAWallOrAHurt()
     {
-        Load();
-        Build(() => LevelProps.Janox(player));
+        Load("char_arthix");
         Tap("Jump");
         Host.Frames(10);
         float x = Pos.x, y = Pos.y;
@@ -124,9 +147,9 @@ public class PropsTests : GameTest
 
         Host.Seconds(1.5f);
         Assert.True(player._states.grounded);
-        Build(() => LevelProps.Enemy(Pos + new Vector3(3f, -0.8f, 0f)));
         x = Pos.x;
         Tap("Fire");
+        player.Hurt();
         Host.Frames(20);
         Assert.False(player._states.isJumpDashing);
         Assert.Equal(2, player._states.health);
@@ -144,7 +167,7 @@ public class PropsTests : GameTest
     public void MaximGunShootsAtItsRateHurtsTheEnemyAndEmptiesThePowerGauge()
     {
         Load();
-        MaximGun gun = Build(() => LevelProps.MaximGun(player));
+        MaximGun gun = player.GetComponentInChildren<MaximGun>();
         enemy foe = Build(() => LevelProps.Enemy(Pos + new Vector3(6f, -0.8f, 0f), 2));
         Tap("Fire");
         Assert.Single(Object.FindObjectsOfType<MaximGunProjectile>());
@@ -162,15 +185,16 @@ public class PropsTests : GameTest
     }
 
     [Fact]
-    public void LightningStrikesTheWeakSpotsInItsRadiusOnly()
+    public void ArthixsLightningStrikesTheWeakSpotsInItsRadiusOnly()
     {
-        Load();
+        Load("char_arthix");
+        Put("Liane", -4f);
         enemy near = Build(() => LevelProps.Enemy(Pos + new Vector3(3f, -0.8f, 0f)));
         enemy far = Build(() => LevelProps.Enemy(Pos + new Vector3(12f, -0.8f, 0f)));
-        Lightning l = Build(() => LevelProps.Lightning(player));
         Host.Seconds(0.5f);
         Assert.False(near);
         Assert.True(far);
+        Lightning l = player.GetComponentInChildren<Lightning>();
         Assert.True(l.lightnings[0].gameObject.activeSelf);
         Assert.Equal(Pos.x + 3f, l.lightnings[0].Destination.transform.position.x, 0.5f);
     }
@@ -203,7 +227,7 @@ public class PropsTests : GameTest
     {
         Load();
         BarreGym bar = Find<BarreGym>();
-        Put("BarreGym", 4f, 6.5f);
+        Put("BarreGym", 4f, 5.5f);
         Host.Frames(10);
         Assert.True(player._states.onBarreGym);
         Assert.Same(bar.pivot, player.transform.parent);
@@ -471,9 +495,8 @@ public class PropsTests : GameTest
         Load();
         Sabord sabord = Find<Sabord>();
         Put("Sabord", 4f);
-        Host.Seconds(4.6f);
-        Assert.True(sabord.GetComponent<Animator>().GetBool("Fire"));
-        sabord.Fire();
+        Host.Seconds(4.8f);
+        Assert.Equal(2, player._states.health);
         Rigidbody shot = Object.FindObjectsOfType<Rigidbody>().Single(r => r.name == "SabordBall(Clone)");
         Assert.Equal(-10f, shot.velocity.x, 0.01f);
         Host.Seconds(4.1f);
@@ -530,7 +553,7 @@ public class PropsTests : GameTest
     [Fact]
     public void GemAndCoinAreCountedAndLeaveTheirSpark()
     {
-        Load();
+        Load("char_maxim", "1-1");
         PartGem gem = Find<PartGem>();
         PartCoin coin = Find<PartCoin>();
         player.transform.position = gem.transform.position;
@@ -548,7 +571,7 @@ public class PropsTests : GameTest
     [Fact]
     public void BigCoinLightsItsHudSlot()
     {
-        Load();
+        Load("char_maxim", "1-1");
         bigCoinGui slot = GuiManager.instance.bigCoin1.GetComponent<bigCoinGui>();
         Assert.Same(slot, Manager.MasterGame.bigCoins[0]);
         player.transform.position = Find<bigCoin>().transform.position;
