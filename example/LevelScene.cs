@@ -87,7 +87,7 @@ public static partial class Scenes
         GameObject hurt = Make.Go("HurtZone", p.transform);
         hurt.layer = LayerMask.NameToLayer("playerHurtZone");
         BoxCollider2D zone = hurt.AddComponent<BoxCollider2D>();
-        zone.size = size;
+        zone.size = size + new Vector2(0.2f, 0.2f);
         zone.isTrigger = true;
         return player;
     }

@@ -431,6 +431,7 @@ public class PropsTests : GameTest
         Put("Eboulement", 4f);
         Assert.False(fall.GetComponent<BoxCollider2D>().enabled);
         Host.Seconds(1.5f);
+        Assert.Equal(2, player._states.health);
         foreach (Transform rock in fall.transform)
         {
             Assert.NotNull(rock.GetComponent<Rigidbody2D>());
