@@ -34,7 +34,10 @@ public static class Program
                 {
                     var trigger = UnityEngine.Object.FindObjectsOfType<UnityEngine.EventSystems.EventTrigger>().FirstOrDefault(t => t.name == arg);
                     if (trigger == null) return "no active button " + arg;
-                    trigger.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+                    var tap = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+                    trigger.OnPointerDown(tap);
+                    trigger.OnPointerUp(tap);
+                    trigger.OnPointerClick(tap);
                     Host.Frame();
                     return "ok";
                 }

@@ -3,7 +3,6 @@ using System.Linq;
 using Facebook.Unity;
 using PlayFab;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -243,7 +242,7 @@ public class SocialTests : GameTest
         Start("Maximonde");
         var ui = EasterUI.instance;
         Assert.True(ui.startEggChasePanel.activeSelf);
-        void Tap(int egg) { ui.eggs[egg].GetComponent<EventTrigger>().OnPointerDown(new PointerEventData(EventSystem.current)); }
+        void Tap(int egg) { Program.Run("click Egg" + (egg + 1)); }
         Tap(1);
         Tap(3);
         Tap(3);
