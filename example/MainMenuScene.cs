@@ -57,6 +57,7 @@ public static partial class Scenes
         Make.Button("Contact", o, contact.gameObject, "SetActive", true);
         contact.contactURL = Environment.GetEnvironmentVariable("PIRATEGAME_CONTACT_URL") ?? "http://127.0.0.1:8008/game_contact.php";
         contact.anim = contact.gameObject.AddComponent<Animator>();
+        contact.anim.Play("Open");
         contact.anim.AddBehaviour("Exit_close", new States_EndIntro());
         contact.subjectDropDown = Make.Add<Dropdown>("Subject", contact.transform);
         contact.subjectDropDown.options.AddRange(new[] { new Dropdown.OptionData("Bug"), new Dropdown.OptionData("Idea") });

@@ -350,7 +350,8 @@ public class BootTests : GameTest
             Assert.Contains("sujet=contact_idea&msg=hello&email=me%40example.com", posted);
             Assert.Contains("playfab_id=" + Data.playerID, posted);
             Click("Contact");
-            Assert.False(contact.contactBtn.interactable);
+            Host.Frames(2);
+            Assert.True(contact.gameObject.activeSelf && !contact.contactBtn.interactable);
         }
         finally { Environment.SetEnvironmentVariable("PIRATEGAME_CONTACT_URL", null); }
     }
