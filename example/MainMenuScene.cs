@@ -31,7 +31,7 @@ public static partial class Scenes
         foreach (string m in new[] { "ShareOnFacebook", "ShareOnTwitter", "InviteFB", "FeedShare", "ShowAchievements" })
             Make.Button(m, socialPanel.transform, menu, m);
 
-        Options options = Make.Add<Options>("OptionsPanel", canvas, false);
+        Options options = Make.Add<Options>("OptionsPanel", canvas);
         Transform o = options.transform;
         Make.Button("CloseOptions", o, menu, "ToggleOptions", false);
         options.idText = Make.Text("PlayerId", o);

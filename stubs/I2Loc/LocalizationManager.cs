@@ -1,4 +1,4 @@
-// Stand-in for I2.Loc.LocalizationManager: languages and terms read from Localization/I2Languages.csv beside the program, the current language, and parameters.
+// Stand-in for I2.Loc.LocalizationManager: languages and terms read from Localization/I2Languages.csv beside the program, the current language (kept in PlayerPrefs as "I2 Language", as I2 does), and parameters.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,8 +34,8 @@ namespace I2.Loc
                 if (current == null)
                 {
                     Load();
-                    string system = Application.systemLanguage.ToString();
-                    current = languages.Contains(system) ? system : languages.Contains("English") ? "English" : languages.FirstOrDefault() ?? "";
+                    string saved = PlayerPrefs.GetString("I2 Language"), system = Application.systemLanguage.ToString();
+                    current = languages.Contains(saved) ? saved : languages.Contains(system) ? system : languages.Contains("English") ? "English" : languages.FirstOrDefault() ?? "";
                 }
                 return current;
             }
@@ -44,7 +44,7 @@ namespace I2.Loc
                 Load();
                 string found = languages.FirstOrDefault(l => l == value) ?? languages.FirstOrDefault(l => SameLanguage(l, value));
                 if (found == null || found == CurrentLanguage) return;
-                current = found;
+                PlayerPrefs.SetString("I2 Language", current = found);
                 LocalizeAll(true);
             }
         }

@@ -248,8 +248,6 @@ public class BootTests : GameTest
         Click("Language");
         Assert.Equal("French", LocalizationManager.CurrentLanguage);
         Assert.Equal("Connexion", Find<Text>("FacebookConnectText").text);
-        Click("Language");
-        Assert.Equal("English", LocalizationManager.CurrentLanguage);
 
         Click("QualityLower");
         Assert.False(Find<Transform>("Clouds").gameObject.activeSelf);
@@ -267,9 +265,16 @@ public class BootTests : GameTest
 
         Host.Frames(2);
         Host.Reset();
-        Host.Build(() => UnityEngine.Object.Instantiate(Prefabs.GameData()));
+        Boot();
         GameOptions saved = Data.options;
         Assert.True(saved.joyType == JoyType.digital && !saved.displayTouchControls && !saved.soundMusic && saved.invertYAxis && saved.qualityLevel == 1);
+        Data.MusicMixer.GetFloat("musicVol", out volume);
+        Assert.Equal(-80f, volume);
+        Assert.Equal("Connexion", Find<Text>("FacebookConnectText").text);
+        Click("OptionsButton");
+        Host.Frames(2);
+        Click("Language");
+        Assert.Equal("English", LocalizationManager.CurrentLanguage);
     }
 
     [Fact]
