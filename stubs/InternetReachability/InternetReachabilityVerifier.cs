@@ -1,4 +1,5 @@
-// Stand-in for the InternetReachabilityVerifier plug-in component: the net is verified (the backend stand-in is local) unless a test sets another status; a change raises statusChangedDelegate.
+// Stand-in for the InternetReachabilityVerifier plug-in component: it starts unverified and its check, answered once Start has yielded, verifies the net (the backend stand-in is local) unless a test has set a status; a change raises statusChangedDelegate.
+using System.Collections;
 using UnityEngine;
 
 public class InternetReachabilityVerifier : MonoBehaviour
@@ -7,13 +8,15 @@ public class InternetReachabilityVerifier : MonoBehaviour
 
     public delegate void StatusChangedDelegate(Status newStatus);
 
-    static Status current = Status.NetVerified;
+    static Status current = Status.Offline;
+    static bool set;
 
     static InternetReachabilityVerifier()
     {
         Host.onReset += () =>
         {
-            current = Status.NetVerified;
+            current = Status.Offline;
+            set = false;
             Instance = null;
         };
     }
@@ -28,6 +31,7 @@ public class InternetReachabilityVerifier : MonoBehaviour
     /// <summary>Host-facing: sets the status; a change raises statusChangedDelegate on the live instance.</summary>
     internal static void SetStatus(Status newStatus)
     {
+        set = true;
         if (newStatus == current) return;
         current = newStatus;
         Debug.Log("InternetReachabilityVerifier: " + newStatus);
@@ -43,6 +47,12 @@ public class InternetReachabilityVerifier : MonoBehaviour
         }
         Instance = this;
         DontDestroyOnLoad(gameObject);
+    }
+
+    IEnumerator Start()
+    {
+        yield return null;
+        if (!set) SetStatus(Status.NetVerified);
     }
 
     void OnDestroy()

@@ -18,10 +18,10 @@ public class BootTests : GameTest
 {
     static GameData Data { get { return GameData.instance; } }
 
-    static void Boot()
+    static void Boot(string scene = "Splash")
     {
         Scenes.Register();
-        Host.LoadScene("Splash");
+        Host.LoadScene(scene);
         while (SceneManager.GetActiveScene().name == "Splash" && Time.frameCount < 600) Host.Frame();
         Host.Frames(60);
     }
@@ -73,6 +73,7 @@ public class BootTests : GameTest
     [Fact]
     public void FirstRunCreatesTheSaveFromTheWorldsAndTheNextRunLoadsIt()
     {
+        InternetReachabilityVerifier.SetStatus(InternetReachabilityVerifier.Status.Offline);
         Host.Build(() => UnityEngine.Object.Instantiate(Prefabs.GameData()));
         Assert.Equal(78, Data.gameSave.levels.Count);
         LevelSaveData first = Data.LoadLevel(Data.gameSave, "1-1");
@@ -331,7 +332,7 @@ public class BootTests : GameTest
         Environment.SetEnvironmentVariable("PIRATEGAME_CONTACT_URL", "127.0.0.1:" + port + "/game_contact.php");
         try
         {
-            Boot();
+            Boot("MainMenu");
             PlayFabBackend.AddContactEmail(Data.playerID, "me@example.com");
             Click("OptionsButton");
             Host.Frames(2);

@@ -318,6 +318,7 @@ public class LevelTests : GameTest
     [Fact]
     public void OfflineTheRewardWaitsInTheSaveAndDoublingNeedsTheNet()
     {
+        InternetReachabilityVerifier.SetStatus(InternetReachabilityVerifier.Status.Offline);
         Play();
         RunTo(11f);
         manager.endStage();
@@ -325,7 +326,6 @@ public class LevelTests : GameTest
         int rubys = int.Parse(Text("ES_Rubys"));
         Assert.Equal(2, GameData.instance.gameSave.cogsToAdd);
         Assert.Equal(rubys + 3, GameData.instance.gameSave.gemsToAdd);
-        InternetReachabilityVerifier.SetStatus(InternetReachabilityVerifier.Status.Offline);
         Click("DoubleGemsButton");
         Assert.True(gui.offlinePanel.activeSelf);
         Assert.Empty(Advertisement.shown);

@@ -12,7 +12,7 @@ public class StoreTests : GameTest
     AudioSource music;
     Transform canvas;
 
-    /// <summary>A scene with the store and the level music; the player logs in as the splash screen does.</summary>
+    /// <summary>A scene with the store and the level music; the player logs in once the net is verified, unless the backend is out of reach.</summary>
     void Open(bool login = true, RuntimePlatform platform = RuntimePlatform.Android)
     {
         Host.log = log.Add;
@@ -28,9 +28,9 @@ public class StoreTests : GameTest
             music.clip = Make.Clip("music");
             music.loop = true;
         });
+        PlayFabBackend.Unreachable = !login;
         Host.LoadScene("Store");
         music.Play();
-        if (login) PlayFabManager.instance.Login();
         Host.Seconds(1f);
     }
 
@@ -179,10 +179,14 @@ public class StoreTests : GameTest
     public void APaidPurchaseWhereNoReceiptIsCheckedIsUnlockedOnlineOrOffline(bool online)
     {
         // Where no store receipt is checked (the store was set up off Google Play and Apple); the device id for the login is Android's.
+        InternetReachabilityVerifier.SetStatus(InternetReachabilityVerifier.Status.Offline);
         Open(false, RuntimePlatform.WindowsPlayer);
         Host.Platform = RuntimePlatform.Android;
-        if (online) PlayFabManager.instance.Login();
+        // Offline the login at the net's return fails, and the purchase comes before it is tried again.
+        PlayFabBackend.Unreachable = !online;
+        InternetReachabilityVerifier.SetStatus(InternetReachabilityVerifier.Status.NetVerified);
         Click("OpenStore");
+        PlayFabBackend.Unreachable = false;
         Click("TabGems");
         TestStore.ApproveNextPurchase();
         Click("Buy_gem_p2");

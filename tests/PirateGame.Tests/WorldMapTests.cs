@@ -14,7 +14,6 @@ public class WorldMapTests : GameTest
         Scenes.Register();
         PlayFabBackend.SetCurrency("CO", cogs);
         Host.LoadScene("Maximonde");
-        PlayFabManager.instance.Login();
         Host.Frames(60);
         if (!intro) Find("IntroComicPanel").SetActive(false);
     }
