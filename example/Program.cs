@@ -74,6 +74,7 @@ public static class Program
         lines.AddRange(UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text)).Select(t => "text " + t.name + ": " + t.text));
         lines.AddRange(UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>().Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text)).Select(t => "text " + t.name + ": " + t.text));
         lines.AddRange(UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.IsInteractable()).Select(b => "button " + b.name));
+        if (Camera.main != null) lines.Add("camera " + Camera.main.name + ": " + Camera.main.transform.position);
         if (GameData.instance != null)
             foreach (var (mixer, volume) in new[] { (GameData.instance.MusicMixer, "musicVol"), (GameData.instance.SFXMixer, "sfxVol") })
                 if (mixer.GetFloat(volume, out float db)) lines.Add("mixer " + mixer.name + ": " + mixer.currentSnapshot.name + ", " + volume + " " + db + " dB");

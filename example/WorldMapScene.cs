@@ -23,8 +23,13 @@ public static partial class Scenes
         mapCam.offset = new Vector3(0f, 6f, -6f);
         mapCam.minPos = new Vector3(-100f, 0f, -100f);
         mapCam.maxPos = new Vector3(100f, 0f, 100f);
+        cam.transform.rotation = Quaternion.Euler(45f, 0f, 0f);
         Make.Go("col_cam");
         Make.Add<BoxCollider>("Ground").gameObject.layer = 8;
+        BoxCollider surface = Make.Add<BoxCollider>("MapSurface");
+        surface.gameObject.layer = 30;
+        surface.size = new Vector3(200f, 1f, 200f);
+        surface.center = new Vector3(0f, -0.5f, 0f);
 
         Transform map = Make.Go("Map").transform;
         wm.nodeMaterials = new Material[7];

@@ -274,6 +274,8 @@ public class WorldMapTests : GameTest
         Open();
         Click("TikiBarButton");
         Assert.True(Find("TikiBarPanel").activeSelf);
+        Host.Frames(240);
+        Assert.True(Vector3.Distance(Find("TikiBarButton").transform.position + WorldMapCam.instance.offset, WorldMapCam.instance.transform.position) < 0.1f);
         Assert.False(GameObject.FindGameObjectWithTag("LevelMusic").GetComponent<AudioSource>().isPlaying);
         Click("TikiVideo");
         Assert.Contains("http://www.youtube.com/watch?v=trailer&autoplay=1", Host.OpenedUrls);
