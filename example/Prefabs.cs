@@ -23,16 +23,12 @@ public static partial class Prefabs
             root.AddComponent<SocialManager>();
             root.AddComponent<CheatManager>();
             root.AddComponent<ThemeManager>();
-            SetUpBoot(root);
-            SetUpWorldMap(root);
             SetUpStore(root);
             SetUpSocial(root);
             return root;
         });
     }
 
-    static partial void SetUpBoot(GameObject gameData);
-    static partial void SetUpWorldMap(GameObject gameData);
     static partial void SetUpStore(GameObject gameData);
     static partial void SetUpSocial(GameObject gameData);
 

@@ -148,6 +148,23 @@ public class SocialTests : GameTest
         Assert.Empty(Host.Errors);
     }
 
+    [Fact]
+    public void TheExampleBackendsLifeRequestWaitsInTheInboxAndATapWithoutFacebookDeletesIt()
+    {
+        Scenes.Register();
+        Host.LoadScene("MainMenu");
+        Host.Seconds(1);
+        Click("OpenMessages");
+        Host.Frames(2);
+        Message request = Object.FindObjectOfType<Message>();
+        Assert.Equal(("Bob", "Can you send me a life?"), (request.msgTitle.text, request.msgDesc.text));
+        Click("Bob");
+        Host.Seconds(1);
+        Assert.Empty(Object.FindObjectsOfType<Message>());
+        Assert.Empty(Group(Me));
+        Assert.Empty(Host.Errors);
+    }
+
     static string Me { get { return GameData.instance.playerID; } }
 
     static Dictionary<string, string> Group(string playFabId)
