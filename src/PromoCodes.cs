@@ -44,6 +44,7 @@ public class PromoCodes : MonoBehaviour
             isChecking = false;
             inputText.interactable = true;
             submitBtn.interactable = true;
+            PlayFabManager.instance.UpdateInfo();
 
             // The first item follows the success text directly, and later items are joined with ",
             // ". For items A and B: success text + "A, B".

@@ -298,5 +298,8 @@ public class StoreTests : GameTest
         Assert.Equal("Congratulations! You received: 10 gems, Viking helmet", Submit("TREASURE"));
         Assert.Equal("Oops! This promo code has already been used.", Submit("TREASURE"));
         Assert.Contains(PlayFabBackend.Session.Items, i => i.ItemId == "hat_viking");
+        Click("OpenStore");
+        Click("TabHats");
+        Assert.False(Card("hat_viking").buyButton.gameObject.activeSelf);
     }
 }
