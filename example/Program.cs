@@ -34,7 +34,10 @@ public static class Program
                 {
                     var trigger = UnityEngine.Object.FindObjectsOfType<UnityEngine.EventSystems.EventTrigger>().FirstOrDefault(t => t.name == arg);
                     if (trigger == null) return "no active button " + arg;
-                    trigger.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+                    var tap = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+                    trigger.OnPointerDown(tap);
+                    trigger.OnPointerUp(tap);
+                    trigger.OnPointerClick(tap);
                     Host.Frame();
                     return "ok";
                 }
@@ -76,6 +79,10 @@ public static class Program
             p._states.health, p._states.grounded ? ", on the ground" : "", p._states.onLiane ? ", on the vine" : "", p._states.onBarreGym ? ", on the bar" : "",
             p._states.isInHelicopterMode ? ", gliding" : "", p._states.isJumpDashing ? ", dashing" : "", p._states.isDead ? ", dead" : "",
             string.Join(",", p.GetComponent<PlayerHat>().hatContainer.Cast<Transform>().Select(t => t.name).DefaultIfEmpty("none"))));
+        if (Camera.main != null) lines.Add("camera " + Camera.main.name + ": " + Camera.main.transform.position);
+        if (GameData.instance != null)
+            foreach (var (mixer, volume) in new[] { (GameData.instance.MusicMixer, "musicVol"), (GameData.instance.SFXMixer, "sfxVol") })
+                if (mixer.GetFloat(volume, out float db)) lines.Add("mixer " + mixer.name + ": " + mixer.currentSnapshot.name + ", " + volume + " " + db + " dB");
         return string.Join(Environment.NewLine, lines);
     }
 }

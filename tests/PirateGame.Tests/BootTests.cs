@@ -18,10 +18,10 @@ public class BootTests : GameTest
 {
     static GameData Data { get { return GameData.instance; } }
 
-    static void Boot()
+    static void Boot(string scene = "Splash")
     {
         Scenes.Register();
-        Host.LoadScene("Splash");
+        Host.LoadScene(scene);
         while (SceneManager.GetActiveScene().name == "Splash" && Time.frameCount < 600) Host.Frame();
         Host.Frames(60);
     }
@@ -73,6 +73,7 @@ public class BootTests : GameTest
     [Fact]
     public void FirstRunCreatesTheSaveFromTheWorldsAndTheNextRunLoadsIt()
     {
+        InternetReachabilityVerifier.SetStatus(InternetReachabilityVerifier.Status.Offline);
         Host.Build(() => UnityEngine.Object.Instantiate(Prefabs.GameData()));
         Assert.Equal(78, Data.gameSave.levels.Count);
         LevelSaveData first = Data.LoadLevel(Data.gameSave, "1-1");
@@ -249,8 +250,6 @@ public class BootTests : GameTest
         Click("Language");
         Assert.Equal("French", LocalizationManager.CurrentLanguage);
         Assert.Equal("Connexion", Find<Text>("FacebookConnectText").text);
-        Click("Language");
-        Assert.Equal("English", LocalizationManager.CurrentLanguage);
 
         Click("QualityLower");
         Assert.False(Find<Transform>("Clouds").gameObject.activeSelf);
@@ -268,9 +267,16 @@ public class BootTests : GameTest
 
         Host.Frames(2);
         Host.Reset();
-        Host.Build(() => UnityEngine.Object.Instantiate(Prefabs.GameData()));
+        Boot();
         GameOptions saved = Data.options;
         Assert.True(saved.joyType == JoyType.digital && !saved.displayTouchControls && !saved.soundMusic && saved.invertYAxis && saved.qualityLevel == 1);
+        Data.MusicMixer.GetFloat("musicVol", out volume);
+        Assert.Equal(-80f, volume);
+        Assert.Equal("Connexion", Find<Text>("FacebookConnectText").text);
+        Click("OptionsButton");
+        Host.Frames(2);
+        Click("Language");
+        Assert.Equal("English", LocalizationManager.CurrentLanguage);
     }
 
     [Fact]
@@ -327,7 +333,7 @@ public class BootTests : GameTest
         Environment.SetEnvironmentVariable("PIRATEGAME_CONTACT_URL", "127.0.0.1:" + port + "/game_contact.php");
         try
         {
-            Boot();
+            Boot("MainMenu");
             PlayFabBackend.AddContactEmail(Data.playerID, "me@example.com");
             Click("OptionsButton");
             Host.Frames(2);
@@ -351,7 +357,8 @@ public class BootTests : GameTest
             Assert.Contains("sujet=contact_idea&msg=hello&email=me%40example.com", posted);
             Assert.Contains("playfab_id=" + Data.playerID, posted);
             Click("Contact");
-            Assert.False(contact.contactBtn.interactable);
+            Host.Frames(2);
+            Assert.True(contact.gameObject.activeSelf && !contact.contactBtn.interactable);
         }
         finally { Environment.SetEnvironmentVariable("PIRATEGAME_CONTACT_URL", null); }
     }

@@ -3,7 +3,6 @@ using System.Linq;
 using Facebook.Unity;
 using PlayFab;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -149,6 +148,23 @@ public class SocialTests : GameTest
         Assert.Empty(Host.Errors);
     }
 
+    [Fact]
+    public void TheExampleBackendsLifeRequestWaitsInTheInboxAndATapWithoutFacebookDeletesIt()
+    {
+        Scenes.Register();
+        Host.LoadScene("MainMenu");
+        Host.Seconds(1);
+        Click("OpenMessages");
+        Host.Frames(2);
+        Message request = Object.FindObjectOfType<Message>();
+        Assert.Equal(("Bob", "Can you send me a life?"), (request.msgTitle.text, request.msgDesc.text));
+        Click("Bob");
+        Host.Seconds(1);
+        Assert.Empty(Object.FindObjectsOfType<Message>());
+        Assert.Empty(Group(Me));
+        Assert.Empty(Host.Errors);
+    }
+
     static string Me { get { return GameData.instance.playerID; } }
 
     static Dictionary<string, string> Group(string playFabId)
@@ -243,7 +259,7 @@ public class SocialTests : GameTest
         Start("Maximonde");
         var ui = EasterUI.instance;
         Assert.True(ui.startEggChasePanel.activeSelf);
-        void Tap(int egg) { ui.eggs[egg].GetComponent<EventTrigger>().OnPointerDown(new PointerEventData(EventSystem.current)); }
+        void Tap(int egg) { Program.Run("click Egg" + (egg + 1)); }
         Tap(1);
         Tap(3);
         Tap(3);
