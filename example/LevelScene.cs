@@ -15,7 +15,7 @@ public static partial class Scenes
         public CameraController cam;
     }
 
-    /// <summary>"1-1": coins, gems, a big coin and a checkpoint before the flag at x 34; "1-3": the props and hazards (LevelProps) before it.</summary>
+    /// <summary>"1-1": coins, gems, a big coin, a checkpoint and the decor before the flag at x 34; "1-3": the props and hazards (LevelProps) before it.</summary>
     static partial void Level(string sceneName)
     {
         LevelParts level = Level();
@@ -28,9 +28,72 @@ public static partial class Scenes
             for (int i = 0; i < 3; i++) Pickup<Gem>("Gem" + i, 6f + i).gameObject.AddComponent<PartGem>().particle = LevelProps.Particle("GemSpark");
             Pickup<bigCoin>("BigCoin1", 10f).bigPiece = Manager.bigCoinSelect.bigCoin1;
             Zone<CheckPoint>("CheckPoint", new Vector2(14f, 2f), new Vector2(1f, 4f));
+            Decor(level);
         }
         Zone<KillZone>("KillZone", new Vector2(end / 2f, -8f), new Vector2(end + 30f, 2f));
         Zone<LevelEnd>("LevelEnd", new Vector2(end, 2f), new Vector2(1f, 4f));
+    }
+
+    static GameObject snowRock, skullRock;
+
+    /// <summary>1-1's decor and sound: the decorations of the remote "Theme" (a tree, a pumpkin or a basket at x 5; the rock at x 12
+    /// swapped for a snowy or a skull rock), the intro comic at the start and the cave comic at x 24, the level music fading out
+    /// at x 30 and the waterfall at x 36, heard within 20 of the camera.</summary>
+    static void Decor(LevelParts level)
+    {
+        ThemeObject themed = Make.Add<ThemeObject>("ThemedDecor");
+        themed.themes = new[] { Themed("Christmas", "ChristmasTree"), Themed("Halloween", "Pumpkin"), Themed("Easter", "EasterBasket") };
+        ThemeSwap swap = themed.gameObject.AddComponent<ThemeSwap>();
+        swap.objectToReplace = Decoration("Rock", new Vector3(12f, 0.3f, 0f));
+        swap.themes = new[]
+        {
+            new ThemeSwap.ThemeSwapElement { theme = ThemeSwap.ThemeName.Christmas, randomPrefabs = new[] { Make.Prefab(ref snowRock, () => Decoration("SnowRock", Vector3.zero)) } },
+            new ThemeSwap.ThemeSwapElement { theme = ThemeSwap.ThemeName.Halloween, randomPrefabs = new[] { Make.Prefab(ref skullRock, () => Decoration("SkullRock", Vector3.zero)) } }
+        };
+
+        LevelCinematic intro = Make.Add<LevelCinematic>("IntroCinematic");
+        intro.launchAtStartLevel = true;
+        intro.firstCinematicElement = Comic(level.canvas, "IntroComicPanel", "intro_1-1");
+        Zone<LevelCinematic>("CaveCinematic", new Vector2(24f, 2f), new Vector2(1f, 4f)).firstCinematicElement = Comic(level.canvas, "CaveComicPanel", "cave_1-1");
+        Zone<MusicStop>("MusicStop", new Vector2(30f, 2f), new Vector2(1f, 4f));
+
+        Looping(Object.FindObjectOfType<SoundManager>().levelMusic, "level1");
+        AudioSource waterfall = Looping(Make.Add<AudioSource>("Waterfall"), "waterfall");
+        waterfall.transform.position = new Vector3(36f, 2f, 0f);
+        waterfall.gameObject.AddComponent<SpatializedSource>();
+        level.cam.gameObject.AddComponent<SpatializedListener>();
+    }
+
+    static ThemeObject.Theme Themed(string theme, string decoration)
+    {
+        return new ThemeObject.Theme { themeName = theme, objects = new[] { Decoration(decoration, new Vector3(5f, 1f, 0f)) } };
+    }
+
+    static GameObject Decoration(string name, Vector3 at)
+    {
+        SpriteRenderer r = Make.Add<SpriteRenderer>(name);
+        r.sprite = Make.Sprite(name);
+        r.transform.position = at;
+        return r.gameObject;
+    }
+
+    /// <summary>A comic page of a cutscene, with its skip button.</summary>
+    static GameObject Comic(Transform canvas, string name, string cutscene)
+    {
+        Cinematique comic = Make.Add<Cinematique>(name, canvas, false);
+        comic.cinematiqueName = cutscene;
+        Make.Add<Image>("ComicPage", comic.transform).sprite = Make.Sprite(cutscene);
+        Make.Button("Skip" + name.Replace("ComicPanel", ""), comic.transform, comic, "Skip").onClick.AddPersistent(comic.gameObject, "SetActive", false);
+        return comic.gameObject;
+    }
+
+    /// <summary>A looping source that plays while its object is enabled.</summary>
+    static AudioSource Looping(AudioSource source, string clip)
+    {
+        source.clip = Make.Clip(clip);
+        source.loop = true;
+        source.gameObject.AddComponent<PlaySoundOnEnabled>();
+        return source;
     }
 
     /// <summary>The objects every level holds: GameData (when none exists), the store's characters, the Manager (which spawns

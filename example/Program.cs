@@ -80,6 +80,8 @@ public static class Program
             p._states.isInHelicopterMode ? ", gliding" : "", p._states.isJumpDashing ? ", dashing" : "", p._states.isDead ? ", dead" : "",
             string.Join(",", p.GetComponent<PlayerHat>().hatContainer.Cast<Transform>().Select(t => t.name).DefaultIfEmpty("none"))));
         if (Camera.main != null) lines.Add("camera " + Camera.main.name + ": " + Camera.main.transform.position);
+        lines.AddRange(UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.enabled && r.sprite != null && r.isVisible).Select(r => "sprite " + r.name));
+        lines.AddRange(UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.loop && a.isPlaying).Select(a => "sound " + a.name + ", volume " + a.volume.ToString("0.##")));
         if (GameData.instance != null)
             foreach (var (mixer, volume) in new[] { (GameData.instance.MusicMixer, "musicVol"), (GameData.instance.SFXMixer, "sfxVol") })
                 if (mixer.GetFloat(volume, out float db)) lines.Add("mixer " + mixer.name + ": " + mixer.currentSnapshot.name + ", " + volume + " " + db + " dB");

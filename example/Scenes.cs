@@ -7,6 +7,7 @@ public static partial class Scenes
     public static void Register()
     {
         Backend.Configure();
+        if (System.Environment.GetEnvironmentVariable("PIRATEGAME_THEME") != null) RemoteSettings.SetString("Theme", System.Environment.GetEnvironmentVariable("PIRATEGAME_THEME"));
         Host.RegisterScene("Splash", () => Splash());
         Host.RegisterScene("MainMenu", () => MainMenu());
         Host.RegisterScene("Maximonde", () => Maximonde());

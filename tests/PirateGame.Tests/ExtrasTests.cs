@@ -14,37 +14,16 @@ public class ExtrasTests : GameTest
     }
 
     [Fact]
-    public void ThemesShowOnlyTheRemoteThemesObjects()
+    public void TheLevelShowsOnlyTheRemoteThemesDecorations()
     {
         RemoteSettings.SetString("Theme", "Christmas");
-        GameObject tree = null, pumpkin = null, rock = null, snowRock = null;
-        Host.Build(() =>
-        {
-            var themed = new GameObject("Themed").AddComponent<ThemeObject>();
-            tree = new GameObject("Tree");
-            pumpkin = new GameObject("Pumpkin");
-            themed.themes = new[]
-            {
-                new ThemeObject.Theme { themeName = "Christmas", objects = new[] { tree } },
-                new ThemeObject.Theme { themeName = "Halloween", objects = new[] { pumpkin } },
-            };
-            var swap = new GameObject("Swap").AddComponent<ThemeSwap>();
-            Transform parent = new GameObject("Decor").transform;
-            rock = new GameObject("Rock");
-            rock.transform.SetParent(parent);
-            rock.transform.position = new Vector3(3, 1, 0);
-            snowRock = Host.Prefab(new GameObject("SnowRock"));
-            swap.objectToReplace = rock;
-            swap.themes = new[] { new ThemeSwap.ThemeSwapElement { theme = ThemeSwap.ThemeName.Christmas, randomPrefabs = new[] { snowRock } } };
-        });
+        Scenes.Register();
+        Host.LoadScene("1-1");
         Host.Frame();
-
-        Assert.True(tree.activeSelf);
-        Assert.False(pumpkin.activeSelf);
-        Assert.False(rock.activeSelf);
-        GameObject spawned = rock.transform.parent.Cast<Transform>().Single(t => t.gameObject != rock).gameObject;
-        Assert.StartsWith("SnowRock", spawned.name);
-        Assert.Equal(new Vector3(3, 1, 0), spawned.transform.position);
+        GameObject[] decor = Object.FindObjectOfType<ThemeObject>().themes.Select(t => t.objects[0]).ToArray();
+        Assert.Equal(new[] { true, false, false }, decor.Select(d => d.activeSelf).ToArray());
+        Assert.False(Object.FindObjectOfType<ThemeSwap>().objectToReplace.activeSelf);
+        Assert.Equal(new Vector3(12f, 0.3f, 0f), Object.FindObjectsOfType<SpriteRenderer>().Single(r => r.name == "SnowRock(Clone)").transform.position);
     }
 
     [Fact]
@@ -57,17 +36,6 @@ public class ExtrasTests : GameTest
         Host.Frame();
         Assert.True(ThemeManager.Instance.easterHasInit);
         Assert.Single(Object.FindObjectsOfType<ThemeManager>());
-    }
-
-    [Fact]
-    public void CinematiqueReportsStartAndSkip()
-    {
-        var cinematic = Made<Cinematique>("Intro");
-        cinematic.gameObject.SetActive(false);
-        cinematic.cinematiqueName = "intro";
-        cinematic.gameObject.SetActive(true);
-        cinematic.Skip();
-        Assert.Equal(new[] { "cutscene_start", "cutscene_skip" }, AnalyticsEvent.sent.Select(e => e.Key).ToArray());
     }
 
     [Fact]
@@ -85,27 +53,20 @@ public class ExtrasTests : GameTest
     }
 
     [Fact]
-    public void SpatializedSourcesFadeOutOfRangeAndBack()
+    public void TheWaterfallIsHeardOnlyNearTheCamera()
     {
-        SpatializedListener listener = Made<SpatializedListener>("Listener");
-        AudioSource source = null;
-        Host.Build(() =>
-        {
-            source = new GameObject("Waterfall").AddComponent<AudioSource>();
-            source.volume = 0.8f;
-            source.transform.position = new Vector3(50, 0, 0);
-            source.gameObject.AddComponent<SpatializedSource>();
-        });
-        Host.Frame();
-        Assert.Equal(0f, source.volume);
-
-        listener.transform.position = new Vector3(40, 0, 0);
-        Host.Seconds(2f);
-        Assert.Equal(0.8f, source.volume, 3);
-
-        listener.transform.position = Vector3.zero;
-        Host.Seconds(2f);
-        Assert.Equal(0f, source.volume, 3);
+        Scenes.Register();
+        Host.LoadScene("1-1");
+        Host.Seconds(1.1f);
+        AudioSource waterfall = Object.FindObjectOfType<SpatializedSource>().GetComponent<AudioSource>();
+        Assert.True(waterfall.isPlaying);
+        Assert.Equal(0f, waterfall.volume);
+        Manager.MasterGame.player.transform.position = new Vector3(30, 0.8f, 0);
+        Host.Seconds(3f);
+        Assert.Equal(1f, waterfall.volume, 3);
+        Manager.MasterGame.player.transform.position = new Vector3(0, 0.8f, 0);
+        Host.Seconds(3f);
+        Assert.Equal(0f, waterfall.volume, 3);
     }
 
     [Fact]
@@ -222,38 +183,30 @@ public class ExtrasTests : GameTest
     [Fact]
     public void LevelCinematicPlaysOnceAtTheStartUnlessTheLevelIsFinishedAndMusicStopFadesTheMusic()
     {
-        LevelCinematic intro = null, onEntry = null;
-        Scenes.LevelParts level = null;
-        Host.RegisterScene("1-1", () =>
-        {
-            level = Scenes.Level();
-            intro = Make.Add<LevelCinematic>("Intro");
-            intro.launchAtStartLevel = true;
-            intro.firstCinematicElement = Make.Go("Comic", intro.transform, false);
-            onEntry = Scenes.Zone<LevelCinematic>("Cutscene", new Vector2(5, 1), new Vector2(1, 2));
-            onEntry.firstCinematicElement = Make.Go("Scene", onEntry.transform, false);
-            Scenes.Zone<MusicStop>("MusicStop", new Vector2(8, 1), new Vector2(1, 2));
-        });
+        Scenes.Register();
         Host.LoadScene("1-1");
         AudioSource music = SoundManager.instance.levelMusic;
-        music.clip = AudioClip.Create("theme", 44100 * 60, 1, 44100, false);
-        music.Play();
+        LevelCinematic[] cinematics = Object.FindObjectsOfType<LevelCinematic>();
+        GameObject intro = cinematics.Single(c => c.launchAtStartLevel).firstCinematicElement;
         Host.Seconds(1.1f);
-        Assert.True(intro.firstCinematicElement.activeSelf);
-        intro.firstCinematicElement.SetActive(false);
+        Assert.True(intro.activeSelf);
+        Program.Run("click SkipIntro");
+        Assert.False(intro.activeSelf);
+        Assert.Equal(new[] { "cutscene_start", "cutscene_skip" }, AnalyticsEvent.sent.Select(e => e.Key).ToArray());
         Manager.MasterGame.EnablePlayer();
-        Assert.False(intro.firstCinematicElement.activeSelf);
+        Assert.False(intro.activeSelf);
 
-        Manager.MasterGame.player.transform.position = new Vector3(5, 0.8f, 0);
+        PlayerManager player = Manager.MasterGame.player;
+        player.transform.position = new Vector3(24, 0.8f, 0);
         Host.Frames(2);
-        Assert.True(onEntry.firstCinematicElement.activeSelf);
-
-        Manager.MasterGame.player.transform.position = new Vector3(8, 0.8f, 0);
+        Assert.True(cinematics.Single(c => !c.launchAtStartLevel).firstCinematicElement.activeSelf);
+        Assert.True(music.isPlaying);
+        player.transform.position = new Vector3(30, 0.8f, 0);
         Host.Seconds(3.2f);
         Assert.False(music.isPlaying);
 
         GameData.instance.currentLevelData.finished = true;
         GameData.OnFinishSyncing();
-        Assert.False(intro.gameObject.activeSelf);
+        Assert.False(Object.FindObjectOfType<LevelCinematic>());
     }
 }
