@@ -167,11 +167,12 @@ public static partial class Scenes
         return t;
     }
 
-    /// <summary>The arena from x 24 to 44 past the level's ground, behind an entry trigger at x 22 (the boss's controller).</summary>
+    /// <summary>The arena from x 24 to 44 past the level's ground: its door at x 23, then the entry trigger at x 25 (the boss's controller),
+    /// so the door shuts behind the player.</summary>
     static T Arena<T>(LevelParts level, out ArenaParts a) where T : MonoBehaviour
     {
         Floor(level.ground, 20f, 50f);
-        T boss = Zone<T>(typeof(T).Name, new Vector2(22f, 2f), new Vector2(1f, 4f));
+        T boss = Zone<T>(typeof(T).Name, new Vector2(25f, 2f), new Vector2(1f, 4f));
         Transform t = boss.transform;
         a = new ArenaParts();
         a.start = Mark("StartPos", t, 40f, 0f);

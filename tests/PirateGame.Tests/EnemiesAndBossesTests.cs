@@ -160,7 +160,7 @@ public class EnemiesAndBossesTests : GameTest
     {
         Load(world + "-12");
         Camera cam = Camera.main;
-        MoveTo(22f);
+        MoveTo(25f);
         Host.Seconds(1.5f);
         Assert.False(player._states.activeInputs);
         Assert.False(cam.GetComponent<CameraController>().enabled);
@@ -267,7 +267,7 @@ public class EnemiesAndBossesTests : GameTest
         Load("4-12");
         CameraController cam = CameraController.instance;
         GameObject first = Object.FindObjectOfType<BossControllerW2>().gameObject;
-        MoveTo(22f);
+        MoveTo(25f);
         Host.Seconds(8f);
         Assert.True(GameObject.Find("Porte").activeSelf);
         BossW2_TrigNextPos zone = Find<BossW2_TrigNextPos>("TrigNextPos");
@@ -283,7 +283,7 @@ public class EnemiesAndBossesTests : GameTest
         Assert.False(first);
         Assert.NotNull(Object.FindObjectOfType<BossControllerW2>());
         Assert.False(zone.isActive);
-        MoveTo(22f);
+        MoveTo(25f);
         Host.Seconds(1f);
         Assert.False(player._states.activeInputs);
     }
