@@ -64,7 +64,8 @@ public static partial class Scenes
     }
 
     /// <summary>A beehive at x -9, a spear thrower walking from x -6, a SpringFish in a pool above x 2, a nano taking two hits walking at x 4,
-    /// a spider hanging at x 8, a carnivorous plant at x 12 and a sea mine at x 17 beside a nano.</summary>
+    /// a spider hanging at x 8 (its solid body lands it), a carnivorous plant at x 12, a sea mine at x 17 beside a nano, and a kill zone
+    /// below the level's end (x 20).</summary>
     public static LevelParts Enemies(LevelParts level)
     {
         Ruche hive = Make.Add<Ruche>("Ruche");
@@ -76,6 +77,7 @@ public static partial class Scenes
         {
             NanoBee b = Make.Add<NanoBee>("Bee");
             b.model = Make.Go("BeeModel", b.transform).transform;
+            Box("BeeBody", b.transform, Vector2.zero, new Vector2(0.4f, 0.4f), true, "ennemys");
             return b.gameObject;
         });
 
@@ -97,6 +99,7 @@ public static partial class Scenes
         spear.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
         t.spearHurt = Box("col", spear.transform, Vector2.zero, new Vector2(0.3f, 0.3f), true, "ennemys").gameObject;
         spear.gameObject.AddComponent<NanoTarzanSpear>().hurtCol = t.spearHurt;
+        Box("Pickup", spear.transform, Vector2.zero, new Vector2(0.4f, 0.4f), true, "TrigZone").tag = "Spear";
 
         GameObject water = Box("Water", null, new Vector2(2f, 5.8f), new Vector2(8f, 8f), true).gameObject;
         water.tag = "Water";
@@ -104,6 +107,7 @@ public static partial class Scenes
         SpringFish fish = Box("SpringFish", null, new Vector2(2f, 6f), new Vector2(6f, 3f), true).gameObject.AddComponent<SpringFish>();
         fish.fish = Make.Go("Fish", fish.transform);
         fish.model = Make.Add<Animator>("FishModel", fish.fish.transform).transform;
+        Box("FishBody", fish.fish.transform, Vector2.zero, new Vector2(0.8f, 0.4f), true, "ennemys");
         fish.model.localEulerAngles = new Vector3(0f, 90f, 0f);
         fish.lookFrustrum = Dummy<DummyManager>("LookFrustrum", fish.transform, Vector2.zero, new Vector2(6f, 3f));
         fish.chargeSound = Make.Add<AudioSource>("ChargeSound", fish.transform);
@@ -116,6 +120,8 @@ public static partial class Scenes
         s.name = "Spider";
         Spider spider = s.gameObject.AddComponent<Spider>();
         spider.reverse = true;
+        s.walking = false;
+        Box("Body", s.transform, Vector2.zero, new Vector2(0.8f, 1f), false, "ennemys");
         spider.detectPlayer = Dummy<DummyManager>("Detect", s.transform, new Vector2(0f, -2.5f), new Vector2(2f, 5f));
         spider.modelParent = Make.Go("ModelParent", s.transform);
         spider.model = s.model.gameObject;
@@ -139,7 +145,8 @@ public static partial class Scenes
         mine.transform.position = new Vector3(17f, 0.5f, 0f);
         mine.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
         mine.explosion = Make.Go("Explosion", mine.transform, false);
-        mine.col = Make.Go("MineHurt", mine.transform, false);
+        mine.col = Box("MineHurt", mine.transform, Vector2.zero, new Vector2(3f, 3f), true, "ennemys").gameObject;
+        mine.col.SetActive(false);
         mine.armedSound = Make.Add<AudioSource>("Armed", mine.transform);
         mine.armedSound.clip = mine.GetComponent<AudioSource>().clip = Make.Clip("mine");
         mine.objectsToDisable = new[] { Make.Go("MineModel", mine.transform) };
@@ -148,6 +155,7 @@ public static partial class Scenes
         mine.mineObjects = new[] { piece };
         mine.tetons = new[] { Make.Go("Teton", mine.transform).transform };
         Place<enemy>(Nano(), 18.5f, 0.5f).walking = false;
+        Zone<KillZone>("KillZone", new Vector2(15f, -8f), new Vector2(60f, 2f));
         return level;
     }
 

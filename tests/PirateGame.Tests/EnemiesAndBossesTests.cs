@@ -51,7 +51,7 @@ public class EnemiesAndBossesTests : GameTest
     }
 
     [Fact]
-    public void SpearThrowerStopsThrowsItsSpearAtThePlayerAndWalksOn()
+    public void SpearThrowerStopsThrowsItsSpearAtThePlayerWalksOnAndPicksItUp()
     {
         Load("1-2");
         enemy tarzan = Find<enemy>("NanoTarzan");
@@ -67,6 +67,9 @@ public class EnemiesAndBossesTests : GameTest
         Assert.True(thrower.spearHurt.activeSelf);
         Host.Seconds(0.7f);
         Assert.True(tarzan.walking);
+        MoveTo(10f);
+        Assert.True(Until(() => thrower.anim.GetBool("hasSpear"), 4f));
+        Assert.Equal(thrower.spearParent.transform, spear.transform.parent);
     }
 
     [Fact]
@@ -98,17 +101,18 @@ public class EnemiesAndBossesTests : GameTest
     }
 
     [Fact]
-    public void SpiderDropsTowardThePlayerPassingUnderIt()
+    public void SpiderDropsTowardThePlayerPassingUnderItAndLands()
     {
         Load("1-2");
         enemy spider = Find<enemy>("Spider");
-        MoveTo(7.5f);
+        MoveTo(7f);
         Assert.Equal(1f, spider.GetComponent<Rigidbody2D>().gravityScale);
         Assert.Equal(-1, spider.facing);
         Assert.False(spider.autoFlip);
         Host.Seconds(1.1f);
         Assert.True(spider.autoFlip);
         Assert.Equal(180f, Quaternion.Angle(Quaternion.identity, spider.GetComponent<Spider>().modelParent.transform.localRotation), 1);
+        Assert.Equal(0.5f, spider.transform.position.y, 2);
     }
 
     [Fact]

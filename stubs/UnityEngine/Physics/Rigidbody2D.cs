@@ -1,5 +1,7 @@
-// Stand-in for UnityEngine.Rigidbody2D: a body moved each fixed step by its velocity and gravity (no contact response; bodies never sleep).
+// Stand-in for UnityEngine.Rigidbody2D: a body moved each fixed step by its velocity and gravity, stopped by static solid colliders
+// (contacts between bodies are reported, not solved; bodies never sleep).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -41,7 +43,7 @@ namespace UnityEngine
 
         public void WakeUp() { }
 
-        internal void Step(float dt)
+        internal void Step(float dt, IEnumerable<Collider2D> own, IEnumerable<Collider2D> statics)
         {
             if (targetRotation.HasValue)
             {
@@ -55,7 +57,7 @@ namespace UnityEngine
             }
             velocity += (Physics2D.gravity * gravityScale + force / mass) * dt;
             force = Vector2.zero;
-            transform.position += (Vector3)(velocity * dt);
+            transform.position += (Vector3)PhysicsWorld.Stop(own, statics, velocity * dt, ref velocity);
             if (angularVelocity != 0f) rotation += angularVelocity * dt;
         }
     }
