@@ -100,11 +100,12 @@ namespace DG.Tweening
             }
         }
 
+        // DOTween's safe mode (on by default) takes care of an error inside a callback: a warning, not an exception.
         static void Call(TweenCallback callback)
         {
             if (callback == null) return;
             try { callback(); }
-            catch (Exception e) { Host.Report(e); }
+            catch (Exception e) { Debug.LogWarning("DOTween: an error inside a tween callback was taken care of (" + e.GetType().Name + ": " + e.Message + ")\n" + e.StackTrace); }
         }
 
         internal void Play()
