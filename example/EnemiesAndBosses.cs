@@ -176,7 +176,7 @@ public static partial class Scenes
     }
 
     /// <summary>The arena from x 24 to 44 past the level's ground: its door at x 23, then the entry trigger at x 25 (the boss's controller),
-    /// so the door shuts behind the player.</summary>
+    /// so the door shuts behind the player; a wall closes it at x 45.</summary>
     static T Arena<T>(LevelParts level, out ArenaParts a) where T : MonoBehaviour
     {
         Floor(level.ground, 20f, 50f);
@@ -194,6 +194,7 @@ public static partial class Scenes
         a.door = At(Box("Porte", t, Vector2.zero, new Vector2(1f, 10f), false, "ground"), 23f, 5f).gameObject;
         a.door.SetActive(false);
         a.doorTarget = Mark("PorteTarget", t, 23f, 2f);
+        At(Box("Mur", t, Vector2.zero, new Vector2(2f, 12f), false, "ground"), 46f, 6f);
         a.camZone2 = Box("LevelCamZone", null, new Vector2(5f, 5f), new Vector2(30f, 12f), true).gameObject;
         a.camZone2.AddComponent<CamZone>();
         return boss;
@@ -235,11 +236,13 @@ public static partial class Scenes
         return part;
     }
 
+    /// <summary>A boss's projectile, on the enemies' layer: it hurts the player it touches.</summary>
     static GameObject Projectile<T>(ref GameObject cache, string name, float radius, Action<T> setUp) where T : Component
     {
         return Make.Prefab(ref cache, () =>
         {
             T t = Make.Add<T>(name);
+            t.gameObject.layer = LayerMask.NameToLayer("ennemys");
             t.gameObject.AddComponent<CircleCollider2D>().radius = radius;
             t.gameObject.AddComponent<Rigidbody2D>();
             setUp(t);
@@ -301,8 +304,9 @@ public static partial class Scenes
                 if (world == 5)
                 {
                     Grapple g = Make.Add<Grapple>("Grapple", b.model);
-                    g.shoulder = Mark("Shoulder", g.transform, 0f, 2f);
-                    g.hook = Mark("Hook", g.shoulder, 0.5f, 2f);
+                    g.maxLength = 20f;
+                    g.shoulder = Mark("Shoulder", g.transform, 0f, 1.5f);
+                    g.hook = At(Box("Hook", g.shoulder, Vector2.zero, new Vector2(1f, 1f), true, "ennemys"), 0.5f, 1.5f).transform;
                     part.After("Fight", 2f, "Grapple").After("Grapple", 1f, "Fight").Behaviour("Grapple", new BossW5_GrappleState()).Behaviour("Land", new BossW5_Land());
                 }
                 else
@@ -338,6 +342,8 @@ public static partial class Scenes
         music.loop = true;
         ArenaParts a;
         Transform t;
+        // The player's hurt zone, until the character prefab carries it (as LevelProps gives it to the level's player).
+        Box("HurtZone", level.player.transform, Vector2.zero, level.player.GetComponent<BoxCollider2D>().size, true, "playerHurtZone");
         if (world == 1)
         {
             BossW1 b = Arena<BossW1>(level, out a);
@@ -364,8 +370,9 @@ public static partial class Scenes
             b.bossRoomLeft = a.left; b.bossRoomRight = a.right; b.mat = a.mat; b.tex1 = a.tex1; b.tex2 = a.tex2;
             b.landingPositions = new[] { a.start, Mark("Landing1", t, 28f, 0f), Mark("Landing2", t, 38f, 0f) };
             b.cocoSpeeds = new[] { new Vector2(6f, 6f), new Vector2(8f, 6f), new Vector2(10f, 6f) };
-            b.blockToPhase2 = At(Box("BlockToPhase2", t, Vector2.zero, new Vector2(2f, 2f), false, "ground"), 30f, 1f).transform;
-            b.blockToPhase3 = At(Box("BlockToPhase3", t, Vector2.zero, new Vector2(2f, 2f), false, "ground"), 36f, 1f).transform;
+            // Ledges over the floor, beside the walls until their phase slides them 4 units into the arena.
+            b.blockToPhase2 = At(Box("BlockToPhase2", t, Vector2.zero, new Vector2(2f, 1f), false, "ground"), 46f, 3f).transform;
+            b.blockToPhase3 = At(Box("BlockToPhase3", t, Vector2.zero, new Vector2(2f, 1f), false, "ground"), 22f, 3f).transform;
         }
         else if (world == 3)
         {
@@ -377,7 +384,7 @@ public static partial class Scenes
             b.IceBlockContainer = Make.Go("IceBlock", t);
             b.IceBlockContainer.transform.position = new Vector3(34f, 1f, 0f);
             for (int i = 0; i < 3; i++) Make.Add<Rigidbody>("Ice" + i, b.IceBlockContainer.transform).gameObject.AddComponent<ExplodePiece>().GetComponent<Rigidbody>().isKinematic = true;
-            for (int i = 0; i < 6; i++) Make.Go("Rotor", Mark("Turbine" + i, t, 26f + 3f * i, 8f));
+            for (int i = 0; i < 6; i++) Make.Go("Rotor", At(Box("Turbine" + i, t, Vector2.zero, new Vector2(2f, 1f), true, "ennemys"), 26f + 3f * i, 8f).transform);
             foreach (Transform turbine in t) if (turbine.name.StartsWith("Turbine")) b.turbines.Add(turbine);
             b.icebergExplosionSound = Make.Add<AudioSource>("IcebergSound", t);
             b.doorSound = Make.Add<AudioSource>("DoorSound", t);
@@ -402,13 +409,13 @@ public static partial class Scenes
             {
                 x.explodeParticule = Make.Go("TNTExplosion", x.transform, false);
                 x.model = Make.Go("TNTModel", x.transform);
-                x.hurtCollider = Box("TNTHurt", x.transform, Vector2.zero, new Vector2(3f, 3f), true);
+                x.hurtCollider = Box("TNTHurt", x.transform, Vector2.zero, new Vector2(3f, 3f), true, "ennemys");
                 x.hurtCollider.enabled = false;
                 x.GetComponent<Rigidbody2D>().isKinematic = true;
             });
             Zone<BossW2_TrigNextPos>("TrigNextPos", new Vector2(30f, 2f), new Vector2(1f, 4f)).transform.SetParent(t);
             b.speed = 10f;
-            b.throwDir = new Vector2(-1f, 1f);
+            b.throwDir = new Vector2(1f, 1f);
             b.hurtSound = Make.Add<AudioSource>("HurtSound", t);
             b.tntExploSound = Make.Add<AudioSource>("TNTSound", t);
             b.throwSound = Make.Add<AudioSource>("ThrowSound", t);
@@ -424,10 +431,13 @@ public static partial class Scenes
             b.hurtSound = Make.Add<AudioSource>("HurtSound", t);
             b.landSound = Make.Add<AudioSource>("LandSound", t);
             b.landParticle = Make.Go("LandParticle", t, false);
-            b.landCol = Make.Go("LandCol", t, false);
+            b.landCol = At(Box("LandCol", t, Vector2.zero, new Vector2(20f, 1f), true, "ennemys"), 34f, 0.5f).gameObject;
+            b.landCol.SetActive(false);
             b.tapisFleches = Make.Go("TapisFleches", t, false);
-            TapisGlissant tapis = At(Box("Tapis", t, Vector2.zero, new Vector2(20f, 0.5f), false, "ground"), 34f, -0.25f).gameObject.AddComponent<TapisGlissant>();
+            TapisGlissant tapis = At(Box("Tapis", t, Vector2.zero, new Vector2(16f, 0.5f), false, "ground"), 34f, -0.25f).gameObject.AddComponent<TapisGlissant>();
             tapis.dirTransform = Mark("TapisDir", tapis.transform, 34f, 0f);
+            tapis.dirTransform.localEulerAngles = new Vector3(0f, -90f, 0f);
+            tapis.forceToAdd = 4f;
             tapis.enabled = false;
             b.tapis = new[] { tapis };
             b.blocsTapis = new[] { tapis.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>() };

@@ -164,7 +164,7 @@ public class EnemiesAndBossesTests : GameTest
     {
         Load(world + "-12");
         Camera cam = Camera.main;
-        MoveTo(25f);
+        MoveTo(24.5f);
         Host.Seconds(1.5f);
         Assert.False(player._states.activeInputs);
         Assert.False(cam.GetComponent<CameraController>().enabled);
@@ -266,12 +266,21 @@ public class EnemiesAndBossesTests : GameTest
     }
 
     [Fact]
+    public void BossRocketsHurtThePlayerOnItsHurtZoneAndKillIt()
+    {
+        Load("6-12");
+        MoveTo(24.5f);
+        Assert.True(Until(() => player._states.health == 2, 20f));
+        Assert.True(Until(() => GuiManager.instance.deathPanel.activeSelf, 30f));
+    }
+
+    [Fact]
     public void TriggerZonesReachTheirBossAndDeathInTheArenaResetsIt()
     {
         Load("4-12");
         CameraController cam = CameraController.instance;
         GameObject first = Object.FindObjectOfType<BossControllerW2>().gameObject;
-        MoveTo(25f);
+        MoveTo(24.5f);
         Host.Seconds(8f);
         Assert.True(GameObject.Find("Porte").activeSelf);
         BossW2_TrigNextPos zone = Find<BossW2_TrigNextPos>("TrigNextPos");
@@ -287,7 +296,7 @@ public class EnemiesAndBossesTests : GameTest
         Assert.False(first);
         Assert.NotNull(Object.FindObjectOfType<BossControllerW2>());
         Assert.False(zone.isActive);
-        MoveTo(25f);
+        MoveTo(24.5f);
         Host.Seconds(1f);
         Assert.False(player._states.activeInputs);
     }
