@@ -306,7 +306,8 @@ public static partial class Scenes
                     Grapple g = Make.Add<Grapple>("Grapple", b.model);
                     g.maxLength = 20f;
                     g.shoulder = Mark("Shoulder", g.transform, 0f, 1.5f);
-                    g.hook = At(Box("Hook", g.shoulder, Vector2.zero, new Vector2(1f, 1f), true, "ennemys"), 0.5f, 1.5f).transform;
+                    g.hook = Box("Hook", g.shoulder, Vector2.zero, new Vector2(1f, 1f), true, "ennemys").transform;
+                    g.hook.localPosition = new Vector3(0f, 0f, 1.5f);
                     part.After("Fight", 2f, "Grapple").After("Grapple", 1f, "Fight").Behaviour("Grapple", new BossW5_GrappleState()).Behaviour("Land", new BossW5_Land());
                 }
                 else
@@ -384,7 +385,7 @@ public static partial class Scenes
             b.IceBlockContainer = Make.Go("IceBlock", t);
             b.IceBlockContainer.transform.position = new Vector3(34f, 1f, 0f);
             for (int i = 0; i < 3; i++) Make.Add<Rigidbody>("Ice" + i, b.IceBlockContainer.transform).gameObject.AddComponent<ExplodePiece>().GetComponent<Rigidbody>().isKinematic = true;
-            for (int i = 0; i < 6; i++) Make.Go("Rotor", At(Box("Turbine" + i, t, Vector2.zero, new Vector2(2f, 1f), true, "ennemys"), 26f + 3f * i, 8f).transform);
+            for (int i = 0; i < 6; i++) Make.Go("Rotor", At(Box("Turbine" + i, t, Vector2.zero, new Vector2(2f, 1f), true, "ennemys"), 28f + 3f * i, 8f).transform);
             foreach (Transform turbine in t) if (turbine.name.StartsWith("Turbine")) b.turbines.Add(turbine);
             b.icebergExplosionSound = Make.Add<AudioSource>("IcebergSound", t);
             b.doorSound = Make.Add<AudioSource>("DoorSound", t);
@@ -431,12 +432,12 @@ public static partial class Scenes
             b.hurtSound = Make.Add<AudioSource>("HurtSound", t);
             b.landSound = Make.Add<AudioSource>("LandSound", t);
             b.landParticle = Make.Go("LandParticle", t, false);
-            b.landCol = At(Box("LandCol", t, Vector2.zero, new Vector2(20f, 1f), true, "ennemys"), 34f, 0.5f).gameObject;
+            b.landCol = At(Box("LandCol", t, Vector2.zero, new Vector2(3f, 1f), true, "ennemys"), 40f, 0.5f).gameObject;
             b.landCol.SetActive(false);
             b.tapisFleches = Make.Go("TapisFleches", t, false);
             TapisGlissant tapis = At(Box("Tapis", t, Vector2.zero, new Vector2(16f, 0.5f), false, "ground"), 34f, -0.25f).gameObject.AddComponent<TapisGlissant>();
             tapis.dirTransform = Mark("TapisDir", tapis.transform, 34f, 0f);
-            tapis.dirTransform.localEulerAngles = new Vector3(0f, -90f, 0f);
+            tapis.dirTransform.localEulerAngles = new Vector3(0f, 90f, 0f);
             tapis.forceToAdd = 4f;
             tapis.enabled = false;
             b.tapis = new[] { tapis };
