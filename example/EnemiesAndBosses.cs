@@ -64,7 +64,8 @@ public static partial class Scenes
     }
 
     /// <summary>A beehive at x -9, a spear thrower walking from x -6, a SpringFish in a pool above x 2, a nano taking two hits walking at x 4,
-    /// a spider hanging at x 8, a carnivorous plant at x 12 and a sea mine at x 17 beside a nano.</summary>
+    /// a spider hanging at x 8 (its solid body lands it), a carnivorous plant at x 12, a sea mine at x 17 beside a nano, and a kill zone
+    /// below the level's end (x 20).</summary>
     public static LevelParts Enemies(LevelParts level)
     {
         Ruche hive = Make.Add<Ruche>("Ruche");
@@ -76,6 +77,7 @@ public static partial class Scenes
         {
             NanoBee b = Make.Add<NanoBee>("Bee");
             b.model = Make.Go("BeeModel", b.transform).transform;
+            Box("BeeBody", b.transform, Vector2.zero, new Vector2(0.4f, 0.4f), true, "ennemys");
             return b.gameObject;
         });
 
@@ -97,6 +99,7 @@ public static partial class Scenes
         spear.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
         t.spearHurt = Box("col", spear.transform, Vector2.zero, new Vector2(0.3f, 0.3f), true, "ennemys").gameObject;
         spear.gameObject.AddComponent<NanoTarzanSpear>().hurtCol = t.spearHurt;
+        Box("Pickup", spear.transform, Vector2.zero, new Vector2(0.4f, 0.4f), true, "TrigZone").tag = "Spear";
 
         GameObject water = Box("Water", null, new Vector2(2f, 5.8f), new Vector2(8f, 8f), true).gameObject;
         water.tag = "Water";
@@ -104,6 +107,7 @@ public static partial class Scenes
         SpringFish fish = Box("SpringFish", null, new Vector2(2f, 6f), new Vector2(6f, 3f), true).gameObject.AddComponent<SpringFish>();
         fish.fish = Make.Go("Fish", fish.transform);
         fish.model = Make.Add<Animator>("FishModel", fish.fish.transform).transform;
+        Box("FishBody", fish.fish.transform, Vector2.zero, new Vector2(0.8f, 0.4f), true, "ennemys");
         fish.model.localEulerAngles = new Vector3(0f, 90f, 0f);
         fish.lookFrustrum = Dummy<DummyManager>("LookFrustrum", fish.transform, Vector2.zero, new Vector2(6f, 3f));
         fish.chargeSound = Make.Add<AudioSource>("ChargeSound", fish.transform);
@@ -116,6 +120,8 @@ public static partial class Scenes
         s.name = "Spider";
         Spider spider = s.gameObject.AddComponent<Spider>();
         spider.reverse = true;
+        s.walking = false;
+        Box("Body", s.transform, Vector2.zero, new Vector2(0.8f, 1f), false, "ennemys");
         spider.detectPlayer = Dummy<DummyManager>("Detect", s.transform, new Vector2(0f, -2.5f), new Vector2(2f, 5f));
         spider.modelParent = Make.Go("ModelParent", s.transform);
         spider.model = s.model.gameObject;
@@ -139,7 +145,8 @@ public static partial class Scenes
         mine.transform.position = new Vector3(17f, 0.5f, 0f);
         mine.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
         mine.explosion = Make.Go("Explosion", mine.transform, false);
-        mine.col = Make.Go("MineHurt", mine.transform, false);
+        mine.col = Box("MineHurt", mine.transform, Vector2.zero, new Vector2(3f, 3f), true, "ennemys").gameObject;
+        mine.col.SetActive(false);
         mine.armedSound = Make.Add<AudioSource>("Armed", mine.transform);
         mine.armedSound.clip = mine.GetComponent<AudioSource>().clip = Make.Clip("mine");
         mine.objectsToDisable = new[] { Make.Go("MineModel", mine.transform) };
@@ -148,6 +155,7 @@ public static partial class Scenes
         mine.mineObjects = new[] { piece };
         mine.tetons = new[] { Make.Go("Teton", mine.transform).transform };
         Place<enemy>(Nano(), 18.5f, 0.5f).walking = false;
+        Zone<KillZone>("KillZone", new Vector2(15f, -8f), new Vector2(60f, 2f));
         return level;
     }
 
@@ -167,11 +175,12 @@ public static partial class Scenes
         return t;
     }
 
-    /// <summary>The arena from x 24 to 44 past the level's ground, behind an entry trigger at x 22 (the boss's controller).</summary>
+    /// <summary>The arena from x 24 to 44 past the level's ground: its door at x 23, then the entry trigger at x 25 (the boss's controller),
+    /// so the door shuts behind the player; a wall closes it at x 45.</summary>
     static T Arena<T>(LevelParts level, out ArenaParts a) where T : MonoBehaviour
     {
         Floor(level.ground, 20f, 50f);
-        T boss = Zone<T>(typeof(T).Name, new Vector2(22f, 2f), new Vector2(1f, 4f));
+        T boss = Zone<T>(typeof(T).Name, new Vector2(25f, 2f), new Vector2(1f, 4f));
         Transform t = boss.transform;
         a = new ArenaParts();
         a.start = Mark("StartPos", t, 40f, 0f);
@@ -185,6 +194,7 @@ public static partial class Scenes
         a.door = At(Box("Porte", t, Vector2.zero, new Vector2(1f, 10f), false, "ground"), 23f, 5f).gameObject;
         a.door.SetActive(false);
         a.doorTarget = Mark("PorteTarget", t, 23f, 2f);
+        At(Box("Mur", t, Vector2.zero, new Vector2(2f, 12f), false, "ground"), 46f, 6f);
         a.camZone2 = Box("LevelCamZone", null, new Vector2(5f, 5f), new Vector2(30f, 12f), true).gameObject;
         a.camZone2.AddComponent<CamZone>();
         return boss;
@@ -226,11 +236,13 @@ public static partial class Scenes
         return part;
     }
 
+    /// <summary>A boss's projectile, on the enemies' layer: it hurts the player it touches.</summary>
     static GameObject Projectile<T>(ref GameObject cache, string name, float radius, Action<T> setUp) where T : Component
     {
         return Make.Prefab(ref cache, () =>
         {
             T t = Make.Add<T>(name);
+            t.gameObject.layer = LayerMask.NameToLayer("ennemys");
             t.gameObject.AddComponent<CircleCollider2D>().radius = radius;
             t.gameObject.AddComponent<Rigidbody2D>();
             setUp(t);
@@ -292,8 +304,10 @@ public static partial class Scenes
                 if (world == 5)
                 {
                     Grapple g = Make.Add<Grapple>("Grapple", b.model);
-                    g.shoulder = Mark("Shoulder", g.transform, 0f, 2f);
-                    g.hook = Mark("Hook", g.shoulder, 0.5f, 2f);
+                    g.maxLength = 20f;
+                    g.shoulder = Mark("Shoulder", g.transform, 0f, 1.5f);
+                    g.hook = Box("Hook", g.shoulder, Vector2.zero, new Vector2(1f, 1f), true, "ennemys").transform;
+                    g.hook.localPosition = new Vector3(0f, 0f, 1.5f);
                     part.After("Fight", 2f, "Grapple").After("Grapple", 1f, "Fight").Behaviour("Grapple", new BossW5_GrappleState()).Behaviour("Land", new BossW5_Land());
                 }
                 else
@@ -355,8 +369,9 @@ public static partial class Scenes
             b.bossRoomLeft = a.left; b.bossRoomRight = a.right; b.mat = a.mat; b.tex1 = a.tex1; b.tex2 = a.tex2;
             b.landingPositions = new[] { a.start, Mark("Landing1", t, 28f, 0f), Mark("Landing2", t, 38f, 0f) };
             b.cocoSpeeds = new[] { new Vector2(6f, 6f), new Vector2(8f, 6f), new Vector2(10f, 6f) };
-            b.blockToPhase2 = At(Box("BlockToPhase2", t, Vector2.zero, new Vector2(2f, 2f), false, "ground"), 30f, 1f).transform;
-            b.blockToPhase3 = At(Box("BlockToPhase3", t, Vector2.zero, new Vector2(2f, 2f), false, "ground"), 36f, 1f).transform;
+            // Ledges over the floor, beside the walls until their phase slides them 4 units into the arena.
+            b.blockToPhase2 = At(Box("BlockToPhase2", t, Vector2.zero, new Vector2(2f, 1f), false, "ground"), 46f, 3f).transform;
+            b.blockToPhase3 = At(Box("BlockToPhase3", t, Vector2.zero, new Vector2(2f, 1f), false, "ground"), 22f, 3f).transform;
         }
         else if (world == 3)
         {
@@ -368,7 +383,7 @@ public static partial class Scenes
             b.IceBlockContainer = Make.Go("IceBlock", t);
             b.IceBlockContainer.transform.position = new Vector3(34f, 1f, 0f);
             for (int i = 0; i < 3; i++) Make.Add<Rigidbody>("Ice" + i, b.IceBlockContainer.transform).gameObject.AddComponent<ExplodePiece>().GetComponent<Rigidbody>().isKinematic = true;
-            for (int i = 0; i < 6; i++) Make.Go("Rotor", Mark("Turbine" + i, t, 26f + 3f * i, 8f));
+            for (int i = 0; i < 6; i++) Make.Go("Rotor", At(Box("Turbine" + i, t, Vector2.zero, new Vector2(2f, 1f), true, "ennemys"), 28f + 3f * i, 8f).transform);
             foreach (Transform turbine in t) if (turbine.name.StartsWith("Turbine")) b.turbines.Add(turbine);
             b.icebergExplosionSound = Make.Add<AudioSource>("IcebergSound", t);
             b.doorSound = Make.Add<AudioSource>("DoorSound", t);
@@ -393,13 +408,13 @@ public static partial class Scenes
             {
                 x.explodeParticule = Make.Go("TNTExplosion", x.transform, false);
                 x.model = Make.Go("TNTModel", x.transform);
-                x.hurtCollider = Box("TNTHurt", x.transform, Vector2.zero, new Vector2(3f, 3f), true);
+                x.hurtCollider = Box("TNTHurt", x.transform, Vector2.zero, new Vector2(3f, 3f), true, "ennemys");
                 x.hurtCollider.enabled = false;
                 x.GetComponent<Rigidbody2D>().isKinematic = true;
             });
             Zone<BossW2_TrigNextPos>("TrigNextPos", new Vector2(30f, 2f), new Vector2(1f, 4f)).transform.SetParent(t);
             b.speed = 10f;
-            b.throwDir = new Vector2(-1f, 1f);
+            b.throwDir = new Vector2(1f, 1f);
             b.hurtSound = Make.Add<AudioSource>("HurtSound", t);
             b.tntExploSound = Make.Add<AudioSource>("TNTSound", t);
             b.throwSound = Make.Add<AudioSource>("ThrowSound", t);
@@ -415,10 +430,13 @@ public static partial class Scenes
             b.hurtSound = Make.Add<AudioSource>("HurtSound", t);
             b.landSound = Make.Add<AudioSource>("LandSound", t);
             b.landParticle = Make.Go("LandParticle", t, false);
-            b.landCol = Make.Go("LandCol", t, false);
+            b.landCol = At(Box("LandCol", t, Vector2.zero, new Vector2(3f, 1f), true, "ennemys"), 40f, 0.5f).gameObject;
+            b.landCol.SetActive(false);
             b.tapisFleches = Make.Go("TapisFleches", t, false);
-            TapisGlissant tapis = At(Box("Tapis", t, Vector2.zero, new Vector2(20f, 0.5f), false, "ground"), 34f, -0.25f).gameObject.AddComponent<TapisGlissant>();
+            TapisGlissant tapis = At(Box("Tapis", t, Vector2.zero, new Vector2(16f, 0.5f), false, "ground"), 34f, -0.25f).gameObject.AddComponent<TapisGlissant>();
             tapis.dirTransform = Mark("TapisDir", tapis.transform, 34f, 0f);
+            tapis.dirTransform.localEulerAngles = new Vector3(0f, 90f, 0f);
+            tapis.forceToAdd = 4f;
             tapis.enabled = false;
             b.tapis = new[] { tapis };
             b.blocsTapis = new[] { tapis.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>() };

@@ -51,7 +51,7 @@ public class EnemiesAndBossesTests : GameTest
     }
 
     [Fact]
-    public void SpearThrowerStopsThrowsItsSpearAtThePlayerAndWalksOn()
+    public void SpearThrowerStopsThrowsItsSpearAtThePlayerWalksOnAndPicksItUp()
     {
         Load("1-2");
         enemy tarzan = Find<enemy>("NanoTarzan");
@@ -67,6 +67,9 @@ public class EnemiesAndBossesTests : GameTest
         Assert.True(thrower.spearHurt.activeSelf);
         Host.Seconds(0.7f);
         Assert.True(tarzan.walking);
+        MoveTo(10f);
+        Assert.True(Until(() => thrower.anim.GetBool("hasSpear"), 4f));
+        Assert.Equal(thrower.spearParent.transform, spear.transform.parent);
     }
 
     [Fact]
@@ -98,17 +101,18 @@ public class EnemiesAndBossesTests : GameTest
     }
 
     [Fact]
-    public void SpiderDropsTowardThePlayerPassingUnderIt()
+    public void SpiderDropsTowardThePlayerPassingUnderItAndLands()
     {
         Load("1-2");
         enemy spider = Find<enemy>("Spider");
-        MoveTo(7.5f);
+        MoveTo(7f);
         Assert.Equal(1f, spider.GetComponent<Rigidbody2D>().gravityScale);
         Assert.Equal(-1, spider.facing);
         Assert.False(spider.autoFlip);
         Host.Seconds(1.1f);
         Assert.True(spider.autoFlip);
         Assert.Equal(180f, Quaternion.Angle(Quaternion.identity, spider.GetComponent<Spider>().modelParent.transform.localRotation), 1);
+        Assert.Equal(0.5f, spider.transform.position.y, 2);
     }
 
     [Fact]
@@ -160,7 +164,7 @@ public class EnemiesAndBossesTests : GameTest
     {
         Load(world + "-12");
         Camera cam = Camera.main;
-        MoveTo(22f);
+        MoveTo(24.5f);
         Host.Seconds(1.5f);
         Assert.False(player._states.activeInputs);
         Assert.False(cam.GetComponent<CameraController>().enabled);
@@ -262,12 +266,21 @@ public class EnemiesAndBossesTests : GameTest
     }
 
     [Fact]
+    public void BossRocketsHurtThePlayerOnItsHurtZoneAndKillIt()
+    {
+        Load("6-12");
+        MoveTo(24.5f);
+        Assert.True(Until(() => player._states.health == 2, 20f));
+        Assert.True(Until(() => GuiManager.instance.deathPanel.activeSelf, 30f));
+    }
+
+    [Fact]
     public void TriggerZonesReachTheirBossAndDeathInTheArenaResetsIt()
     {
         Load("4-12");
         CameraController cam = CameraController.instance;
         GameObject first = Object.FindObjectOfType<BossControllerW2>().gameObject;
-        MoveTo(22f);
+        MoveTo(24.5f);
         Host.Seconds(8f);
         Assert.True(GameObject.Find("Porte").activeSelf);
         BossW2_TrigNextPos zone = Find<BossW2_TrigNextPos>("TrigNextPos");
@@ -283,7 +296,7 @@ public class EnemiesAndBossesTests : GameTest
         Assert.False(first);
         Assert.NotNull(Object.FindObjectOfType<BossControllerW2>());
         Assert.False(zone.isActive);
-        MoveTo(22f);
+        MoveTo(24.5f);
         Host.Seconds(1f);
         Assert.False(player._states.activeInputs);
     }
