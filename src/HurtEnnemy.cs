@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Weak spot of an enemy or boss: the player entering it, or a weapon sending it Hurt, raises
+/// Weak spot of an enemy or boss: the living player entering it, or a weapon sending it Hurt, raises
 /// OnPlayerEnter. Touching it does not hurt the player.
 /// </summary>
 public class HurtEnnemy : MonoBehaviour
@@ -11,9 +11,10 @@ public class HurtEnnemy : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        if (other.CompareTag("Player"))
+        PlayerManager player = other.GetComponentInParent<PlayerManager>();
+        if (other.CompareTag("Player") && !player._states.isDead)
         {
-            Hurt(other.GetComponentInParent<PlayerManager>());
+            Hurt(player);
         }
     }
 

@@ -175,6 +175,14 @@ public class EnemiesAndBossesTests : GameTest
         Assert.True(player._states.activeInputs);
         MoveTo(10f);
         during();
+        if (world == 6) MoveTo(24.5f);
+        for (float t = 0f; world == 6 && t < seconds && !GameData.instance.tempLevel.finished; t += 4f)
+            foreach (string way in new[] { "Horizontal+", "Horizontal-" })
+            {
+                Host.Press(way);
+                Host.Seconds(2f);
+                Host.Release(way);
+            }
         for (float t = 0f; t < seconds && !GameData.instance.tempLevel.finished; t += 0.25f)
         {
             Collider2D spot = Spot(world);
