@@ -164,6 +164,22 @@ public class PropsTests : GameTest
     }
 
     [Fact]
+    public void OnlyALivingPlayerHitsAWeakSpot()
+    {
+        Load();
+        enemy foe = Build(() => LevelProps.Enemy(Pos + new Vector3(6f, -0.8f, 0f)));
+        Manager.MasterGame.kill(false, 300f);
+        player.transform.position = foe.GetComponentInChildren<HurtEnnemy>().transform.position;
+        Host.Frames(3);
+        Assert.True(foe);
+        Manager.MasterGame.RespawnToLastCheckPoint();
+        Host.Frames(3);
+        player.transform.position = foe.GetComponentInChildren<HurtEnnemy>().transform.position;
+        Host.Frames(3);
+        Assert.False(foe);
+    }
+
+    [Fact]
     public void MaximGunShootsAtItsRateHurtsTheEnemyAndEmptiesThePowerGauge()
     {
         Load();
