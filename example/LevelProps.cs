@@ -22,9 +22,10 @@ public static class LevelProps
         Enemy(V(14f, 0f), 2);
         foreach (string kind in Kinds)
         {
-            float x = At(kind).x, pit = kind == "MovingLava" ? 2f : kind == "Pont_pierre" ? 5f : 18f;
-            Scenes.Floor(level.ground, x - 6f, x + pit);
-            if (pit < 18f) Scenes.Floor(level.ground, x + (kind == "MovingLava" ? 6f : 11f), x + 18f);
+            float x = At(kind).x;
+            Vector2 pit = kind == "MovingLava" ? new Vector2(2f, 6f) : kind == "Pont_pierre" ? new Vector2(5f, 11f) : new Vector2(18f, 18f);
+            Scenes.Floor(level.ground, x - 6f, x + pit.x);
+            if (pit.y > pit.x) Scenes.Floor(level.ground, x + pit.y, x + 18f);
             CheckPoint(At(kind));
         }
         Liane(At("Liane")); BarreGym(At("BarreGym")); JumpPlatform(At("JumpPlatform")); TapisGlissant(At("TapisGlissant"));
@@ -51,7 +52,7 @@ public static class LevelProps
         return go;
     }
 
-    static GameObject Child(string name, Transform parent, Vector3 local)
+    public static GameObject Child(string name, Transform parent, Vector3 local)
     {
         GameObject go = Make.Go(name, parent);
         go.transform.localPosition = local;

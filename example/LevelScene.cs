@@ -140,13 +140,10 @@ public static partial class Scenes
         player.anim.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
         player.sounds.source = p.AddComponent<AudioSource>();
         PlayerHat hat = p.AddComponent<PlayerHat>();
-        hat.hatContainer = Make.Go("HatContainer", player.anim.transform).transform;
-        hat.hatContainer.localPosition = new Vector3(0f, 0.8f, 0f);
-        hat.defaultHatContainer = Make.Go("DefaultHat", hat.hatContainer.parent).transform;
-        player._dummies.GymHang = Make.Go("GymHang", p.transform).transform;
-        player._dummies.GymHang.localPosition = new Vector3(0f, 1.6f, 0f);
-        player._dummies.LeftFoot = Make.Go("LeftFoot", p.transform).transform;
-        player._dummies.LeftFoot.localPosition = new Vector3(-0.2f, 0f, 0f);
+        hat.hatContainer = LevelProps.Child("HatContainer", player.anim.transform, new Vector3(0f, 0.8f, 0f)).transform;
+        hat.defaultHatContainer = Make.Go("DefaultHat", player.anim.transform).transform;
+        player._dummies.GymHang = LevelProps.Child("GymHang", p.transform, new Vector3(0f, 1.6f, 0f)).transform;
+        player._dummies.LeftFoot = LevelProps.Child("LeftFoot", p.transform, new Vector3(-0.2f, 0f, 0f)).transform;
         GameObject hurt = Make.Go("HurtZone", p.transform);
         hurt.layer = LayerMask.NameToLayer("playerHurtZone");
         BoxCollider2D zone = hurt.AddComponent<BoxCollider2D>();

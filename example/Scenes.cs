@@ -7,7 +7,8 @@ public static partial class Scenes
     public static void Register()
     {
         Backend.Configure();
-        if (System.Environment.GetEnvironmentVariable("PIRATEGAME_THEME") != null) RemoteSettings.SetString("Theme", System.Environment.GetEnvironmentVariable("PIRATEGAME_THEME"));
+        string theme = System.Environment.GetEnvironmentVariable("PIRATEGAME_THEME");
+        if (theme != null) RemoteSettings.SetString("Theme", theme);
         Host.RegisterScene("Splash", () => Splash());
         Host.RegisterScene("MainMenu", () => MainMenu());
         Host.RegisterScene("Maximonde", () => Maximonde());

@@ -11,10 +11,13 @@ public class HurtEnnemy : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        PlayerManager player = other.GetComponentInParent<PlayerManager>();
-        if (other.CompareTag("Player") && !player._states.isDead)
+        if (other.CompareTag("Player"))
         {
-            Hurt(player);
+            PlayerManager player = other.GetComponentInParent<PlayerManager>();
+            if (!player._states.isDead)
+            {
+                Hurt(player);
+            }
         }
     }
 

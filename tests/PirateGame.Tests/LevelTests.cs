@@ -14,19 +14,18 @@ public class LevelTests : GameTest
     PlayerManager player;
     GuiManager gui;
 
-    void Load(Action extra = null)
+    void Load()
     {
         Scenes.Register();
-        if (extra != null) Host.RegisterScene("1-1", () => { Scenes.Level(); extra(); });
         Host.LoadScene("1-1");
         manager = Manager.MasterGame;
         player = UnityEngine.Object.FindObjectOfType<PlayerManager>();
         gui = GuiManager.instance;
     }
 
-    void Play(Action extra = null)
+    void Play()
     {
-        Load(extra);
+        Load();
         Host.Seconds(1.1f);
     }
 
