@@ -135,6 +135,7 @@ public static partial class Scenes
         plant.headTransform = Make.Go("HeadBone", plant.anim.transform).transform;
         plant.headTransform.localPosition = new Vector3(-0.5f, 1.5f, 0f);
         plant.headCol = Make.Add<CircleCollider2D>("HeadCol", p.transform).transform;
+        plant.headCol.localPosition = plant.headTransform.localPosition;
         plant.headCol.GetComponent<CircleCollider2D>().isTrigger = true;
         plant.headCol.gameObject.AddComponent<HurtEnnemy>();
         plant.hitCol = Box("HitCol", p.transform, new Vector2(-1f, 1f), new Vector2(1f, 1f), true, "ennemys").transform;

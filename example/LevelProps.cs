@@ -368,7 +368,7 @@ public static class LevelProps
     public static Rouleaux_Mine Rouleaux_Mine(Vector3 at)
     {
         GameObject roller = Box("MineRoller", at + V(4f, 1f), new Vector2(2f, 2f), "TrigZone", null, true);
-        Box("Log", V(0f, -0.25f), new Vector2(2f, 1.5f), "ground", roller.transform);
+        Box("Log", at + V(4f, 0.75f), new Vector2(2f, 1.5f), "ground");
         return roller.AddComponent<Rouleaux_Mine>();
     }
 

@@ -30,8 +30,8 @@ public static partial class Scenes
             Zone<CheckPoint>("CheckPoint", new Vector2(14f, 2f), new Vector2(1f, 4f));
             Decor(level);
         }
-        Zone<KillZone>("KillZone", new Vector2(end / 2f, -8f), new Vector2(end + 30f, 2f));
-        Zone<LevelEnd>("LevelEnd", new Vector2(end, 2f), new Vector2(1f, 4f));
+        Zone<KillZone>("KillZone", new Vector2(end / 2f, -8f), new Vector2(end + 100f, 2f));
+        Zone<LevelEnd>("LevelEnd", new Vector2(end, 10f), new Vector2(1f, 20f));
     }
 
     static GameObject snowRock, skullRock;

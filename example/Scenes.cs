@@ -9,6 +9,11 @@ public static partial class Scenes
         Backend.Configure();
         string theme = System.Environment.GetEnvironmentVariable("PIRATEGAME_THEME");
         if (theme != null) RemoteSettings.SetString("Theme", theme);
+        if (System.Environment.GetEnvironmentVariable("PIRATEGAME_OFFLINE") == "1")
+        {
+            PlayFab.PlayFabBackend.Unreachable = true;
+            InternetReachabilityVerifier.SetStatus(InternetReachabilityVerifier.Status.Offline);
+        }
         Host.RegisterScene("Splash", () => Splash());
         Host.RegisterScene("MainMenu", () => MainMenu());
         Host.RegisterScene("Maximonde", () => Maximonde());

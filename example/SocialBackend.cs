@@ -4,7 +4,7 @@ using UnityEngine;
 
 public static partial class Backend
 {
-    /// <summary>This device's player: the backend is new at each start, so its account is the first one the backend makes.</summary>
+    /// <summary>This device's player: the first account a new backend makes.</summary>
     const string Player = "0000000000000001";
 
     static partial void ConfigureSocial()

@@ -58,6 +58,7 @@ public static partial class Scenes
         list.scrollContainer.content = list.friendsContainer.GetComponent<RectTransform>();
         list.sendButton = Make.Button("SendRequest", list.transform, list, "SendRequest");
         Make.Button("InviteFriends", list.transform, list, "InviteFriends");
+        Make.Button("CloseFriendList", list.transform, list.gameObject, "SetActive", false);
         Button ask = Make.Button("AskLives", canvas, list, "SetMsg", "LifeRequest");
         ask.onClick.AddPersistent(list.gameObject, "SetActive", true);
 
@@ -65,6 +66,7 @@ public static partial class Scenes
         inbox.msgPrefab = Message();
         inbox.messageriePanel = Make.Go("MessagesPanel", canvas, false);
         inbox.messageriePanel.AddComponent<Animator>();
+        Make.Button("CloseMessages", inbox.messageriePanel.transform, inbox.messageriePanel, "SetActive", false);
         inbox.container = Make.Go("Messages", inbox.messageriePanel.transform).transform;
         inbox.onLinePanel = Make.Go("OnlinePanel", inbox.messageriePanel.transform, false);
         inbox.noMsgPanel = Make.Go("NoMessagePanel", inbox.messageriePanel.transform, false);
@@ -87,8 +89,9 @@ public static partial class Scenes
         ui.collectedEggsText = Make.Text("EggCount", ui.transform);
         ui.collectedEggsImg = Make.Add<Image>("EggIcon", ui.transform);
         ui.startEggChasePanel = Make.Go("EggChaseStartPanel", ui.transform, false);
+        Make.Button("CloseEggChaseStart", ui.startEggChasePanel.transform, ui.startEggChasePanel, "SetActive", false);
         ui.successEggChasePanel = Make.Go("EggChaseSuccessPanel", ui.transform, false);
-        ui.successEggChasePanel.AddComponent<Animator>();
+        ui.successEggChasePanel.AddComponent<Animator>().AddBehaviour("Exit_close", new States_EndIntro());
         ui.successGemText = Make.Text("EggGems", ui.successEggChasePanel.transform);
         ui.successGemTextWithAds = Make.Text("EggGemsWithAd", ui.successEggChasePanel.transform);
         Make.Button("GetGems", ui.successEggChasePanel.transform, ui, "GetGems", false);

@@ -1,7 +1,8 @@
-// Stand-in for the game's PlayFab title (the backend service): one in-memory store per process that
-// PlayFabClientAPI answers from; the host and the tests set it up through the public members.
+// Stand-in for the game's PlayFab title (the backend service): one store that PlayFabClientAPI answers from; the host
+// and the tests set it up through the public members. Once Load is called, its players are kept in a file under the data folder.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using PlayFab.ClientModels;
@@ -43,9 +44,20 @@ namespace PlayFab
         internal static readonly Dictionary<string, string> TitleData = new Dictionary<string, string>();
         static readonly Dictionary<string, int> startingBalances = new Dictionary<string, int>();
         static readonly Dictionary<string, (string Id, string Name)> facebookTokens = new Dictionary<string, (string Id, string Name)>();
+        static readonly HashSet<string> lowestKept = new HashSet<string>();
         static string primaryCatalog;
         static long nextId, nextSeq;
         static int generation;
+        static bool kept;
+
+        class Saved
+        {
+            public Dictionary<string, Account> Accounts;
+            public Dictionary<string, Group> Groups;
+            public long NextId, NextSeq;
+        }
+
+        static string SavePath { get { return Path.Combine(UnityEngine.Application.persistentDataPath, "playfab-backend.json"); } }
         internal static Account Session;
 
         /// <summary>When true, every call fails with ConnectionError, as with no network.</summary>
@@ -56,9 +68,33 @@ namespace PlayFab
         public static void Reset()
         {
             Accounts.Clear(); Groups.Clear(); catalogs.Clear(); CouponItems.Clear(); TitleData.Clear();
-            startingBalances.Clear(); facebookTokens.Clear();
-            primaryCatalog = null; nextId = nextSeq = 0; generation++;
+            startingBalances.Clear(); facebookTokens.Clear(); lowestKept.Clear();
+            primaryCatalog = null; nextId = nextSeq = 0; generation++; kept = false;
             Session = null; Unreachable = false;
+        }
+
+        /// <summary>From now on the players and shared groups are kept between starts; false when none were kept yet (a new backend).</summary>
+        public static bool Load()
+        {
+            kept = true;
+            if (!File.Exists(SavePath)) return false;
+            var saved = JsonConvert.DeserializeObject<Saved>(File.ReadAllText(SavePath));
+            foreach (var a in saved.Accounts) Accounts[a.Key] = a.Value;
+            foreach (var g in saved.Groups) Groups[g.Key] = g.Value;
+            nextId = saved.NextId;
+            nextSeq = saved.NextSeq;
+            return true;
+        }
+
+        static void Save()
+        {
+            if (kept) File.WriteAllText(SavePath, JsonConvert.SerializeObject(new Saved { Accounts = Accounts, Groups = Groups, NextId = nextId, NextSeq = nextSeq }));
+        }
+
+        /// <summary>A statistic set up as a best-time board: a player's value changes only to a lower one.</summary>
+        public static void KeepLowest(string statisticName)
+        {
+            lowestKept.Add(statisticName);
         }
 
         public static void SetCurrency(string code, int startingBalance = 0)
@@ -186,7 +222,7 @@ namespace PlayFab
 
         internal static void SetStat(Account a, string name, int value)
         {
-            if (!a.Stats.TryGetValue(name, out var s) || s.Value != value) a.Stats[name] = (value, ++nextSeq);
+            if (!a.Stats.TryGetValue(name, out var s) || s.Value != value && !(lowestKept.Contains(name) && s.Value < value)) a.Stats[name] = (value, ++nextSeq);
         }
 
         /// <summary>Lowest value first (the game posts level times), ties in the order the values were reached.</summary>
@@ -239,6 +275,7 @@ namespace PlayFab
                     if (needsLogin && caller == null) throw Fail(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method");
                     if (sent == null) throw Fail(PlayFabErrorCode.InvalidParams, "The request is missing");
                     result = Clone(handle(sent, caller));
+                    Save();
                 }
                 catch (Fault f)
                 {

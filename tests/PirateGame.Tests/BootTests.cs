@@ -94,6 +94,33 @@ public class BootTests : GameTest
         Assert.Equal(5, Data.gameSave.gemsToAdd);
     }
 
+    [Fact]
+    public void TheBackendKeepsThePlayerBetweenStartsAndAnOfflineStartQueuesForTheNextLogin()
+    {
+        Boot();
+        string id = PlayFabManager.instance.PlayFabId;
+        Click("OpenMessages");
+        Host.Frames(5);
+        Click("Message(Clone)");
+        Host.Frames(30);
+        Assert.Empty(PlayFabBackend.Groups["Messages_" + id].Data);
+
+        Host.Reset();
+        Environment.SetEnvironmentVariable("PIRATEGAME_OFFLINE", "1");
+        Boot();
+        Environment.SetEnvironmentVariable("PIRATEGAME_OFFLINE", null);
+        Assert.False(PlayFabClientAPI.IsClientLoggedIn());
+        Data.AddCurrency(Currency.Cogs, 30);
+        Host.Frames(5);
+
+        Host.Reset();
+        Boot();
+        Assert.Equal(id, PlayFabManager.instance.PlayFabId);
+        Host.Seconds(2f);
+        Assert.Equal((0, 830), (Data.gameSave.cogsToAdd, Account.Balances["CO"]));
+        Assert.Empty(PlayFabBackend.Groups["Messages_" + id].Data);
+    }
+
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -109,6 +136,7 @@ public class BootTests : GameTest
         local.bestTime = 40f;
         Data.SaveLevel(local, "1-1");
         Data.AddCurrency(Currency.Cogs, 30);
+        Host.Frames(5);
         Data.AddCurrency(Currency.Gems, -2);
         Host.Frames(5);
         if (cloudChanged)

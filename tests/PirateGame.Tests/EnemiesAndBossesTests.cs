@@ -116,13 +116,14 @@ public class EnemiesAndBossesTests : GameTest
     }
 
     [Fact]
-    public void PlantWakesIsStunnedByAHitThenComesBack()
+    public void PlantWakesBitesAStandingPlayerIsStunnedByAHitThenComesBack()
     {
         Load("1-2");
         PlanteCarni plant = Find<PlanteCarni>("Plante");
         enemy e = plant.GetComponent<enemy>();
         MoveTo(10.5f);
         Assert.True(plant.anim.GetBool("Detect"));
+        Assert.True(Until(() => player._states.health < 3, 1f));
         MoveTo(plant.headCol.position.x, plant.headCol.position.y);
         Assert.True(e);
         Assert.Equal(1, e.energy);

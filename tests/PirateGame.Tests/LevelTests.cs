@@ -79,7 +79,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void PlayerRunsFacesAndJumpsAsManyTimesAsMultiJumpsAllows()
+    public void PlayerRunsAndFacesByKeysAndStickAndJumpsByButtonAndPad()
     {
         Play();
         Host.Press("Horizontal-");
@@ -87,18 +87,6 @@ public class LevelTests : GameTest
         Assert.True(player.transform.position.x < -1f);
         Assert.Equal(-1, player._states.facing);
         Host.Release("Horizontal-");
-        Assert.Equal(2, player._params.jumpNb);
-        int jumps = 0;
-        for (int i = 0; i < 3; i++)
-        {
-            Host.Press("Jump");
-            Host.Frame();
-            if (player._velocity.y > 10f) jumps++;
-            Host.Release("Jump");
-            Host.Seconds(0.2f);
-        }
-        Assert.Equal(2, jumps);
-        Until(() => player._states.grounded);
         UIJoystick stick = gui.analogJoy.GetComponent<UIJoystick>();
         var touch = new PointerEventData(EventSystem.current) { position = new Vector2(400f, 200f) };
         stick.OnPointerDown(touch);
@@ -285,10 +273,20 @@ public class LevelTests : GameTest
         PlayFabManager.instance.Login();
         Host.Seconds(1.1f);
         Assert.True(PlayFabClientAPI.IsClientLoggedIn());
+        PlayFabBackend.SetStatistic(PlayFabManager.instance.PlayFabId, "1-1", 3000 * 100);
         RunTo(18f);
         Host.Press("Horizontal+");
         Host.Press("Jump");
+        Until(() => player.transform.position.x >= 29f);
+        for (int i = 0; i < 2; i++)
+        {
+            Host.Release("Jump");
+            Host.Frame();
+            Host.Press("Jump");
+            Host.Frames(12);
+        }
         Until(() => gui.EndPanel.activeSelf);
+        Assert.True(player._states.currentJumpNb == 2 && player.transform.position.y > 5f);
         manager.kill(false, 300f);
         Assert.False(player._states.isDead);
         Host.Seconds(12f);
@@ -298,7 +296,8 @@ public class LevelTests : GameTest
         Assert.True(GameData.instance.LoadLevel(GameData.instance.gameSave, "1-2").unlocked);
         Rank row = UnityEngine.Object.FindObjectOfType<Rank>();
         Assert.Equal(0, row.characterNumber);
-        Assert.Equal(Helpers.TimeString(Mathf.Floor(GameData.instance.tempLevel.bestTime * 1000f) / 1000f, true), row.time.text);
+        Assert.True(GameData.instance.tempLevel.bestTime > 3f);
+        Assert.Equal(Helpers.TimeString(3f, true), row.time.text);
         int gems = int.Parse(Text("ES_Rubys"));
         Assert.True(gems > 0);
         Click("ShareButton");

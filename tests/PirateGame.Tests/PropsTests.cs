@@ -479,15 +479,17 @@ public class PropsTests : GameTest
     }
 
     [Fact]
-    public void MineRollerSpinsAtItsOwnPaceWhileThePlayerStays()
+    public void MineRollerSpinsAtItsOwnPaceWhileThePlayerStaysOnTheStillLog()
     {
         Load();
         Transform roller = Find<Rouleaux_Mine>().transform;
-        Put("Rouleaux_Mine", 4f);
+        Put("Rouleaux_Mine", 4f, 1.6f);
         Host.Frames(9);
         float z = roller.eulerAngles.z;
         Host.Frame();
         Assert.InRange((roller.eulerAngles.z - z + 360f) % 360f, 5f, 13f);
+        Host.Seconds(1f);
+        Assert.True(player._states.grounded && Pos.y > 2.2f);
     }
 
     [Fact]

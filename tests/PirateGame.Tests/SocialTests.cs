@@ -162,6 +162,8 @@ public class SocialTests : GameTest
         Host.Seconds(1);
         Assert.Empty(Object.FindObjectsOfType<Message>());
         Assert.Empty(Group(Me));
+        Click("CloseMessages");
+        Assert.False(Messagerie.instance.messageriePanel.activeSelf);
         Assert.Empty(Host.Errors);
     }
 
@@ -259,6 +261,8 @@ public class SocialTests : GameTest
         Start("Maximonde");
         var ui = EasterUI.instance;
         Assert.True(ui.startEggChasePanel.activeSelf);
+        Program.Run("click CloseEggChaseStart");
+        Assert.False(ui.startEggChasePanel.activeSelf);
         void Tap(int egg) { Program.Run("click Egg" + (egg + 1)); }
         Tap(1);
         Tap(3);
@@ -282,6 +286,8 @@ public class SocialTests : GameTest
         Host.Frames(3);
         Assert.Equal(5, PlayFabBackend.Accounts[Me].Balances["GE"]);
         Assert.Equal(5, GameData.instance.gameSave.gems);
+        Assert.False(ui.successEggChasePanel.activeSelf);
+        ui.CompleteEggChase();
         PlayFabBackend.Unreachable = true;
         Click("WatchAdsForGems");
         Host.Frames(3);

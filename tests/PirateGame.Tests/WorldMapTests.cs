@@ -203,6 +203,8 @@ public class WorldMapTests : GameTest
         FacebookFriendList list = WorldMapUI.Instance.friendsHelp;
         Assert.True(list.gameObject.activeSelf);
         Assert.Equal("WorldUnlockRequest-2", list.msgToSend);
+        Click("CloseFriendList");
+        Assert.False(list.gameObject.activeSelf);
     }
 
     [Fact]
