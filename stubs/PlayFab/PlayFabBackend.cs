@@ -49,15 +49,6 @@ namespace PlayFab
         static long nextId, nextSeq;
         static int generation;
         static bool kept;
-
-        class Saved
-        {
-            public Dictionary<string, Account> Accounts;
-            public Dictionary<string, Group> Groups;
-            public long NextId, NextSeq;
-        }
-
-        static string SavePath { get { return Path.Combine(UnityEngine.Application.persistentDataPath, "playfab-backend.json"); } }
         internal static Account Session;
 
         /// <summary>When true, every call fails with ConnectionError, as with no network.</summary>
@@ -72,6 +63,15 @@ namespace PlayFab
             primaryCatalog = null; nextId = nextSeq = 0; generation++; kept = false;
             Session = null; Unreachable = false;
         }
+
+        class Saved
+        {
+            public Dictionary<string, Account> Accounts;
+            public Dictionary<string, Group> Groups;
+            public long NextId, NextSeq;
+        }
+
+        static string SavePath { get { return Path.Combine(UnityEngine.Application.persistentDataPath, "playfab-backend.json"); } }
 
         /// <summary>From now on the players and shared groups are kept between starts; false when none were kept yet (a new backend).</summary>
         public static bool Load()
@@ -222,7 +222,8 @@ namespace PlayFab
 
         internal static void SetStat(Account a, string name, int value)
         {
-            if (!a.Stats.TryGetValue(name, out var s) || s.Value != value && !(lowestKept.Contains(name) && s.Value < value)) a.Stats[name] = (value, ++nextSeq);
+            if (a.Stats.TryGetValue(name, out var s) && (s.Value == value || lowestKept.Contains(name) && s.Value < value)) return;
+            a.Stats[name] = (value, ++nextSeq);
         }
 
         /// <summary>Lowest value first (the game posts level times), ties in the order the values were reached.</summary>
