@@ -251,11 +251,9 @@ public class BossControllerW3 : MonoBehaviour
 
         // Waiting a frame lets the explosion start before the boss is hidden.
         yield return new WaitForEndOfFrame();
-        gameObject.SetActive(false);
+        model.gameObject.SetActive(false);
         yield return new WaitForSeconds(2f);
 
-        // This coroutine runs on the object it just deactivated, and Unity stops coroutines on
-        // inactive objects, so this call may never run.
         Manager.MasterGame.endStage();
     }
 }

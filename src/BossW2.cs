@@ -178,6 +178,10 @@ public class BossW2 : MonoBehaviour
 		}
 		KillNanosAndCocos(immediate: true);
 		currentPhase = 0;
+		isHit = false;
+		inHitPhase = true;
+		facing = 1;
+		mat.mainTexture = tex1;
 		if (boss != null)
 		{
 			UnityEngine.Object.Destroy(boss.gameObject);

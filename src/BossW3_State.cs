@@ -43,7 +43,7 @@ public class BossW3_State : StateMachineBehaviour
                     float rotateAmount = 360 * Time.deltaTime * BossW3.instance.currentRollSpeed / Mathf.PI;
                     if (BossW3.instance.boss.rotationPivot)BossW3.instance.boss.model.RotateAround(BossW3.instance.boss.rotationPivot.position, -Vector3.forward, rotateAmount);
                     // After 2 s in this state the animator moves on.
-                    if (Time.time - startTime > 2)
+                    if (Time.time - startTime > 2 && !animator.IsInTransition(layerIndex))
                     {
                         animator.SetTrigger("Next");
                     }

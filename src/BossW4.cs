@@ -190,6 +190,10 @@ public class BossW4 : MonoBehaviour
             porte.transform.position = portePos;
         }
         currentPhase = 0;
+        isHit = false;
+        inHitPhase = true;
+        facing = 1;
+        mat.mainTexture = tex1;
         if (boss != null)
         {
             Destroy(boss.gameObject);

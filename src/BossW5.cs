@@ -187,6 +187,7 @@ public class BossW5 : MonoBehaviour
         }
 
         currentPhase = 0;
+        facing = 1;
 
         if (boss != null)
         {
@@ -436,7 +437,7 @@ public class BossW5 : MonoBehaviour
     {
         // The target is one unit behind the current facing, so OrientTo always turns the boss
         // around.
-        StartCoroutine(OrientTo(transform.position - Vector3.right * facing));
+        StartCoroutine(OrientTo(boss.transform.position - Vector3.right * facing));
     }
     /// <summary>
     /// Unlike OrientTo, this starts the rotation and returns at once, for callers that run every

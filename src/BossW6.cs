@@ -186,6 +186,7 @@ public class BossW6 : MonoBehaviour {
         }
         StopAllCoroutines();
         currentPhase = 0;
+        facing = 1;
         SpawnBoss();
     }
 
@@ -378,7 +379,7 @@ public class BossW6 : MonoBehaviour {
     }
 
     public void Flip() {
-        StartCoroutine(OrientTo(transform.position - (Vector3.right * facing)));
+        StartCoroutine(OrientTo(boss.transform.position - (Vector3.right * facing)));
     }
 
     public void OrientToVelocity(int tempFacing) {

@@ -271,6 +271,8 @@ public class EnemiesAndBossesTests : GameTest
             Animator anim = arthix.GetComponent<Animator>();
             Assert.Equal(1f, anim.GetIKPositionWeight(AvatarIKGoal.RightHand));
             Assert.Equal(player.transform.position + Vector3.up, anim.GetIKPosition(AvatarIKGoal.RightHand));
+            MoveTo(BossW6.instance.boss.transform.position.x + 2f);
+            Assert.Equal(1, BossW6.instance.facing);
         });
     }
 
@@ -281,6 +283,24 @@ public class EnemiesAndBossesTests : GameTest
         MoveTo(24.5f);
         Assert.True(Until(() => player._states.health == 2, 20f));
         Assert.True(Until(() => GuiManager.instance.deathPanel.activeSelf, 30f));
+    }
+
+    [Theory]
+    [InlineData(2)]
+    [InlineData(4)]
+    public void DeathBeforeTheHitBossLandsLeavesTheNextFightHittableAndTheBossTurned(int world)
+    {
+        Load(world + "-12");
+        MoveTo(24.5f);
+        Host.Seconds(8.5f);
+        StompOnce(world);
+        Manager.MasterGame.RespawnToLastCheckPoint();
+        Host.Seconds(1f);
+        Assert.Equal(155f, Object.FindObjectOfType<BossControllerW2>().model.eulerAngles.y, 1);
+        MoveTo(24.5f);
+        Host.Seconds(8.5f);
+        StompOnce(world);
+        Assert.Equal(1, world == 2 ? BossW2.instance.currentPhase : BossW4.instance.currentPhase);
     }
 
     [Fact]
