@@ -140,9 +140,14 @@ public class BossControllerW3 : MonoBehaviour
             else
                 angle = leftAngle;
 
-            // These tweens are fetched but not killed, so a previous rotation can still be running
-            // alongside the new one.
             List<Tween> rotTweens = DOTween.TweensById("BossRot");
+            if (rotTweens != null)
+            {
+                for (int i = 0; i < rotTweens.Count; i++)
+                {
+                    rotTweens[i].Kill();
+                }
+            }
 
             model.DORotate(Vector3.up * angle, .5f, RotateMode.Fast).SetEase(Ease.OutCubic).SetId("BossRot");
             
@@ -187,9 +192,8 @@ public class BossControllerW3 : MonoBehaviour
 
     void OrientToAngle(float angle)
     {
-        // Angles above 90 count as facing right, matching the default leftAngle of 155 only when
-        // set accordingly.
-        facing = angle > 90f ? 1 : -1;
+        // Angles above 90, as the default leftAngle of 155, count as facing left.
+        facing = angle > 90f ? -1 : 1;
 
         var rotTweens = DOTween.TweensById("BossRot");
 

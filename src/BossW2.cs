@@ -490,15 +490,21 @@ public class BossW2 : MonoBehaviour
 			float num = 0f;
 			num = ((facing != 1) ? leftAngle : rightAngle);
 			List<Tween> list = DOTween.TweensById("BossRot");
-			// Unlike OrientTo, an older BossRot tween is not killed here.
+			if (list != null)
+			{
+				for (int i = 0; i < list.Count; i++)
+				{
+					list[i].Kill();
+				}
+			}
 			boss.model.DORotate(Vector3.up * num, 0.5f).SetEase(Ease.OutCubic).SetId("BossRot");
 		}
 	}
 
 	private void OrientToAngle(float angle)
 	{
-		// Angles above 90 count as facing 1.
-		facing = ((angle > 90f) ? 1 : (-1));
+		// Angles above 90 count as facing -1.
+		facing = ((angle > 90f) ? (-1) : 1);
 		List<Tween> list = DOTween.TweensById("BossRot");
 		if (list != null)
 		{

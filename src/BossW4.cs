@@ -448,6 +448,9 @@ public class BossW4 : MonoBehaviour
             }
             var rotTweens =
                 DG.Tweening.DOTween.TweensById("BossRot"); // get existing rotation Tweens on this Rotate Transform
+            if (rotTweens != null)
+                for (int i = 0; i < rotTweens.Count; i++)
+                    rotTweens[i].Kill(); // kill existing rotations if needed
             
                 boss.model.DORotate(Vector3.up * angle, 0.5f, RotateMode.Fast)
                     .SetEase(Ease.OutCubic).SetId("BossRot");
@@ -456,12 +459,12 @@ public class BossW4 : MonoBehaviour
     }
     void OrientToAngle(float angle)
     {
-        // Angles above 90 degrees count as facing 1; this follows the same convention as the
+        // Angles above 90 degrees count as facing -1; this follows the same convention as the
         // rightAngle and leftAngle fields.
         if (angle > 90f)
-            facing = 1;
-        else
             facing = -1;
+        else
+            facing = 1;
         var rotTweens =
             DG.Tweening.DOTween.TweensById("BossRot"); // get existing rotation Tweens on this Rotate Transform
         if (rotTweens != null)

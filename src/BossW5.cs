@@ -461,6 +461,13 @@ public class BossW5 : MonoBehaviour
             }
 
             var rotTweens = DOTween.TweensById("BossRot");
+            if (rotTweens != null)
+            {
+                for (int i = 0; i < rotTweens.Count; i++)
+                {
+                    rotTweens[i].Kill();
+                }
+            }
 
             boss.model.DORotate(Vector3.up * angle, 0.5f).SetEase(Ease.OutCubic).SetId("BossRot");
 
@@ -469,9 +476,9 @@ public class BossW5 : MonoBehaviour
 
     private void OrientToAngle(float angle)
     {
-        // An angle above 90 degrees counts as facing 1. The default leftAngle of 155 is also above
-        // 90, so this rule does not line up with OrientTo.
-        facing = (angle > 90) ? 1 : -1;
+        // An angle above 90 degrees counts as facing -1, as the default leftAngle of 155 does in
+        // OrientTo.
+        facing = (angle > 90) ? -1 : 1;
         var rotTweens = DOTween.TweensById("BossRot");
         if (rotTweens != null)
         {

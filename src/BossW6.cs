@@ -395,13 +395,16 @@ public class BossW6 : MonoBehaviour {
                 angle = leftAngle;
             }
             var tweens = DOTween.TweensById("BossRot");
+            if (tweens != null)
+                for (int i = 0; i < tweens.Count; i++)
+                    tweens[i].Kill(false);
             boss.model.DORotate(Vector3.up * angle, 0.5f).SetEase(Ease.OutCubic).SetId("BossRot");
         }
     }
 
     void OrientToAngle(float angle) {
-        // Angles above 90 count as facing right, opposite to the defaults where leftAngle is 155.
-        facing = angle > 90 ? 1 : -1;
+        // Angles above 90 count as facing left, as the default leftAngle of 155.
+        facing = angle > 90 ? -1 : 1;
         var tweens = DOTween.TweensById("BossRot");
         if (tweens != null)
             for (int i = 0; i < tweens.Count; i++)

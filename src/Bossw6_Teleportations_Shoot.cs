@@ -5,6 +5,7 @@ public class Bossw6_Teleportations_Shoot : StateMachineBehaviour {
 
     float startWeight;
     ArthixBoss arthix;
+    Tween enterTween;
 
     public ShootType shootType;
     public int shootNb = 1;
@@ -19,7 +20,7 @@ public class Bossw6_Teleportations_Shoot : StateMachineBehaviour {
     /// </summary>
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
 		arthix = animator.GetComponentInParent<ArthixBoss>();
-		DOTween.To(() => {
+		enterTween = DOTween.To(() => {
 			return startWeight;
 		}, x => {
 			arthix.currentWeight = x;
@@ -32,6 +33,7 @@ public class Bossw6_Teleportations_Shoot : StateMachineBehaviour {
 
     // OnStateExit is called when a transition ends and the state machine finishes evaluating this state
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
+		enterTween.Kill();
 		// Fades the weight back to zero from the layer's current weight, so the fade starts from
 		// wherever the blend was.
 		DOTween.To(() => {
