@@ -187,6 +187,7 @@ public class BossW5 : MonoBehaviour
         }
 
         currentPhase = 0;
+        facing = 1;
 
         if (boss != null)
         {
@@ -436,7 +437,7 @@ public class BossW5 : MonoBehaviour
     {
         // The target is one unit behind the current facing, so OrientTo always turns the boss
         // around.
-        StartCoroutine(OrientTo(transform.position - Vector3.right * facing));
+        StartCoroutine(OrientTo(boss.transform.position - Vector3.right * facing));
     }
     /// <summary>
     /// Unlike OrientTo, this starts the rotation and returns at once, for callers that run every
@@ -460,6 +461,13 @@ public class BossW5 : MonoBehaviour
             }
 
             var rotTweens = DOTween.TweensById("BossRot");
+            if (rotTweens != null)
+            {
+                for (int i = 0; i < rotTweens.Count; i++)
+                {
+                    rotTweens[i].Kill();
+                }
+            }
 
             boss.model.DORotate(Vector3.up * angle, 0.5f).SetEase(Ease.OutCubic).SetId("BossRot");
 
@@ -468,9 +476,9 @@ public class BossW5 : MonoBehaviour
 
     private void OrientToAngle(float angle)
     {
-        // An angle above 90 degrees counts as facing 1. The default leftAngle of 155 is also above
-        // 90, so this rule does not line up with OrientTo.
-        facing = (angle > 90) ? 1 : -1;
+        // An angle above 90 degrees counts as facing -1, as the default leftAngle of 155 does in
+        // OrientTo.
+        facing = (angle > 90) ? -1 : 1;
         var rotTweens = DOTween.TweensById("BossRot");
         if (rotTweens != null)
         {

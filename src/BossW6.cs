@@ -186,6 +186,7 @@ public class BossW6 : MonoBehaviour {
         }
         StopAllCoroutines();
         currentPhase = 0;
+        facing = 1;
         SpawnBoss();
     }
 
@@ -378,7 +379,7 @@ public class BossW6 : MonoBehaviour {
     }
 
     public void Flip() {
-        StartCoroutine(OrientTo(transform.position - (Vector3.right * facing)));
+        StartCoroutine(OrientTo(boss.transform.position - (Vector3.right * facing)));
     }
 
     public void OrientToVelocity(int tempFacing) {
@@ -394,13 +395,16 @@ public class BossW6 : MonoBehaviour {
                 angle = leftAngle;
             }
             var tweens = DOTween.TweensById("BossRot");
+            if (tweens != null)
+                for (int i = 0; i < tweens.Count; i++)
+                    tweens[i].Kill(false);
             boss.model.DORotate(Vector3.up * angle, 0.5f).SetEase(Ease.OutCubic).SetId("BossRot");
         }
     }
 
     void OrientToAngle(float angle) {
-        // Angles above 90 count as facing right, opposite to the defaults where leftAngle is 155.
-        facing = angle > 90 ? 1 : -1;
+        // Angles above 90 count as facing left, as the default leftAngle of 155.
+        facing = angle > 90 ? -1 : 1;
         var tweens = DOTween.TweensById("BossRot");
         if (tweens != null)
             for (int i = 0; i < tweens.Count; i++)
