@@ -126,6 +126,7 @@ public class BossW3 : Boss
         // stopped by this.
         StopAllCoroutines();
         if (porte != null) porte.SetActive(false);
+        facing = 1;
         if (boss != null)
         {
             Destroy(boss.gameObject);
@@ -134,8 +135,7 @@ public class BossW3 : Boss
         // SpawnBoss has already subscribed OnHit, so after a respawn the new hurt zone can hold
         // OnHit twice. The isHit guard makes a second call harmless.
         boss.hurtZone.OnPlayerEnter += OnHit;
-        // Turns the boss toward a point one unit to its left. It only animates if facing is not
-        // already -1.
+        // Turns the fresh boss toward a point one unit to its left.
         StartCoroutine(OrientTo(boss.transform.position - Vector3.right));
     }
 
@@ -299,16 +299,23 @@ public class BossW3 : Boss
                 angle = leftAngle;
             }
             List<Tween> rotTweens = DOTween.TweensById("BossRot");
+            if (rotTweens != null)
+            {
+                for (int i = 0; i < rotTweens.Count; i++)
+                {
+                    rotTweens[i].Kill();
+                }
+            }
             boss.model.DORotate(Vector3.up * angle, .5f, RotateMode.Fast).SetEase(Ease.OutCubic).SetId("BossRot");
         }
     }
 
     /// <summary>
-    /// Angles over 90 are treated as facing right (1), so facing is set from the angle itself.
+    /// Angles over 90, as the default leftAngle, are treated as facing left (-1).
     /// </summary>
     void OrientToAngle(float angle)
     {
-        facing = (angle > 90) ? 1 : -1;
+        facing = (angle > 90) ? -1 : 1;
         List<Tween> rotTweens = DOTween.TweensById("BossRot");
         if (rotTweens != null)
         {
