@@ -393,7 +393,7 @@ public class GuiManager : MonoBehaviour {
 		} else {
 			DOTween.To (() => img.color.a, x => {
 				Color col = img.color;
-				col.a = alpha;
+				col.a = x;
 				img.color = col;
 			}, alpha, duration).SetEase(Ease.InOutSine).SetId("HealthAlpha");
 		}
@@ -524,13 +524,14 @@ public class GuiManager : MonoBehaviour {
 				Debug.Log ("Ad not ready !");
 			}
 		} else if (placementId == "prelevel") {
-			if (UnityEngine.Advertisements.Advertisement.IsReady ("video")) {
+			if (UnityEngine.Advertisements.Advertisement.IsReady ("prelevel")) {
 				Debug.Log ("Start Ad!");
 				var showOptions = new UnityEngine.Advertisements.ShowOptions { resultCallback = SuccessWatchingAd };
 				UnityEngine.Advertisements.Advertisement.Show ("prelevel", showOptions);
-				UnityEngine.Analytics.AnalyticsEvent.AdStart (true, UnityEngine.Analytics.AdvertisingNetwork.UnityAds, "endLevelIncentive");
+				UnityEngine.Analytics.AnalyticsEvent.AdStart (true, UnityEngine.Analytics.AdvertisingNetwork.UnityAds, "prelevel");
 			} else {
 				Debug.Log ("Ad not ready !");
+				DoactionAfterAd ();
 			}
 		} else {
 			DoactionAfterAd ();
@@ -802,6 +803,7 @@ public class GuiManager : MonoBehaviour {
 				PlayFabClientAPI.UpdatePlayerStatistics (timeRequest, resp => {//Update the leaderboard
 					RefreshLeaderBoard ();
 				}, error => {
+					RefreshLeaderBoard ();
 				}, null, null);
 			} else {
 				RefreshLeaderBoard ();
@@ -822,7 +824,7 @@ public class GuiManager : MonoBehaviour {
 			};
 			PlayFabClientAPI.AddUserVirtualCurrency (gemsRequest, gemsResp => {
 			}, gemsError => {
-				GameData.instance.AddCurrency (Currency.Gems, rubysToAdd);
+				GameData.instance.AddCurrency (Currency.Gems, rubysToAdd + GameData.instance.tempLevel.collectedGems);
 			}, null, null);
 		} else {
 			GameData.instance.gameSave.cogsToAdd += GameData.instance.tempLevel.collectedCoins;
@@ -1011,7 +1013,7 @@ public class GuiManager : MonoBehaviour {
 
 	private void OnFeed(IShareResult result)
 	{
-		if (result.Cancelled)
+		if (result.Cancelled || result.Error != null)
 		{
 			return ;
 		}
