@@ -71,6 +71,7 @@ public class Popup : MonoBehaviour
     {
         bg.GetComponent<Image>().color = new Color(initBgColor.r, initBgColor.g, initBgColor.b, 0);
         innerWindow.transform.localScale = Vector3.zero;
+        innerWindow.transform.DOKill();
         popupWindow.SetActive(true);
         bg.GetComponent<Image>().DOFade(initBgColor.a, 0.3f);
         innerWindow.transform.DOScale(1f, 0.3f).SetEase(Ease.OutBack);
@@ -90,6 +91,7 @@ public class Popup : MonoBehaviour
         // from hidden.
         bg.GetComponent<Image>().color = new Color(initBgColor.r, initBgColor.g, initBgColor.b, 0);
         innerWindow.transform.localScale = Vector3.zero;
+        innerWindow.transform.DOKill();
         popupWindow.SetActive(true);
         bg.GetComponent<Image>().DOFade(initBgColor.a, 0.3f);
         innerWindow.transform.DOScale(1f, 0.3f).SetEase(Ease.OutBack);

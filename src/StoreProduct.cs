@@ -141,8 +141,8 @@ public class StoreProduct : MonoBehaviour
 										}
 									}
 								}
-								(initialized) = true;
-								if (buyButton != null) buyButton.interactable = true;
+								(initialized) = InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified;
+								if (buyButton != null) buyButton.interactable = initialized;
 							}
 							else
 							{

@@ -164,6 +164,20 @@ public class StoreTests : GameTest
     }
 
     [Fact]
+    public void RealMoneyPricesShowOnceTheNetReturns()
+    {
+        InternetReachabilityVerifier.SetStatus(InternetReachabilityVerifier.Status.Offline);
+        Open();
+        Click("OpenStore");
+        Click("TabGems");
+        Assert.Equal("...", Card("gem_p2").priceText.text);
+        Assert.False(Card("gem_p2").buyButton.IsInteractable());
+        InternetReachabilityVerifier.SetStatus(InternetReachabilityVerifier.Status.NetVerified);
+        Assert.Equal("$0.99", Card("gem_p2").priceText.text);
+        Assert.True(Card("gem_p2").buyButton.IsInteractable());
+    }
+
+    [Fact]
     public void RestoreIsOfferedOnIPhoneAndFindsNothing()
     {
         Open(false, RuntimePlatform.IPhonePlayer);
