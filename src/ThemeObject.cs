@@ -18,7 +18,7 @@ public class ThemeObject : MonoBehaviour
     {
         if (themes == null) { return; }
 
-        currentTheme = RemoteSettings.GetString("Theme");
+        currentTheme = RemoteSettings.GetString("Theme", "Default");
 
         for (int i = 0; i < themes.Length; i++)
         {

@@ -27,6 +27,19 @@ public class ExtrasTests : GameTest
     }
 
     [Fact]
+    public void WithNoRemoteThemeTheDefaultDecorStays()
+    {
+        Scenes.Register();
+        Host.LoadScene("1-1");
+        ThemeObject themed = Object.FindObjectOfType<ThemeObject>();
+        GameObject rock = Object.FindObjectOfType<ThemeSwap>().objectToReplace;
+        themed.themes = themed.themes.Append(new ThemeObject.Theme { themeName = "Default", objects = new[] { rock } }).ToArray();
+        Host.Frame();
+        Assert.True(rock.activeSelf);
+        Assert.All(themed.themes.Take(3), t => Assert.False(t.objects[0].activeSelf));
+    }
+
+    [Fact]
     public void ThemeManagerKeepsTheEasterFlagAcrossScenes()
     {
         Host.RegisterScene("A", () => new GameObject("Themes").AddComponent<ThemeManager>());
