@@ -13,8 +13,8 @@ public class WorldLevelListElement : MonoBehaviour
 	private Level lev;
 
 	/// <summary>
-	/// Save key is "world-level", e.g. world 2 level 5 gives "2-5". With no save, the element is
-	/// left as it was.
+	/// Save key is "world-level", e.g. world 2 level 5 gives "2-5". With no save, the element's
+	/// images and text are left as they were and it opens no level.
 	/// </summary>
 	public void UpdateLevel(int w, int l){
 		worldNb = w;
@@ -26,6 +26,8 @@ public class WorldLevelListElement : MonoBehaviour
 			BC3.enabled = levSave.bigPiece3;
 			levelNbTxt.text = levSave.levelName;
 			lev = GameData.instance.GetLevelByName(w+"-"+l);
+		}else{
+			lev = null;
 		}
 
 	}

@@ -40,6 +40,7 @@ public class WorldMapTrig : MonoBehaviour {
 
     public void Activate()
     {
+        if (!clickActif) return;
         switch (typeAnim)
         {
             case type.anim:
@@ -83,7 +84,7 @@ public class WorldMapTrig : MonoBehaviour {
     }
 
     /// <summary>
-    /// clickActif is only set here and is not read by Activate.
+    /// While clickActif is false, Activate plays nothing.
     /// </summary>
     public void activerClic()
     {

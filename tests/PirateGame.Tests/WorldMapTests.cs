@@ -292,5 +292,8 @@ public class WorldMapTests : GameTest
         Assert.True(palm.GetBool("Clicked"));
         Host.Seconds(0.2f);
         Assert.False(palm.GetBool("Clicked"));
+        palm.GetComponent<WorldMapTrig>().desactiverClic();
+        Find("Palm").GetComponent<EventTrigger>().OnPointerClick(new PointerEventData(EventSystem.current));
+        Assert.False(palm.GetBool("Clicked"));
     }
 }
