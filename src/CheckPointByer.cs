@@ -31,6 +31,8 @@ public class CheckPointByer : MonoBehaviour
 
     private void OnDestroy()
     {
+        if (InternetReachabilityVerifier.Instance != null)
+			InternetReachabilityVerifier.Instance.statusChangedDelegate -= OnConnexionChange;
     }
 
     void OnConnexionChange(InternetReachabilityVerifier.Status newStatus)
