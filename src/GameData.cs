@@ -214,6 +214,7 @@ public class GameData : MonoBehaviour
 
     public IEnumerator Sync()
     {
+        if (isSyncing) yield break;
 
         #region Playfab retrieval
 
@@ -363,7 +364,7 @@ public class GameData : MonoBehaviour
                     if (userInfo.UserVirtualCurrency.ContainsKey("CO"))
                         userInfo.UserVirtualCurrency["CO"] = response.Balance;
 
-                    gameSave.cogsToAdd = 0;
+                    gameSave.cogsToAdd -= request.Amount;
                     gameSave.cogs = response.Balance;
 
                     cogsAdded = true;
@@ -386,7 +387,7 @@ public class GameData : MonoBehaviour
                     if (userInfo.UserVirtualCurrency.ContainsKey("CO"))
                         userInfo.UserVirtualCurrency["CO"] = response.Balance;
 
-                    gameSave.cogsToAdd = 0;
+                    gameSave.cogsToAdd += request.Amount;
                     gameSave.cogs = response.Balance;
 
                     cogsAdded = true;
@@ -417,7 +418,7 @@ public class GameData : MonoBehaviour
                     if (userInfo.UserVirtualCurrency.ContainsKey("GE"))
                         userInfo.UserVirtualCurrency["GE"] = response.Balance;
 
-                    gameSave.gemsToAdd = 0;
+                    gameSave.gemsToAdd -= request.Amount;
                     gameSave.gems = response.Balance;
 
                     gemsAdded = true;
@@ -440,7 +441,7 @@ public class GameData : MonoBehaviour
                     if (userInfo.UserVirtualCurrency.ContainsKey("GE"))
                         userInfo.UserVirtualCurrency["GE"] = response.Balance;
 
-                    gameSave.gemsToAdd = 0;
+                    gameSave.gemsToAdd += request.Amount;
                     gameSave.gems = response.Balance;
 
                     gemsAdded = true;
@@ -848,6 +849,7 @@ public class GameData : MonoBehaviour
             string dataValue;
 
             bool errorDuringUpdate = false;
+            int waitingAnswers = 0;
 
             Dictionary<string, string> dataOfFive = new Dictionary<string, string>();
 
@@ -871,13 +873,14 @@ public class GameData : MonoBehaviour
                                 Data = dataOfFive
                             };
 
+                            waitingAnswers++;
                             PlayFabClientAPI.UpdateUserData(request, (res) => {
-
+                                waitingAnswers--;
                             },
                             (error) =>
                             {
                                 errorDuringUpdate = true;
-
+                                waitingAnswers--;
                             });
 
                             dataOfFive.Clear();
@@ -885,6 +888,9 @@ public class GameData : MonoBehaviour
                     }
                 }
             }
+
+            while (waitingAnswers > 0)
+                yield return new WaitForEndOfFrame();
 
             if (!errorDuringUpdate)
             {

@@ -161,6 +161,25 @@ public class BootTests : GameTest
     }
 
     [Fact]
+    public void CogsEarnedAndALevelThatFailsToUploadWhileTheSyncRunsStayQueued()
+    {
+        Boot();
+        PlayFabBackend.Unreachable = true;
+        InternetReachabilityVerifier.SetStatus(InternetReachabilityVerifier.Status.Offline);
+        Data.SaveLevel(new LevelSaveData { levelName = "1-1", unlocked = true, finished = true }, "1-1");
+        Data.AddCurrency(Currency.Cogs, 30);
+        PlayFabBackend.Unreachable = false;
+        PlayFabBackend.Session = null;
+        InternetReachabilityVerifier.SetStatus(InternetReachabilityVerifier.Status.NetVerified);
+        Host.Frames(3);
+        Data.AddCurrency(Currency.Cogs, 5);
+        PlayFabBackend.Unreachable = true;
+        Host.Frames(30);
+        Assert.Equal((830, 5), (Account.Balances["CO"], Data.gameSave.cogsToAdd));
+        Assert.Equal(new[] { "Level_1-1" }, Data.gameSave.dataToUpdate);
+    }
+
+    [Fact]
     public void PremiumAndAllLevelsComeFromTheInventoryUntilTheCheatRemovesPremium()
     {
         Boot();
