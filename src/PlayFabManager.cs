@@ -42,6 +42,7 @@ public class PlayFabManager : MonoBehaviour
         else
         {
             Destroy(gameObject);
+            return;
         }
 
         OnPlayfabConnect += OnConnect;
@@ -326,7 +327,7 @@ public class PlayFabManager : MonoBehaviour
                 if (!userInfo.UserData.ContainsKey(key))
                     userInfo.UserData.Add(key, record);
 
-                if (i > 0)
+                if (i >= 0)
                 {
                     if (data.Count == 10 || i == GameData.instance.gameSave.levels.Count - 1)
                     {
