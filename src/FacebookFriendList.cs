@@ -112,6 +112,7 @@ public class FacebookFriendList : MonoBehaviour, ILocalizationParamsManager
                         boutonFriend.avatar.sprite = f.avatar;
                         boutonFriend.playerName.text = f.playerName;
                         boutonFriend.list = this;
+                        instance.GetComponent<Toggle>().isOn = false;
 
                         Entries.Add(instance);
                     }

@@ -240,7 +240,7 @@ public class Messagerie : MonoBehaviour {
 
 		if(noMsgPanel != null)
 		{
-			noMsgPanel.SetActive(FB.IsLoggedIn && mailsCount == 0);
+			noMsgPanel.SetActive(FB.IsLoggedIn && messages.Count == 0);
 		}
 
 		if(offLinePanel != null)
@@ -317,6 +317,7 @@ public class Messagerie : MonoBehaviour {
 				{
 					UpdateMessages();
 				}
+				messagesToDelete.RemoveAll(k => messResponse.Data == null || !messResponse.Data.ContainsKey(k));
 			},
 			messError => {
 				// On error, pending deletions still apply against the last fetched data.

@@ -92,6 +92,20 @@ public class SocialTests : GameTest
         Assert.Empty(Host.Errors);
     }
 
+    [Fact]
+    public void AManagerDuplicatedByASceneReloadLeavesTheConnectToTheFirst()
+    {
+        Start();
+        Host.LoadScene("Social");
+        Host.Frame();
+        int updates = 0, stores = 0;
+        SocialManager.OnFacebookFriendsUpdate += () => updates++;
+        PlayFabManager.OnUpdateStoreGoods += () => stores++;
+        ConnectFacebook();
+        Assert.Equal((1, 1), (updates, stores));
+        Assert.Empty(Host.Errors);
+    }
+
     MessageContent Mail(string from, string msg, string name)
     {
         var m = new MessageContent { fromId = from, toId = Me, msg = msg, displayName = name, key = msg.Split('-')[0] + "-" + from };
@@ -162,6 +176,12 @@ public class SocialTests : GameTest
         Host.Seconds(1);
         Assert.Empty(Object.FindObjectsOfType<Message>());
         Assert.Empty(Group(Me));
+        Mail("BOB", "LifeRequest", "Bob");
+        Click("OpenMessages");
+        Host.Seconds(1);
+        Click("Bob");
+        Host.Seconds(1);
+        Assert.Empty(Object.FindObjectsOfType<Message>());
         Click("CloseMessages");
         Assert.False(Messagerie.instance.messageriePanel.activeSelf);
         Assert.Empty(Host.Errors);
@@ -199,6 +219,8 @@ public class SocialTests : GameTest
         Assert.True(Popup.instance.popupWindow.activeSelf);
         Assert.Contains("FB.AppRequest \"Can you send me a life?\" to fb-bob", log);
         Assert.False(Ui<FacebookFriendList>("FriendListPanel").gameObject.activeSelf);
+        Click("AskLives");
+        Assert.All(Object.FindObjectsOfType<FacebookFriendElement>(), e => Assert.False(e.GetComponent<Toggle>().isOn));
     }
 
     [Fact]
