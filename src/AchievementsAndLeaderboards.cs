@@ -143,8 +143,8 @@ public class AchievementsAndLeaderboards : MonoBehaviour
     //send achievement and leaderboard event :d
     bool firstTry;
     /// <summary>
-    /// Call once per finished level. It reports the first-level achievement and saves stats, then
-    /// submits the time and coins, and adds the boss achievement on level 12.
+    /// Call once per finished level. It reports the first-level achievement, submits the time and
+    /// coins, then saves stats, and adds the boss achievement on level 12.
     /// </summary>
     public void EndLevel()
     {
@@ -154,11 +154,10 @@ public class AchievementsAndLeaderboards : MonoBehaviour
             Social.ReportProgress(achievementID, 100, (bool success) => { Debug.Log("First level : " + success); });
         }
 
-        // Stats are saved here, before SubmitCoins adds this level's coins to
-        // stats.collectedCoins.
-        StatsManager.instance.SaveStats();
         SubmitTime();
         SubmitCoins(GameData.instance.tempLevel.collectedCoins);
+        // Stats are saved once SubmitCoins has added this level's coins to stats.collectedCoins.
+        StatsManager.instance.SaveStats();
         // Level 12 is the boss level of each world, and GetLeaderboardId gives it no time
         // leaderboard.
         if(GameData.instance.currentLevel.levelNumber == 12)

@@ -91,7 +91,7 @@ public static class Helpers {
 
 	public static string CountDownString(DateTime currentTime, DateTime timeToReach, bool showHours){
 		//Compare
-		if(DateTime.Compare(timeToReach,DateTime.Now)>0){ 
+		if(DateTime.Compare(timeToReach,currentTime)>0){ 
 			string timeStr = string.Empty; 
 			TimeSpan t = timeToReach.Subtract(currentTime);
 			// TotalHours is truncated to whole hours, so days fold into the hour count and can
@@ -118,8 +118,8 @@ public static class Helpers {
 		string opV = SystemInfo.operatingSystem;
 		// Takes the number after the API prefix. If the remainder doesn't parse, TryParse leaves
 		// 0, the same as a non-Android platform.
-		if (opV.Contains ("Android OS API-")) {
-			var i = opV.Replace ("Android OS API-", "");
+		if (opV.Contains ("Android OS") && opV.Contains ("API-")) {
+			var i = opV.Substring (opV.IndexOf ("API-") + 4).Split (' ') [0];
 			int j = 0;
 			int.TryParse (i, out j);
 			Debug.Log ("Android version : " + j);
