@@ -19,8 +19,9 @@ public class boulet : MonoBehaviour {
 
 
 
-	void Start()
+	void OnEnable()
 	{
+		lastPos = Vector3.zero;
 		if(autoDestroy){
 			Invoke("Detruire",4f);
 		}

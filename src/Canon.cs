@@ -18,8 +18,8 @@ public class Canon : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		StartCoroutine("Shoot");
 		sound = GetComponent<AudioSource>();
+		StartCoroutine("Shoot");
 	}
 
 	IEnumerator Shoot() {
@@ -64,6 +64,8 @@ public class Canon : MonoBehaviour {
 	{
 		isActive = false;
 
-		anim.SetTrigger("Die");
+		if(anim != null){
+			anim.SetTrigger("Die");
+		}
 	}
 }

@@ -68,7 +68,7 @@ public class Rail : MonoBehaviour
 
     public void CreateLoft(){
 
-        if (loft != null) {//if loft already exists, destroy it
+        if (loft != null && railLoftPrefab != null) {//if loft already exists and the prefab replaces it, destroy it
             DestroyLoft();
         }
 

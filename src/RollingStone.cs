@@ -53,7 +53,7 @@ public class RollingStone : MonoBehaviour {
             rocherRoulant.activated = false;
         if (rocherRoulant != null) rocherRoulant.CancelInvoke("RocBoum");
         // Cleared on respawn, so any tag given after release does not carry over.
-        gameObject.tag = string.Empty;
+        gameObject.tag = "Untagged";
         deathCol.enabled = false;
     }
 

@@ -9,7 +9,7 @@ public class bounceCloud : MonoBehaviour {
 
 	private int layerNb;
 
-	private bool isTurnedOn;
+	private bool isTurnedOn = true;
 
 	private Transform model;
 

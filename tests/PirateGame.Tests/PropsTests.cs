@@ -311,6 +311,19 @@ public class PropsTests : GameTest
     }
 
     [Fact]
+    public void CloudLeftBeforeItFadesOutComesBackAndStays()
+    {
+        Load();
+        Put("bounceCloud", 4f, 3.5f);
+        Host.Seconds(0.3f);
+        Put("bounceCloud", -4f);
+        Host.Seconds(1.5f);
+        bounceCloud cloud = Find<bounceCloud>();
+        Assert.Equal(1f, cloud.GetComponentInChildren<SpriteRenderer>().color.a);
+        Assert.Equal(LayerMask.NameToLayer("oneWayCollider"), cloud.gameObject.layer);
+    }
+
+    [Fact]
     public void SwitchStartsThePlatformWhichCarriesThePlayerStandingOnIt()
     {
         Load();
@@ -348,6 +361,12 @@ public class PropsTests : GameTest
         Host.Seconds(1f);
         Assert.Same(rail.col, player._controller.standingOn);
         Assert.Equal(5f, rail.dummySpeed.magnitude, 0.5f);
+
+        rail.railLoftPrefab = null;
+        rail.loft.transform.SetParent(rail.transform);
+        Rail copy = Object.Instantiate(rail);
+        Assert.True(copy.loft);
+        Assert.Equal(points.Length, copy.col.points.Length);
     }
 
     [Fact]
@@ -506,6 +525,20 @@ public class PropsTests : GameTest
         Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "BouletExplosion(Clone)");
         Host.Seconds(1.7f);
         Assert.Same(ball, InBay<boulet>("Canon"));
+    }
+
+    [Fact]
+    public void AReusedCanonBallThatHitsNothingExplodesAfterFourSeconds()
+    {
+        Load();
+        Canon canon = Find<Canon>();
+        canon.origin.localEulerAngles = new Vector3(-90f, 0f, 0f);
+        Host.Seconds(1f);
+        canon.isActive = false;
+        boulet ball = InBay<boulet>("Canon");
+        Assert.True(ball.transform.position.y > 2f);
+        Host.Seconds(4f);
+        Assert.False(ball.gameObject.activeSelf);
     }
 
     [Fact]
