@@ -89,6 +89,11 @@ public class Janox : MonoBehaviour {
         if (dashStartSound) {
             dashStartSound.Play();
         }
+        if (dashLoopSound) {
+            dashLoopSound.DOKill();
+            dashLoopSound.volume = startVolume;
+            dashLoopSound.Play();
+        }
         currentLoadTime = 0f;
         player._states.isJumpDashing = true;
         isDashing = true;

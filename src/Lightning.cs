@@ -37,9 +37,8 @@ public class Lightning : MonoBehaviour {
 
     IEnumerator LightningBolt() {
         while (unlimited || active) {
-            // Radius is scaled by the magnitude of lossyScale, e.g. radius 2 with scale (1,1,1)
-            // gives about 3.46.
-            Collider2D[] cols = Physics2D.OverlapCircleAll(transform.position, col.radius * col.transform.lossyScale.magnitude, mask.value);
+            // Radius is scaled by lossyScale's x, e.g. radius 2 with scale (1,1,1) gives 2.
+            Collider2D[] cols = Physics2D.OverlapCircleAll(transform.position, col.radius * col.transform.lossyScale.x, mask.value);
             for (int i = 0; i < cols.Length; i++) {
                 if (cols[i] != null && cols[i].GetComponent<HurtEnnemy>() != null) {
                     cols[i].SendMessage("Hurt", player, SendMessageOptions.DontRequireReceiver);
@@ -63,7 +62,8 @@ public class Lightning : MonoBehaviour {
     }
     public void StartLightningBolt() {
         active = true;
-        // Calling this while already active starts a second loop running alongside.
+        // A loop already running is stopped first, so only one strikes.
+        StopAllCoroutines();
         StartCoroutine(LightningBolt());
     }
 

@@ -63,6 +63,7 @@ public class Mecaptain : MonoBehaviour {
             FlyHelicopter();
         } else if (player._states.isInHelicopterMode) {
             player._states.isInHelicopterMode = false;
+            SetParticles(false, flyingParticles);
             // Restores the model's facing after the spin left it at an arbitrary angle.
             player.flip(player._states.facing == 1, false);
             if (helicopterSound != null) {
