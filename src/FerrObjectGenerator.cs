@@ -129,7 +129,7 @@ public class FerrObjectGenerator : MonoBehaviour
                         s.transform.position = pos + Vector3.forward * newMult;
                         s.transform.SetParent(container);
 
-                        s.transform.position = pos;
+                        s.transform.position = pos + Vector3.forward * newMult;
 
                         s.AddComponent<SpriteRenderer>();
                         s.GetComponent<SpriteRenderer>().sprite = sprite;
@@ -157,10 +157,9 @@ public class FerrObjectGenerator : MonoBehaviour
                         q.transform.localScale = Vector3.one * newMult;
                         q.transform.position = pos + Vector3.forward * newMult;
                         q.transform.SetParent(container);
+                        renderers = q.GetComponentsInChildren<SpriteRenderer>();
                         for (int k = 0; k < renderers.Length; k++)
                         {
-                            // These renderers belong to the prefab asset, not to the new copy, so
-                            // the colour and sorting changes land on the source.
                             renderers[k].color = terrain.vertexColor;
                             renderers[k].sortingLayerName = terrain.GetComponent<Renderer>().sortingLayerName;
                             renderers[k].sortingOrder = terrain.GetComponent<Renderer>().sortingOrder;

@@ -11,16 +11,16 @@ public class Gem : MonoBehaviour
     public static int gemsTotal;
 
 	/// <summary>
-	/// The static count resets on every scene load. This handler runs after the Awake calls of the
-	/// new scene, so those increments are lost.
+	/// The static count is taken again on every scene load. This handler runs after the Awake calls
+	/// of the new scene, so it counts the new scene's gems.
 	/// </summary>
 	private void OnLevelLoaded(Scene s,LoadSceneMode m){
-		gemsTotal = 0;
+		gemsTotal = FindObjectsOfType<Gem>().Length;
 	}
 
 	private void Awake () {
-		// Each gem subscribes, so a load runs the reset once per live gem, which is harmless
-		// because the reset is idempotent.
+		// Each gem subscribes, so a load runs the count once per live gem, which is harmless
+		// because the count is idempotent.
 		SceneManager.sceneLoaded += OnLevelLoaded;
         if (Manager.MasterGame != null)
             Manager.MasterGame.gemsTotal++;

@@ -65,7 +65,7 @@ public class Laser : MonoBehaviour
         laserLine.SetPosition(0, start.position + Vector3.forward);
         laserLine.SetPosition(1, end.position + Vector3.forward);
         // Collider points are first set, then refreshed only while on. A move made during the off
-        // phase is only applied to the collider at the next move while on.
+        // phase is applied to the collider when the laser turns on.
         if (!init || col.enabled)
         {
             // The points are local positions of start and end, which assumes they share this
@@ -97,6 +97,10 @@ public class Laser : MonoBehaviour
         particles.gameObject.SetActive(isOn);
         laserLine.enabled = isOn;
         col.enabled = isOn;
+        if (isOn)
+        {
+            UpdateLaser();
+        }
         // The sprite swap is tied to having an AudioSource; without one, the sprites never change.
         if (laserSound)
         {

@@ -71,6 +71,11 @@ public class Plateforme : MonoBehaviour
 
     }
 
+    void OnDestroy()
+    {
+        if (interrupteur != null) interrupteur.TurnOn -= init;
+    }
+
     public void init(){
         // Guards against starting a second movement loop if TurnOn fires again.
         if(!hasStarted){

@@ -8,7 +8,7 @@ using DG.Tweening;
 public class SpatializedSource : MonoBehaviour {
 
     /// <summary>
-    /// Entries are never removed here, so destroyed sources stay listed.
+    /// A source leaves the list when it is destroyed.
     /// </summary>
     public static List<Transform> sources = new List<Transform>();
 
@@ -37,6 +37,10 @@ public class SpatializedSource : MonoBehaviour {
         CheckIfAudible(true);
         StartCoroutine(AudibleCoroutine());
 	}
+
+    void OnDestroy(){
+        sources.Remove(transform);
+    }
 
     void CheckIfAudible(bool firstTime){
         if (source != null)

@@ -17,8 +17,7 @@ public class scrollTexture : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        // Only the per-frame step is wrapped, so offset itself keeps growing.
-        offset += (Time.deltaTime * scrollSpeed) % 1;
+        offset = (offset + Time.deltaTime * scrollSpeed) % 1;
         m.SetTextureOffset("_MainTex", new Vector2(offset, 0));
     }
 }

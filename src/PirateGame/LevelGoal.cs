@@ -14,10 +14,13 @@ namespace PirateGame
 
         private static readonly int state_Open = Animator.StringToHash("Open");
 
+        bool opened;
+
         void OnTriggerEnter(Collider other)
         {
-            if (other.gameObject.CompareTag(GameTags.Player))
+            if (!opened && other.gameObject.CompareTag(GameTags.Player))
             {
+                opened = true;
                 StartCoroutine(EndLevelCoffreOpen());
             }
         }
