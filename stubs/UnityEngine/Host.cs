@@ -195,12 +195,7 @@ namespace UnityEngine
             if (afterLateUpdate != null) Guard(afterLateUpdate);
             StepCoroutines(Coroutine.Phase.EndOfFrame);
 
-            foreach (var d in destroys.ToArray())
-                if (d.Value <= Time.time)
-                {
-                    destroys.Remove(d);
-                    if (d.Key) DestroyNow(d.Key);
-                }
+            DestroyDue();
             if (pendingScene != null)
             {
                 string name = pendingScene;
@@ -210,6 +205,16 @@ namespace UnityEngine
                 PerformLoad(name, op);
             }
             Input.NextFrame();
+        }
+
+        static void DestroyDue()
+        {
+            foreach (var d in destroys.ToArray())
+                if (d.Value <= Time.time)
+                {
+                    destroys.Remove(d);
+                    if (d.Key) DestroyNow(d.Key);
+                }
         }
 
         static void Guard(Action a)
@@ -420,6 +425,7 @@ namespace UnityEngine
             Build(builders[name]);
             if (op != null) op.isDone = true;
             SceneManager.RaiseLoaded(SceneManager.active);
+            DestroyDue();
         }
 
         internal static string SceneName(int index) { return index >= 0 && index < sceneNames.Count ? sceneNames[index] : null; }
