@@ -146,11 +146,11 @@ public class AddLives : MonoBehaviour
 
                     // Consumes the first granted item instance; with null callbacks its outcome is
                     // not handled.
-                    var mydollar = new ConsumeItemRequest
+                    var consumeRequest = new ConsumeItemRequest
                     {
                         ItemInstanceId = response.Items[0].ItemInstanceId,
                     };
-                    PlayFabClientAPI.ConsumeItem(mydollar, null, null, null, null);
+                    PlayFabClientAPI.ConsumeItem(consumeRequest, null, null, null, null);
                 }, error =>
                 {
                     Invoke("TurnOFWaiting", 1);
