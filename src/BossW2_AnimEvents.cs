@@ -28,8 +28,8 @@ public class BossW2_AnimEvents : MonoBehaviour
 		{
 			// From phase 1 on, eggs are thrown instead of coconuts while fewer than
 			// maxNanosInScene nanos exist.
-			GameObject original = ((BossW2.instance.currentPhase >= 1 && BossW2.instance.nanos.Count < maxNanosInScene) ? eggPrefab : coconutPrefab);
-			currentCoco = Object.Instantiate(original, leftHand.position, leftHand.rotation);
+			GameObject prefab = (BossW2.instance.currentPhase >= 1 && BossW2.instance.nanos.Count < maxNanosInScene) ? eggPrefab : coconutPrefab;
+			currentCoco = Instantiate(prefab, leftHand.position, leftHand.rotation);
 			// Stops the held projectile from colliding with the boss that spawned it.
 			Physics2D.IgnoreCollision(BossW2.instance.boss.GetComponent<Collider2D>(), currentCoco.GetComponent<Collider2D>());
 			// Held in the hand until ThrowCoco reparents and launches it.
