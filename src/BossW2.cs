@@ -115,7 +115,7 @@ public class BossW2 : MonoBehaviour
 		// wakes; later lookups rely on boss being non-null.
 		SpawnBoss();
 		instance = this;
-		if ((bool)Manager.MasterGame)
+		if (Manager.MasterGame)
 		{
 			Manager.MasterGame.OnRespawn += OnRespawn;
 		}
@@ -270,7 +270,7 @@ public class BossW2 : MonoBehaviour
 		{
 			instance = null;
 		}
-		if ((bool)Manager.MasterGame)
+		if (Manager.MasterGame)
 		{
 			Manager.MasterGame.OnRespawn -= OnRespawn;
 		}
@@ -341,7 +341,7 @@ public class BossW2 : MonoBehaviour
 		// Target exactly level with the boss counts as left, giving -1.
 		int tempFacing = ((!(runTarget.position.x - boss.transform.position.x > 0f)) ? (-1) : 1);
 		OrientToVelocity(tempFacing);
-		currentspeed = Mathf.Lerp(currentspeed, runSpeed * (float)facing, Time.deltaTime);
+		currentspeed = Mathf.Lerp(currentspeed, runSpeed * facing, Time.deltaTime);
 		// On the frame the boss turns, speed is reversed and halved, e.g. 6 becomes -3, giving a
 		// short skid before reaching the new direction.
 		if (!isfacing)
@@ -536,7 +536,7 @@ public class BossW2 : MonoBehaviour
 		porte.SetActive(value: true);
 		yield return new WaitForSeconds(1f);
 		float ratioZone = zone.size.x / zone.size.y;
-		float ratioScreen = (float)Screen.width / (float)Screen.height;
+		float ratioScreen = (float)Screen.width / Screen.height;
 		// Orthographic size is half the visible height; for a zone 20 wide on a 16:9 screen this
 		// is 10 / 1.78 ≈ 5.6, so the zone width fills the screen.
 		float wantedSize = zone.size.x / 2f / ratioScreen;
