@@ -127,14 +127,14 @@ public class BossW2 : MonoBehaviour
 	private void Start()
 	{
 		// Found once at Start; trigger zones created later are never reset on respawn.
-		trigzones = UnityEngine.Object.FindObjectsOfType<BossW2_TrigNextPos>();
+		trigzones = FindObjectsOfType<BossW2_TrigNextPos>();
 		mat.mainTexture = tex1;
 	}
 
 	private void SpawnBoss()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(bossPrefab, startPos.position, bossPrefab.transform.rotation);
-		gameObject.transform.SetParent(base.transform);
+		GameObject gameObject = Instantiate(bossPrefab, startPos.position, bossPrefab.transform.rotation);
+		gameObject.transform.SetParent(transform);
 		boss = gameObject.GetComponent<BossControllerW2>();
 		boss.hurtZone.OnPlayerEnter += OnHit;
 		StartCoroutine(OrientTo(boss.transform.position - Vector3.right));
@@ -174,7 +174,7 @@ public class BossW2 : MonoBehaviour
 		StopAllCoroutines();
 		if (porte != null)
 		{
-			porte.SetActive(value: false);
+			porte.SetActive(false);
 		}
 		KillNanosAndCocos(immediate: true);
 		currentPhase = 0;
@@ -184,7 +184,7 @@ public class BossW2 : MonoBehaviour
 		mat.mainTexture = tex1;
 		if (boss != null)
 		{
-			UnityEngine.Object.Destroy(boss.gameObject);
+			Destroy(boss.gameObject);
 			SpawnBoss();
 		}
 		if (blockToPhase2 != null)
@@ -226,7 +226,7 @@ public class BossW2 : MonoBehaviour
 			}
 			else
 			{
-				UnityEngine.Object.Destroy(coconuts[i]);
+				Destroy(coconuts[i]);
 			}
 		}
 		coconuts.Clear();
@@ -242,7 +242,7 @@ public class BossW2 : MonoBehaviour
 			}
 			else
 			{
-				UnityEngine.Object.Destroy(nanos[j]);
+				Destroy(nanos[j]);
 			}
 		}
 		nanos.Clear();
@@ -530,10 +530,10 @@ public class BossW2 : MonoBehaviour
 		cam.enabled = false;
 		for (int i = 0; i < levelCamZones.Length; i++)
 		{
-			levelCamZones[i].SetActive(value: false);
+			levelCamZones[i].SetActive(false);
 		}
 		Manager.MasterGame.player._states.activeInputs = false;
-		porte.SetActive(value: true);
+		porte.SetActive(true);
 		yield return new WaitForSeconds(1f);
 		float ratioZone = zone.size.x / zone.size.y;
 		float ratioScreen = (float)Screen.width / Screen.height;
@@ -569,9 +569,9 @@ public class BossW2 : MonoBehaviour
 		yield return null;
 		// Turns the explosion ±90 on Y to match the boss's facing.
 		boss.bossExplode.transform.localEulerAngles = ((facing == 1) ? (Vector3.up * 90f) : (Vector3.up * -90f));
-		boss.bossExplode.SetActive(value: true);
+		boss.bossExplode.SetActive(true);
 		yield return new WaitForEndOfFrame();
-		boss.gameObject.SetActive(value: false);
+		boss.gameObject.SetActive(false);
 		for (int i = 0; i < coconuts.Count; i++)
 		{
 			coconuts[i].GetComponent<Coconut>().Kill(withParticles: false);
@@ -588,7 +588,7 @@ public class BossW2 : MonoBehaviour
 	{
 		if (cocoSpeeds.Length > currentPhase)
 		{
-			cocoObj.transform.SetParent(base.transform);
+			cocoObj.transform.SetParent(transform);
 			cocoObj.isKinematic = false;
 			Vector2 vector = cocoSpeeds[currentPhase];
 			// Horizontal speed is mirrored to the facing; the vertical part is kept as set for the
