@@ -216,7 +216,7 @@ public class BossW2 : MonoBehaviour
 	{
 		for (int i = 0; i < coconuts.Count; i++)
 		{
-			if (!(coconuts[i] != null))
+			if (coconuts[i] == null)
 			{
 				continue;
 			}
@@ -232,7 +232,7 @@ public class BossW2 : MonoBehaviour
 		coconuts.Clear();
 		for (int j = 0; j < nanos.Count; j++)
 		{
-			if (!(nanos[j] != null))
+			if (nanos[j] == null)
 			{
 				continue;
 			}
@@ -339,21 +339,21 @@ public class BossW2 : MonoBehaviour
 	private void Run()
 	{
 		// Target exactly level with the boss counts as left, giving -1.
-		int tempFacing = ((!(runTarget.position.x - boss.transform.position.x > 0f)) ? (-1) : 1);
+		int tempFacing = (runTarget.position.x - boss.transform.position.x > 0f) ? 1 : -1;
 		OrientToVelocity(tempFacing);
 		currentspeed = Mathf.Lerp(currentspeed, runSpeed * facing, Time.deltaTime);
 		// On the frame the boss turns, speed is reversed and halved, e.g. 6 becomes -3, giving a
 		// short skid before reaching the new direction.
 		if (!isfacing)
 		{
-			currentspeed = (0f - currentspeed) / 2f;
+			currentspeed = -currentspeed / 2f;
 		}
 		boss.body.velocity = new Vector2(currentspeed, boss.body.velocity.y);
 		// Within 0.2 units of the target the boss swaps to the other side of the room and keeps
 		// patrolling.
 		if (Mathf.Abs(runTarget.position.x - boss.transform.position.x) < 0.2f)
 		{
-			runTarget = ((!(runTarget == bossRoomLeft)) ? bossRoomLeft : bossRoomRight);
+			runTarget = (runTarget == bossRoomLeft) ? bossRoomRight : bossRoomLeft;
 		}
 	}
 
@@ -448,7 +448,7 @@ public class BossW2 : MonoBehaviour
 	private IEnumerator OrientTo(Vector3 pos)
 	{
 		// Equal X counts as facing right.
-		int tempFacing = ((!(boss.transform.position.x > pos.x)) ? 1 : (-1));
+		int tempFacing = (boss.transform.position.x > pos.x) ? -1 : 1;
 		isfacing = true;
 		if (tempFacing != facing)
 		{
@@ -504,7 +504,7 @@ public class BossW2 : MonoBehaviour
 	private void OrientToAngle(float angle)
 	{
 		// Angles above 90 count as facing -1.
-		facing = ((angle > 90f) ? (-1) : 1);
+		facing = (angle > 90f) ? -1 : 1;
 		List<Tween> list = DOTween.TweensById("BossRot");
 		if (list != null)
 		{
@@ -568,7 +568,7 @@ public class BossW2 : MonoBehaviour
 	{
 		yield return null;
 		// Turns the explosion ±90 on Y to match the boss's facing.
-		boss.bossExplode.transform.localEulerAngles = ((facing == 1) ? (Vector3.up * 90f) : (Vector3.up * -90f));
+		boss.bossExplode.transform.localEulerAngles = (facing == 1) ? Vector3.up * 90f : Vector3.up * -90f;
 		boss.bossExplode.SetActive(true);
 		yield return new WaitForEndOfFrame();
 		boss.gameObject.SetActive(false);
