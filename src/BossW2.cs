@@ -133,9 +133,9 @@ public class BossW2 : MonoBehaviour
 
 	private void SpawnBoss()
 	{
-		GameObject gameObject = Instantiate(bossPrefab, startPos.position, bossPrefab.transform.rotation);
-		gameObject.transform.SetParent(transform);
-		boss = gameObject.GetComponent<BossControllerW2>();
+		GameObject bossInstance = Instantiate(bossPrefab, startPos.position, bossPrefab.transform.rotation);
+		bossInstance.transform.SetParent(transform);
+		boss = bossInstance.GetComponent<BossControllerW2>();
 		boss.hurtZone.OnPlayerEnter += OnHit;
 		StartCoroutine(OrientTo(boss.transform.position - Vector3.right));
 	}
@@ -465,12 +465,12 @@ public class BossW2 : MonoBehaviour
 			}
 			// Any running rotation tween is killed so two turns never fight over the model
 			// rotation.
-			List<Tween> list = DOTween.TweensById("BossRot");
-			if (list != null)
+			List<Tween> rotTweens = DOTween.TweensById("BossRot");
+			if (rotTweens != null)
 			{
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < rotTweens.Count; i++)
 				{
-					list[i].Kill();
+					rotTweens[i].Kill();
 				}
 			}
 			// rightAngle or leftAngle around Y, keyed by the id the kill step above uses.
@@ -487,17 +487,16 @@ public class BossW2 : MonoBehaviour
 		{
 			isfacing = false;
 			facing = tempFacing;
-			float num = 0f;
-			num = ((facing != 1) ? leftAngle : rightAngle);
-			List<Tween> list = DOTween.TweensById("BossRot");
-			if (list != null)
+			float angle = (facing != 1) ? leftAngle : rightAngle;
+			List<Tween> rotTweens = DOTween.TweensById("BossRot");
+			if (rotTweens != null)
 			{
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < rotTweens.Count; i++)
 				{
-					list[i].Kill();
+					rotTweens[i].Kill();
 				}
 			}
-			boss.model.DORotate(Vector3.up * num, 0.5f).SetEase(Ease.OutCubic).SetId("BossRot");
+			boss.model.DORotate(Vector3.up * angle, 0.5f).SetEase(Ease.OutCubic).SetId("BossRot");
 		}
 	}
 
@@ -505,12 +504,12 @@ public class BossW2 : MonoBehaviour
 	{
 		// Angles above 90 count as facing -1.
 		facing = (angle > 90f) ? -1 : 1;
-		List<Tween> list = DOTween.TweensById("BossRot");
-		if (list != null)
+		List<Tween> rotTweens = DOTween.TweensById("BossRot");
+		if (rotTweens != null)
 		{
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < rotTweens.Count; i++)
 			{
-				list[i].Kill();
+				rotTweens[i].Kill();
 			}
 		}
 		boss.model.DOLocalRotate(Vector3.up * angle, 0.5f).SetEase(Ease.OutCubic).SetId("BossRot");
@@ -590,11 +589,11 @@ public class BossW2 : MonoBehaviour
 		{
 			cocoObj.transform.SetParent(transform);
 			cocoObj.isKinematic = false;
-			Vector2 vector = cocoSpeeds[currentPhase];
+			Vector2 cocoVelocity = cocoSpeeds[currentPhase];
 			// Horizontal speed is mirrored to the facing; the vertical part is kept as set for the
 			// phase.
-			vector.x *= facing;
-			cocoObj.velocity = vector;
+			cocoVelocity.x *= facing;
+			cocoObj.velocity = cocoVelocity;
 		}
 	}
 
