@@ -17,11 +17,6 @@ public class BossTNT : MonoBehaviour
 	public Collider2D hurtCollider;
 
 
-	public BossTNT()
-	{
-	}
-
-
 	void Start()
 	{
 		startTime = Time.time;
