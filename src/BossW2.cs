@@ -362,7 +362,7 @@ public class BossW2 : MonoBehaviour
 		// Relative move of -4 on X after 3 seconds; auto-kill is off so OnRespawn can rewind it.
 		blockToPhase2.DOMoveX(-4f, 1f).SetDelay(3f).SetRelative()
 			.SetEase(Ease.InOutBack)
-			.SetAutoKill(autoKillOnCompletion: false);
+			.SetAutoKill(false);
 		while (!isHit)
 		{
 			yield return new WaitForEndOfFrame();
@@ -383,7 +383,7 @@ public class BossW2 : MonoBehaviour
 	{
 		blockToPhase3.DOMoveX(4f, 1f).SetDelay(1.5f).SetEase(Ease.InOutBack)
 			.SetRelative()
-			.SetAutoKill(autoKillOnCompletion: false);
+			.SetAutoKill(false);
 		while (!isHit)
 		{
 			yield return new WaitForEndOfFrame();
