@@ -115,7 +115,7 @@ public class BossW2 : MonoBehaviour
 		// wakes; later lookups rely on boss being non-null.
 		SpawnBoss();
 		instance = this;
-		if ((bool)Manager.MasterGame)
+		if (Manager.MasterGame)
 		{
 			Manager.MasterGame.OnRespawn += OnRespawn;
 		}
@@ -127,15 +127,15 @@ public class BossW2 : MonoBehaviour
 	private void Start()
 	{
 		// Found once at Start; trigger zones created later are never reset on respawn.
-		trigzones = UnityEngine.Object.FindObjectsOfType<BossW2_TrigNextPos>();
+		trigzones = FindObjectsOfType<BossW2_TrigNextPos>();
 		mat.mainTexture = tex1;
 	}
 
 	private void SpawnBoss()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(bossPrefab, startPos.position, bossPrefab.transform.rotation);
-		gameObject.transform.SetParent(base.transform);
-		boss = gameObject.GetComponent<BossControllerW2>();
+		GameObject bossInstance = Instantiate(bossPrefab, startPos.position, bossPrefab.transform.rotation);
+		bossInstance.transform.SetParent(transform);
+		boss = bossInstance.GetComponent<BossControllerW2>();
 		boss.hurtZone.OnPlayerEnter += OnHit;
 		StartCoroutine(OrientTo(boss.transform.position - Vector3.right));
 	}
@@ -174,7 +174,7 @@ public class BossW2 : MonoBehaviour
 		StopAllCoroutines();
 		if (porte != null)
 		{
-			porte.SetActive(value: false);
+			porte.SetActive(false);
 		}
 		KillNanosAndCocos(immediate: true);
 		currentPhase = 0;
@@ -184,7 +184,7 @@ public class BossW2 : MonoBehaviour
 		mat.mainTexture = tex1;
 		if (boss != null)
 		{
-			UnityEngine.Object.Destroy(boss.gameObject);
+			Destroy(boss.gameObject);
 			SpawnBoss();
 		}
 		if (blockToPhase2 != null)
@@ -216,7 +216,7 @@ public class BossW2 : MonoBehaviour
 	{
 		for (int i = 0; i < coconuts.Count; i++)
 		{
-			if (!(coconuts[i] != null))
+			if (coconuts[i] == null)
 			{
 				continue;
 			}
@@ -226,13 +226,13 @@ public class BossW2 : MonoBehaviour
 			}
 			else
 			{
-				UnityEngine.Object.Destroy(coconuts[i]);
+				Destroy(coconuts[i]);
 			}
 		}
 		coconuts.Clear();
 		for (int j = 0; j < nanos.Count; j++)
 		{
-			if (!(nanos[j] != null))
+			if (nanos[j] == null)
 			{
 				continue;
 			}
@@ -242,7 +242,7 @@ public class BossW2 : MonoBehaviour
 			}
 			else
 			{
-				UnityEngine.Object.Destroy(nanos[j]);
+				Destroy(nanos[j]);
 			}
 		}
 		nanos.Clear();
@@ -270,7 +270,7 @@ public class BossW2 : MonoBehaviour
 		{
 			instance = null;
 		}
-		if ((bool)Manager.MasterGame)
+		if (Manager.MasterGame)
 		{
 			Manager.MasterGame.OnRespawn -= OnRespawn;
 		}
@@ -339,21 +339,21 @@ public class BossW2 : MonoBehaviour
 	private void Run()
 	{
 		// Target exactly level with the boss counts as left, giving -1.
-		int tempFacing = ((!(runTarget.position.x - boss.transform.position.x > 0f)) ? (-1) : 1);
+		int tempFacing = (runTarget.position.x - boss.transform.position.x > 0f) ? 1 : -1;
 		OrientToVelocity(tempFacing);
-		currentspeed = Mathf.Lerp(currentspeed, runSpeed * (float)facing, Time.deltaTime);
+		currentspeed = Mathf.Lerp(currentspeed, runSpeed * facing, Time.deltaTime);
 		// On the frame the boss turns, speed is reversed and halved, e.g. 6 becomes -3, giving a
 		// short skid before reaching the new direction.
 		if (!isfacing)
 		{
-			currentspeed = (0f - currentspeed) / 2f;
+			currentspeed = -currentspeed / 2f;
 		}
 		boss.body.velocity = new Vector2(currentspeed, boss.body.velocity.y);
 		// Within 0.2 units of the target the boss swaps to the other side of the room and keeps
 		// patrolling.
 		if (Mathf.Abs(runTarget.position.x - boss.transform.position.x) < 0.2f)
 		{
-			runTarget = ((!(runTarget == bossRoomLeft)) ? bossRoomLeft : bossRoomRight);
+			runTarget = (runTarget == bossRoomLeft) ? bossRoomRight : bossRoomLeft;
 		}
 	}
 
@@ -362,7 +362,7 @@ public class BossW2 : MonoBehaviour
 		// Relative move of -4 on X after 3 seconds; auto-kill is off so OnRespawn can rewind it.
 		blockToPhase2.DOMoveX(-4f, 1f).SetDelay(3f).SetRelative()
 			.SetEase(Ease.InOutBack)
-			.SetAutoKill(autoKillOnCompletion: false);
+			.SetAutoKill(false);
 		while (!isHit)
 		{
 			yield return new WaitForEndOfFrame();
@@ -383,7 +383,7 @@ public class BossW2 : MonoBehaviour
 	{
 		blockToPhase3.DOMoveX(4f, 1f).SetDelay(1.5f).SetEase(Ease.InOutBack)
 			.SetRelative()
-			.SetAutoKill(autoKillOnCompletion: false);
+			.SetAutoKill(false);
 		while (!isHit)
 		{
 			yield return new WaitForEndOfFrame();
@@ -448,7 +448,7 @@ public class BossW2 : MonoBehaviour
 	private IEnumerator OrientTo(Vector3 pos)
 	{
 		// Equal X counts as facing right.
-		int tempFacing = ((!(boss.transform.position.x > pos.x)) ? 1 : (-1));
+		int tempFacing = (boss.transform.position.x > pos.x) ? -1 : 1;
 		isfacing = true;
 		if (tempFacing != facing)
 		{
@@ -465,12 +465,12 @@ public class BossW2 : MonoBehaviour
 			}
 			// Any running rotation tween is killed so two turns never fight over the model
 			// rotation.
-			List<Tween> list = DOTween.TweensById("BossRot");
-			if (list != null)
+			List<Tween> rotTweens = DOTween.TweensById("BossRot");
+			if (rotTweens != null)
 			{
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < rotTweens.Count; i++)
 				{
-					list[i].Kill();
+					rotTweens[i].Kill();
 				}
 			}
 			// rightAngle or leftAngle around Y, keyed by the id the kill step above uses.
@@ -487,30 +487,29 @@ public class BossW2 : MonoBehaviour
 		{
 			isfacing = false;
 			facing = tempFacing;
-			float num = 0f;
-			num = ((facing != 1) ? leftAngle : rightAngle);
-			List<Tween> list = DOTween.TweensById("BossRot");
-			if (list != null)
+			float angle = (facing != 1) ? leftAngle : rightAngle;
+			List<Tween> rotTweens = DOTween.TweensById("BossRot");
+			if (rotTweens != null)
 			{
-				for (int i = 0; i < list.Count; i++)
+				for (int i = 0; i < rotTweens.Count; i++)
 				{
-					list[i].Kill();
+					rotTweens[i].Kill();
 				}
 			}
-			boss.model.DORotate(Vector3.up * num, 0.5f).SetEase(Ease.OutCubic).SetId("BossRot");
+			boss.model.DORotate(Vector3.up * angle, 0.5f).SetEase(Ease.OutCubic).SetId("BossRot");
 		}
 	}
 
 	private void OrientToAngle(float angle)
 	{
 		// Angles above 90 count as facing -1.
-		facing = ((angle > 90f) ? (-1) : 1);
-		List<Tween> list = DOTween.TweensById("BossRot");
-		if (list != null)
+		facing = (angle > 90f) ? -1 : 1;
+		List<Tween> rotTweens = DOTween.TweensById("BossRot");
+		if (rotTweens != null)
 		{
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < rotTweens.Count; i++)
 			{
-				list[i].Kill();
+				rotTweens[i].Kill();
 			}
 		}
 		boss.model.DOLocalRotate(Vector3.up * angle, 0.5f).SetEase(Ease.OutCubic).SetId("BossRot");
@@ -530,13 +529,13 @@ public class BossW2 : MonoBehaviour
 		cam.enabled = false;
 		for (int i = 0; i < levelCamZones.Length; i++)
 		{
-			levelCamZones[i].SetActive(value: false);
+			levelCamZones[i].SetActive(false);
 		}
 		Manager.MasterGame.player._states.activeInputs = false;
-		porte.SetActive(value: true);
+		porte.SetActive(true);
 		yield return new WaitForSeconds(1f);
 		float ratioZone = zone.size.x / zone.size.y;
-		float ratioScreen = (float)Screen.width / (float)Screen.height;
+		float ratioScreen = (float)Screen.width / Screen.height;
 		// Orthographic size is half the visible height; for a zone 20 wide on a 16:9 screen this
 		// is 10 / 1.78 ≈ 5.6, so the zone width fills the screen.
 		float wantedSize = zone.size.x / 2f / ratioScreen;
@@ -568,10 +567,10 @@ public class BossW2 : MonoBehaviour
 	{
 		yield return null;
 		// Turns the explosion ±90 on Y to match the boss's facing.
-		boss.bossExplode.transform.localEulerAngles = ((facing == 1) ? (Vector3.up * 90f) : (Vector3.up * -90f));
-		boss.bossExplode.SetActive(value: true);
+		boss.bossExplode.transform.localEulerAngles = (facing == 1) ? Vector3.up * 90f : Vector3.up * -90f;
+		boss.bossExplode.SetActive(true);
 		yield return new WaitForEndOfFrame();
-		boss.gameObject.SetActive(value: false);
+		boss.gameObject.SetActive(false);
 		for (int i = 0; i < coconuts.Count; i++)
 		{
 			coconuts[i].GetComponent<Coconut>().Kill(withParticles: false);
@@ -588,13 +587,13 @@ public class BossW2 : MonoBehaviour
 	{
 		if (cocoSpeeds.Length > currentPhase)
 		{
-			cocoObj.transform.SetParent(base.transform);
+			cocoObj.transform.SetParent(transform);
 			cocoObj.isKinematic = false;
-			Vector2 vector = cocoSpeeds[currentPhase];
+			Vector2 cocoVelocity = cocoSpeeds[currentPhase];
 			// Horizontal speed is mirrored to the facing; the vertical part is kept as set for the
 			// phase.
-			vector.x *= facing;
-			cocoObj.velocity = vector;
+			cocoVelocity.x *= facing;
+			cocoObj.velocity = cocoVelocity;
 		}
 	}
 
