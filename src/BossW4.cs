@@ -211,7 +211,7 @@ public class BossW4 : MonoBehaviour
         isGrounded = Physics2D.OverlapArea((Vector2) boss.groundCheck.transform.position +
                                       boss.groundCheck.offset - boss.groundCheck.size / 2,
                    (Vector2) boss.groundCheck.transform.position +
-                   boss.groundCheck.offset + boss.groundCheck.size / 2, (int) layerList.layers.ground) !=
+                   boss.groundCheck.offset + boss.groundCheck.size / 2, layerList.layers.ground) !=
                null;
 
         // Skipped when time is paused, since a zero deltaTime would divide by zero.

@@ -528,7 +528,7 @@ public class BossW5 : MonoBehaviour
         // Fits the zone's width to the screen. Example: a zone 32 wide on a 16:9 screen gives size
         // 32/2/1.778 = 9.
         float ratioZone = zone.size.x / zone.size.y;
-        float ratioScreen = (float)Screen.width / (float)Screen.height;
+        float ratioScreen = (float)Screen.width / Screen.height;
         float wantedSize = zone.size.x / 2 / ratioScreen;
         DOTween.To(() => cam.GetComponent<Camera>().orthographicSize, x => cam.GetComponent<Camera>().orthographicSize = x, wantedSize, 2);
         // Lifts the camera so the bottom of the view sits on the bottom of the zone; the center

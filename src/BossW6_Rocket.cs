@@ -56,7 +56,7 @@ public class BossW6_Rocket : MonoBehaviour {
                 body.MoveRotation(body.rotation + rotateSpeed * Time.fixedDeltaTime);
             }
 
-            body.velocity = (Vector2)(transform.up * moveSpeed);
+            body.velocity = transform.up * moveSpeed;
         }
     }
     
