@@ -119,9 +119,9 @@ public class BossW4 : MonoBehaviour
     /// </summary>
     void SpawnBoss()
     {
-        var boss2 = Instantiate(bossPrefab, startPos.position, bossPrefab.transform.rotation);
-        boss2.transform.SetParent(transform);
-        boss = boss2.GetComponent<BossControllerW2>();
+        var bossObject = Instantiate(bossPrefab, startPos.position, bossPrefab.transform.rotation);
+        bossObject.transform.SetParent(transform);
+        boss = bossObject.GetComponent<BossControllerW2>();
         
         boss.hurtZone.OnPlayerEnter += OnHit;
         attackEvents = boss.GetComponentInChildren<AttackEvents>();

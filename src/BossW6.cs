@@ -147,9 +147,9 @@ public class BossW6 : MonoBehaviour {
         if (boss != null)
             Destroy(boss.gameObject);
 
-		var t = Instantiate(bossPrefab, startPos.position, bossPrefab.transform.rotation);
-		t.transform.SetParent(transform);
-		boss = t.GetComponent<BossControllerW2>();
+		var bossObject = Instantiate(bossPrefab, startPos.position, bossPrefab.transform.rotation);
+		bossObject.transform.SetParent(transform);
+		boss = bossObject.GetComponent<BossControllerW2>();
 		originalScale = boss.transform.localScale;
 		boss.hurtZone.OnPlayerEnter += OnHit;
 
