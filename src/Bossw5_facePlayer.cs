@@ -10,9 +10,8 @@ public class Bossw5_facePlayer : StateMachineBehaviour
         // Skipped during transitions so the boss does not turn in the middle of blending between
         // states.
         if (animator.IsInTransition(0)) return;
-        int tempFacing;
         Vector3 playerPos = Manager.MasterGame.player.transform.position;
-        tempFacing = playerPos.x > animator.transform.position.x ? 1 : -1;
+        int tempFacing = playerPos.x > animator.transform.position.x ? 1 : -1;
         // OrientToVelocity starts a new tween each call, so it is only called when the side has
         // changed.
         if (BossW5.instance.facing != tempFacing)
