@@ -29,7 +29,7 @@ public class BossW6 : MonoBehaviour {
     public float rightAngle = 15, leftAngle = 155, facingAngle = 155;
 
     public int currentPhase = 0;
-    [HeaderAttribute("Boss Definition")]
+    [Header("Boss Definition")]
     public GameObject bossPrefab;
     public BossControllerW2 boss;
     public Color hurtColor;
@@ -37,7 +37,7 @@ public class BossW6 : MonoBehaviour {
     public bool isCloseToGround;
     public float currentspeed;
 
-    [HeaderAttribute("Objects and Dummies")]
+    [Header("Objects and Dummies")]
     public Transform startPos;
     public BoxCollider2D startCamZone;
     public AttackEvents attackEvents;
@@ -49,12 +49,12 @@ public class BossW6 : MonoBehaviour {
 
     public AudioSource hurtSound;
 
-    [HeaderAttribute("Landing")]
+    [Header("Landing")]
     public AudioSource landSound;
     public GameObject landParticle;
     public GameObject landCol;
 
-    [HeaderAttribute("Phases")]
+    [Header("Phases")]
     BossW2_TrigNextPos[] trigzones;
 
     #region Animator
@@ -70,11 +70,11 @@ public class BossW6 : MonoBehaviour {
     static readonly int state_Next = Animator.StringToHash("Next");
     #endregion
 
-    [HeaderAttribute("Run")]
+    [Header("Run")]
     public Transform bossRoomLeft, bossRoomRight;
     Vector3 originalScale;
 
-    [HeaderAttribute("Arthix Specifics")]
+    [Header("Arthix Specifics")]
     public Transform[] teleportationPoints;
     public Transform[] teleportparticlesIn, teleportparticlesOut;
     bool isRunning;
@@ -157,7 +157,7 @@ public class BossW6 : MonoBehaviour {
 
         // The target is one unit to the left, so the boss starts by turning to face left unless it
         // already faces that way.
-        StartCoroutine(OrientTo(boss.transform.position - (Vector3.right)));
+        StartCoroutine(OrientTo(boss.transform.position - Vector3.right));
     }
 
     /// <summary>

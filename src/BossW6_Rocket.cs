@@ -11,10 +11,10 @@ public class BossW6_Rocket : MonoBehaviour {
     Rigidbody2D body;
     Collider2D col;
 
-    [HeaderAttribute("Explosion")]
+    [Header("Explosion")]
     public Transform explosionPrefab;
 
-    [HeaderAttribute("Direction")]
+    [Header("Direction")]
     public float moveSpeed = 5f;
     public float rotateSpeed = 60f;
 
