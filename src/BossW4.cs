@@ -119,9 +119,9 @@ public class BossW4 : MonoBehaviour
     /// </summary>
     void SpawnBoss()
     {
-        var boss2 = Instantiate(bossPrefab, startPos.position, bossPrefab.transform.rotation);
-        boss2.transform.SetParent(transform);
-        boss = boss2.GetComponent<BossControllerW2>();
+        var bossObject = Instantiate(bossPrefab, startPos.position, bossPrefab.transform.rotation);
+        bossObject.transform.SetParent(transform);
+        boss = bossObject.GetComponent<BossControllerW2>();
         
         boss.hurtZone.OnPlayerEnter += OnHit;
         attackEvents = boss.GetComponentInChildren<AttackEvents>();
@@ -211,7 +211,7 @@ public class BossW4 : MonoBehaviour
         isGrounded = Physics2D.OverlapArea((Vector2) boss.groundCheck.transform.position +
                                       boss.groundCheck.offset - boss.groundCheck.size / 2,
                    (Vector2) boss.groundCheck.transform.position +
-                   boss.groundCheck.offset + boss.groundCheck.size / 2, (int) layerList.layers.ground) !=
+                   boss.groundCheck.offset + boss.groundCheck.size / 2, layerList.layers.ground) !=
                null;
 
         // Skipped when time is paused, since a zero deltaTime would divide by zero.

@@ -11,10 +11,10 @@ public class BossW6_Rocket : MonoBehaviour {
     Rigidbody2D body;
     Collider2D col;
 
-    [HeaderAttribute("Explosion")]
+    [Header("Explosion")]
     public Transform explosionPrefab;
 
-    [HeaderAttribute("Direction")]
+    [Header("Direction")]
     public float moveSpeed = 5f;
     public float rotateSpeed = 60f;
 
@@ -56,7 +56,7 @@ public class BossW6_Rocket : MonoBehaviour {
                 body.MoveRotation(body.rotation + rotateSpeed * Time.fixedDeltaTime);
             }
 
-            body.velocity = (Vector2)(transform.up * moveSpeed);
+            body.velocity = transform.up * moveSpeed;
         }
     }
     
