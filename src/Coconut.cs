@@ -28,7 +28,7 @@ public class Coconut : MonoBehaviour
         if (isKilled || body == null || body.isKinematic)
             return;
 
-        if (nanoPrefab != null && ((int)layerList.layers.ground & (1 << col.gameObject.layer)) != 0)
+        if (nanoPrefab != null && (layerList.layers.ground & (1 << col.gameObject.layer)) != 0)
         {
             GameObject nano = Instantiate(nanoPrefab, transform.position, Quaternion.identity);
             if (BossW2.instance != null)

@@ -61,20 +61,20 @@ public class enemy : MonoBehaviour
     bool WallAhead()
     {
         Bounds b = col.bounds;
-        return Physics2D.Raycast(b.center, Vector2.right * facing, b.extents.x + 0.1f, (int)layerList.layers.ground);
+        return Physics2D.Raycast(b.center, Vector2.right * facing, b.extents.x + 0.1f, layerList.layers.ground);
     }
 
     bool Grounded()
     {
         Bounds b = col.bounds;
-        return Physics2D.Raycast(b.center, Vector2.down, b.extents.y + 0.1f, (int)layerList.layers.ground);
+        return Physics2D.Raycast(b.center, Vector2.down, b.extents.y + 0.1f, layerList.layers.ground);
     }
 
     bool GroundAhead()
     {
         Bounds b = col.bounds;
         Vector2 front = new Vector2(b.center.x + (b.extents.x + 0.1f) * facing, b.center.y);
-        return Physics2D.Raycast(front, Vector2.down, b.extents.y + 0.5f, (int)layerList.layers.ground);
+        return Physics2D.Raycast(front, Vector2.down, b.extents.y + 0.5f, layerList.layers.ground);
     }
 
     /// <summary>
