@@ -51,7 +51,7 @@ public class EasterUI : MonoBehaviour
 
             if (pickedUpEggs.list.Contains(i)) { eggs[i].gameObject.SetActive(false); continue; }
 
-            eggs[i].transform.Rotate((Vector3.forward * -5f), Space.Self);
+            eggs[i].transform.Rotate(Vector3.forward * -5f, Space.Self);
             eggs[i].transform.DOScale(-.1f, .5f).SetRelative().SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InSine);
             eggs[i].transform.DOLocalRotate(Vector3.forward * 10f, 1f).SetRelative().SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine);
         }
@@ -63,7 +63,7 @@ public class EasterUI : MonoBehaviour
 
         if (egg == null || !eggs.Contains(egg)) { Debug.Log("egg not found"); return; }
 
-        Debug.Log(("egg collected !"));
+        Debug.Log("egg collected !");
 
         int index = eggs.IndexOf(egg);
         if (!pickedUpEggs.list.Contains(index))
