@@ -36,7 +36,7 @@ public class FerrObjectGenerator : MonoBehaviour
     {
         // Nothing to place when the chosen source list is empty; the random pick below would index
         // an empty list.
-        if (((spriteOrPrefab == SpriteObject.Sprite && sprites.Count == 0) || spriteOrPrefab == SpriteObject.Prefab && objects.Count == 0))
+        if ((spriteOrPrefab == SpriteObject.Sprite && sprites.Count == 0) || spriteOrPrefab == SpriteObject.Prefab && objects.Count == 0)
         {
             return;
         }
