@@ -851,7 +851,7 @@ public class GameData : MonoBehaviour
             bool errorDuringUpdate = false;
             int waitingAnswers = 0;
 
-            Dictionary<string, string> dataOfFive = new Dictionary<string, string>();
+            Dictionary<string, string> dataBatch = new Dictionary<string, string>();
 
             for (int i = 0; i < gameSave.dataToUpdate.Count; i++)
             {
@@ -861,16 +861,16 @@ public class GameData : MonoBehaviour
                     dataName = gameSave.dataToUpdate[i];
                     dataValue = userInfo.UserData[dataName].Value;
 
-                    dataOfFive.Add(dataName, dataValue);
+                    dataBatch.Add(dataName, dataValue);
 
 
                     if (i >= 0)
                     {
-                        if (dataOfFive.Count == 10 || i == instance.gameSave.dataToUpdate.Count - 1)
+                        if (dataBatch.Count == 10 || i == instance.gameSave.dataToUpdate.Count - 1)
                         {
                             var request = new UpdateUserDataRequest()
                             {
-                                Data = dataOfFive
+                                Data = dataBatch
                             };
 
                             waitingAnswers++;
@@ -883,7 +883,7 @@ public class GameData : MonoBehaviour
                                 waitingAnswers--;
                             });
 
-                            dataOfFive.Clear();
+                            dataBatch.Clear();
                         }
                     }
                 }
