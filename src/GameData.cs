@@ -943,14 +943,12 @@ public class GameData : MonoBehaviour
 
     public LevelSaveData BestOfTwoLevels(LevelSaveData l1, LevelSaveData l2)
     {
-        bool hasChanged = false;
-
         if (l1 != null && l2 == null)
             return l1;
         else if (l2 != null && l1 == null)
             return l2;
 
-        hasChanged = (l1.bestTime != l2.bestTime ||
+        bool hasChanged = (l1.bestTime != l2.bestTime ||
                         l1.bigPiece1 != l2.bigPiece1 ||
                         l1.bigPiece2 != l2.bigPiece2 ||
                         l1.bigPiece3 != l2.bigPiece3 ||
@@ -1049,8 +1047,6 @@ public class GameData : MonoBehaviour
 
     public void Generate()
 	{
-        string firstComingSoon = this.firstComingSoon;
-
         List<worldData> lstWorld = new List<worldData>();
 
 
