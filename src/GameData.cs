@@ -851,7 +851,7 @@ public class GameData : MonoBehaviour
             bool errorDuringUpdate = false;
             int waitingAnswers = 0;
 
-            Dictionary<string, string> dataOfFive = new Dictionary<string, string>();
+            Dictionary<string, string> dataBatch = new Dictionary<string, string>();
 
             for (int i = 0; i < gameSave.dataToUpdate.Count; i++)
             {
@@ -861,16 +861,16 @@ public class GameData : MonoBehaviour
                     dataName = gameSave.dataToUpdate[i];
                     dataValue = userInfo.UserData[dataName].Value;
 
-                    dataOfFive.Add(dataName, dataValue);
+                    dataBatch.Add(dataName, dataValue);
 
 
                     if (i >= 0)
                     {
-                        if (dataOfFive.Count == 10 || i == instance.gameSave.dataToUpdate.Count - 1)
+                        if (dataBatch.Count == 10 || i == instance.gameSave.dataToUpdate.Count - 1)
                         {
                             var request = new UpdateUserDataRequest()
                             {
-                                Data = dataOfFive
+                                Data = dataBatch
                             };
 
                             waitingAnswers++;
@@ -883,7 +883,7 @@ public class GameData : MonoBehaviour
                                 waitingAnswers--;
                             });
 
-                            dataOfFive.Clear();
+                            dataBatch.Clear();
                         }
                     }
                 }
@@ -943,14 +943,12 @@ public class GameData : MonoBehaviour
 
     public LevelSaveData BestOfTwoLevels(LevelSaveData l1, LevelSaveData l2)
     {
-        bool hasChanged = false;
-
         if (l1 != null && l2 == null)
             return l1;
         else if (l2 != null && l1 == null)
             return l2;
 
-        hasChanged = (l1.bestTime != l2.bestTime ||
+        bool hasChanged = (l1.bestTime != l2.bestTime ||
                         l1.bigPiece1 != l2.bigPiece1 ||
                         l1.bigPiece2 != l2.bigPiece2 ||
                         l1.bigPiece3 != l2.bigPiece3 ||
@@ -1049,8 +1047,6 @@ public class GameData : MonoBehaviour
 
     public void Generate()
 	{
-        string firstComingSoon = this.firstComingSoon;
-
         List<worldData> lstWorld = new List<worldData>();
 
 
