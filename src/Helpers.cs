@@ -119,11 +119,11 @@ public static class Helpers {
 		// Takes the number after the API prefix. If the remainder doesn't parse, TryParse leaves
 		// 0, the same as a non-Android platform.
 		if (opV.Contains ("Android OS") && opV.Contains ("API-")) {
-			var i = opV.Substring (opV.IndexOf ("API-") + 4).Split (' ') [0];
-			int j = 0;
-			int.TryParse (i, out j);
-			Debug.Log ("Android version : " + j);
-			return j;
+			var apiText = opV.Substring (opV.IndexOf ("API-") + 4).Split (' ') [0];
+			int apiLevel = 0;
+			int.TryParse (apiText, out apiLevel);
+			Debug.Log ("Android version : " + apiLevel);
+			return apiLevel;
 		} else {
 			return 0;
 		}
