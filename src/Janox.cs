@@ -111,7 +111,7 @@ public class Janox : MonoBehaviour {
         Vector2 move = new Vector2();
         // The small facing term keeps the direction non-zero with no stick input, so normalizing
         // gives a horizontal dash, e.g. h=0, v=0, facing=-1 gives (-1, 0).
-        Vector2 dir = new Vector2(player._inputs.h + (0.01f) * player._states.facing, player._inputs.v);
+        Vector2 dir = new Vector2(player._inputs.h + 0.01f * player._states.facing, player._inputs.v);
         dir = dir.normalized;
 
         //pour ne pas mettre la particle loop qui repasse devant
