@@ -111,7 +111,7 @@ public class Mine : MonoBehaviour {
 
         // Enemies within 3 units receive Hurt; objects without that method are skipped without an
         // error.
-        Collider2D[] cols = Physics2D.OverlapCircleAll(transform.position, 3f, (int)layerList.layers.ennemys);
+        Collider2D[] cols = Physics2D.OverlapCircleAll(transform.position, 3f, layerList.layers.ennemys);
         if (cols.Length > 0)
         {
             for (int i = 0; i < cols.Length; i++)

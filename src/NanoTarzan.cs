@@ -92,7 +92,7 @@ public class NanoTarzan : MonoBehaviour
         // release does not end the throw.
         if (endMove == false && hasThrown && throwTimer <= 0)
         {
-            if (((int) layerList.layers.ground & (1 << col.layer)) != 0)
+            if ((layerList.layers.ground & (1 << col.layer)) != 0)
             {
                 endMove = true;
                 spearHurt.SetActive(false);
