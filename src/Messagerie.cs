@@ -251,7 +251,7 @@ public class Messagerie : MonoBehaviour {
 
 	Message CreateMsgObject(MessageContent content)
 	{
-		var go = Instantiate(msgPrefab,this.transform.position,Quaternion.identity) as GameObject;
+		var go = Instantiate(msgPrefab,this.transform.position,Quaternion.identity);
 		go.transform.SetParent(container);
 		go.transform.SetAsLastSibling();
 		go.transform.localEulerAngles = Vector3.zero;
