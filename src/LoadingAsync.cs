@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class LoadingAsync : MonoBehaviour {
-	public static class Screens { public const int Gem = 2, None = 3; }
+	public static class Screens { public const int Ready = 2, None = 3; }
 	public static string sceneString;
 	public static bool LaunchScreen;
 	public static int activeScreen;

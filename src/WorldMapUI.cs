@@ -674,7 +674,7 @@ public class WorldMapUI : MonoBehaviour
             else
             {
                 LoadingAsync.sceneString = level.sceneName;
-                LoadingAsync.activeScreen = LoadingAsync.Screens.Gem;
+                LoadingAsync.activeScreen = LoadingAsync.Screens.Ready;
                 LoadingAsync.LaunchScreen = true;
                 // Stores the camera position of the selected node for the return to the map.
                 WorldMapCam.instance.SavePos(Node.targetNode.transform.position);
