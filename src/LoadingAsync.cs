@@ -37,13 +37,13 @@ public class LoadingAsync : MonoBehaviour {
 
 				StartCoroutine (LoadNewScene ());
 
-			} else if (activeScreen == 2) {
+			} else if (activeScreen == Screens.Ready) {
 				loadingText.text = "Ready !";
 				animatorText.SetTrigger ("Ready");
 				loadScene = true;
 				Casque.gameObject.SetActive (true);
 				StartCoroutine (LoadNewScene ());
-			} else if (activeScreen == 3) {
+			} else if (activeScreen == Screens.None) {
 				//Death
 				loadingText.text = " ";
 				loadScene = true;
