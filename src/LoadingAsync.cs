@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class LoadingAsync : MonoBehaviour {
-	public static class Screens { public const int Gem = 2, None = 3; }
+	public static class Screens { public const int Ready = 2, None = 3; }
 	public static string sceneString;
 	public static bool LaunchScreen;
 	public static int activeScreen;
@@ -37,13 +37,13 @@ public class LoadingAsync : MonoBehaviour {
 
 				StartCoroutine (LoadNewScene ());
 
-			} else if (activeScreen == 2) {
+			} else if (activeScreen == Screens.Ready) {
 				loadingText.text = "Ready !";
 				animatorText.SetTrigger ("Ready");
 				loadScene = true;
 				Casque.gameObject.SetActive (true);
 				StartCoroutine (LoadNewScene ());
-			} else if (activeScreen == 3) {
+			} else if (activeScreen == Screens.None) {
 				//Death
 				loadingText.text = " ";
 				loadScene = true;
