@@ -214,12 +214,11 @@ public class PlayFabManager : MonoBehaviour
 
     public string CustomId()
     {
-        string deviceID = string.Empty;
         AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaObject  contentResolver = currentActivity.Call<AndroidJavaObject>("getContentResolver");
         AndroidJavaClass secure = new AndroidJavaClass("android.provider.Settings$Secure");
-        deviceID = secure.CallStatic<string>("getString",contentResolver, "android_id");
+        string deviceID = secure.CallStatic<string>("getString",contentResolver, "android_id");
         return deviceID;
     }
 
