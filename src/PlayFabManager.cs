@@ -52,7 +52,7 @@ public class PlayFabManager : MonoBehaviour
     {
     }
 
-    void OnPlayFabError(PlayFabError obj)
+    void OnPlayFabError(PlayFabError error)
     {
     }
 
