@@ -48,7 +48,7 @@ public class RocherRoulant : MonoBehaviour {
 	
 	void RocBoum ()
 	{
-		GameObject go = Instantiate(explosion,boule.transform.position,Quaternion.identity) as GameObject;
+		GameObject go = Instantiate(explosion,boule.transform.position,Quaternion.identity);
 		// Enlarges this explosion instance only; the prefab is not changed.
 		go.GetComponent<ParticleSystem>().startSize = 7f; 
 		Destroy(boule.gameObject);

@@ -18,9 +18,9 @@ public class Sabord : MonoBehaviour {
 
     ///-- Called by animator event --///
     public void Fire(){
-        GameObject p = Instantiate(projectile, launcher.position, launcher.rotation) as GameObject;
+        GameObject p = Instantiate(projectile, launcher.position, launcher.rotation);
         // The particles spawn 3 units nearer the camera on z so they draw in front.
-        GameObject particule = Instantiate(Particules, new Vector3(launcher.position.x, launcher.position.y, launcher.position.z - 3), launcher.rotation) as GameObject;
+        GameObject particule = Instantiate(Particules, new Vector3(launcher.position.x, launcher.position.y, launcher.position.z - 3), launcher.rotation);
 
         if (p.GetComponent<Rigidbody>() != null)
         {

@@ -48,7 +48,7 @@ public class StatueFlechette : MonoBehaviour {
 		else
 			rota = Quaternion.Euler(0, 180, 0);
 
-		flechettePop = Instantiate(flechette, posFlechette.transform.position, rota) as GameObject;
+		flechettePop = Instantiate(flechette, posFlechette.transform.position, rota);
 		
 		if(droite)
 			flechettePop.GetComponentInChildren<Flechette>().velo = new Vector2(vel, 0f);
