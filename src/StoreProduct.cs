@@ -141,7 +141,7 @@ public class StoreProduct : MonoBehaviour
 										}
 									}
 								}
-								(initialized) = InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified;
+								initialized = InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified;
 								if (buyButton != null) buyButton.interactable = initialized;
 							}
 							else
@@ -172,7 +172,7 @@ public class StoreProduct : MonoBehaviour
 							price = (float)PlayFabManager.instance.Store[i].VirtualCurrencyPrices["CO"];
 						}
                         if (currency != Currency.RealMoney)
-						    priceText.text = price != 0 ? (price).ToString() : ScriptLocalization.free;
+						    priceText.text = price != 0 ? price.ToString() : ScriptLocalization.free;
                         if (promoImg != null && promoTxt != null) {
                             Dictionary<string, string> dicData = JsonWrapper.DeserializeObject<Dictionary<string, string>>(PlayFabManager.instance.Store[i].CustomData);
                             if (dicData != null && dicData.ContainsKey("promo")) {
