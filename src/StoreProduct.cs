@@ -429,20 +429,20 @@ public class StoreProduct : MonoBehaviour
             Popup.instance.PopItUp(title, msg, icon.sprite, false, Popup.instance.successSound);
 			if (identifier.Contains("char"))
 			{
-				PlayFab.ClientModels.GrantCharacterToUserRequest req = new PlayFab.ClientModels.GrantCharacterToUserRequest
+				GrantCharacterToUserRequest req = new GrantCharacterToUserRequest
 				{
 					CatalogVersion = "Catalog1",
 					CharacterName = identifier.Substring(5),
 					ItemId = identifier
 				};
-				PlayFabClientAPI.GrantCharacterToUser(req, new System.Action<GrantCharacterToUserResult>((PlayFab.ClientModels.GrantCharacterToUserResult grantResult) =>
+				PlayFabClientAPI.GrantCharacterToUser(req, grantResult =>
 				{
 					GameData.instance.userInfo.CharacterList.Add(new CharacterResult { CharacterType = identifier });
 					PlayFabManager.instance.UpdateInfo();
-				}), new System.Action<PlayFabError>((PlayFabError grantError) =>
+				}, grantError =>
 				{
 					PlayFabManager.instance.UpdateInfo();
-				}));
+				});
 			}
 			else
 			{
