@@ -305,23 +305,23 @@ public class StoreProduct : MonoBehaviour
 
 	bool isSelected()
 	{
-		bool temp = false;
+		bool isCurrent = false;
 		switch (category)
 		{
 			case Category.Basic:
 				if (GameData.instance.gameSave.currentCharacter != string.Empty && GameData.instance.gameSave.currentCharacter == identifier || GameData.instance.gameSave.currentCharacter == string.Empty && this.gameObject.name == "char_maxim")
 				{
-					temp = true;
+					isCurrent = true;
 				}
 				break;
 			case Category.Hats:
 				if (GameData.instance.gameSave.currentHat != string.Empty && GameData.instance.gameSave.currentHat == identifier)
 				{
-					temp = true;
+					isCurrent = true;
 				}
 				break;
 		}
-		return temp;
+		return isCurrent;
 	}
 
 	void OnUpdateInfo()
@@ -424,9 +424,9 @@ public class StoreProduct : MonoBehaviour
 		PlayFabClientAPI.PurchaseItem(myRequest, response =>
 		{
 			//Success callback
-			string title = ScriptLocalization.Congratulations;
+			string popupTitle = ScriptLocalization.Congratulations;
             string msg = ScriptLocalization.IAP_Success + " : " + this.title.text;
-            Popup.instance.PopItUp(title, msg, icon.sprite, false, Popup.instance.successSound);
+            Popup.instance.PopItUp(popupTitle, msg, icon.sprite, false, Popup.instance.successSound);
 			if (identifier.Contains("char"))
 			{
 				GrantCharacterToUserRequest req = new GrantCharacterToUserRequest
@@ -511,9 +511,9 @@ public class StoreProduct : MonoBehaviour
 		GameData.instance.gameSave.prodsToAdd.Add(identifier);
 		GameData.instance.userInfo.UserInventory.Add(new ItemInstance() { ItemId = identifier});
 		GameData.instance.SaveLocal();
-        string title = ScriptLocalization.Congratulations;
+        string popupTitle = ScriptLocalization.Congratulations;
         string msg = ScriptLocalization.IAP_Success + " : " + this.title.text;
-        Popup.instance.PopItUp(title, msg, icon.sprite, false, Popup.instance.successSound);
+        Popup.instance.PopItUp(popupTitle, msg, icon.sprite, false, Popup.instance.successSound);
 		PlayFabManager.instance.UpdateInfo();
 	}
 
