@@ -94,16 +94,15 @@ public class Rail : MonoBehaviour
         line.splines[0].subdivs = 10;
         line.stepdist = 5;
 
-        float loftLength;
         // One loft piece is as long as the full width of its mesh bounds.
-        loftLength = loft.GetComponent<MegaLoftLayerCloneSplineSimple>().mainObj.bounds.extents.x*2;
+        float loftLength = loft.GetComponent<MegaLoftLayerCloneSplineSimple>().mainObj.bounds.extents.x*2;
         loft.GetComponent<MegaLoftLayerCloneSplineSimple>().Gap = 0;
 
         railLength = line.CalcLength(0);
 
         // The fraction of the spline covered by whole loft pieces, e.g. length 23 with pieces of 5
         // leaves 3 over, so (23 - 3) / 23.
-        float percentLoftSizeDivide = (railLength - (Mathf.Repeat(line.splines[0].length, loftLength))) / line.splines[0].length;
+        float percentLoftSizeDivide = (railLength - Mathf.Repeat(line.splines[0].length, loftLength)) / line.splines[0].length;
 
 
 
