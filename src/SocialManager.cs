@@ -93,8 +93,8 @@ public class SocialManager : MonoBehaviour
 		{
 			if (result.Error != null || result.ResultDictionary == null)
 				return;
-			List<FacebookFriend> list = new List<FacebookFriend>();
-			list.Add(new FacebookFriend {
+			List<FacebookFriend> newFriends = new List<FacebookFriend>();
+			newFriends.Add(new FacebookFriend {
 				facebookID = AccessToken.CurrentAccessToken.UserId,
 				ID = GameData.instance.playerID,
 				playerName = GameData.instance.userInfo.AccountInfo.TitleInfo.DisplayName,
@@ -103,16 +103,16 @@ public class SocialManager : MonoBehaviour
 			foreach (object o in (List<object>)result.ResultDictionary["data"])
 			{
 				Dictionary<string, object> node = (Dictionary<string, object>)o;
-				list.Add(new FacebookFriend { facebookID = (string)node["id"], playerName = (string)node["name"] });
+				newFriends.Add(new FacebookFriend { facebookID = (string)node["id"], playerName = (string)node["name"] });
 			}
 			PlayFabClientAPI.GetFriendsList(new GetFriendsListRequest { IncludeFacebookFriends = true }, friendsResult =>
 			{
 				foreach (FriendInfo info in friendsResult.Friends)
 				{
-					FacebookFriend f = info.FacebookInfo == null ? null : list.Find(x => x.facebookID == info.FacebookInfo.FacebookId);
+					FacebookFriend f = info.FacebookInfo == null ? null : newFriends.Find(x => x.facebookID == info.FacebookInfo.FacebookId);
 					if (f != null) f.ID = info.FriendPlayFabId;
 				}
-				friends = list;
+				friends = newFriends;
 				if (OnFacebookFriendsUpdate != null) OnFacebookFriendsUpdate();
 				foreach (FacebookFriend f in friends)
 					LoadPicture(f);

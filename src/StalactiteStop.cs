@@ -17,8 +17,8 @@ public class StalactiteStop : MonoBehaviour {
 	void Stahp()
 	{
 		Instantiate(Particle, this.transform.position, this.transform.rotation);
-		GameObject g = this.transform.parent.gameObject;
+		GameObject parentObject = this.transform.parent.gameObject;
 		// Destroys the grandparent, removing the whole stalactite.
-		Destroy(g.transform.parent.gameObject);
+		Destroy(parentObject.transform.parent.gameObject);
 	}
 }
