@@ -141,7 +141,7 @@ public class StoreProduct : MonoBehaviour
 										}
 									}
 								}
-								(initialized) = InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified;
+								initialized = InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified;
 								if (buyButton != null) buyButton.interactable = initialized;
 							}
 							else
@@ -172,7 +172,7 @@ public class StoreProduct : MonoBehaviour
 							price = (float)PlayFabManager.instance.Store[i].VirtualCurrencyPrices["CO"];
 						}
                         if (currency != Currency.RealMoney)
-						    priceText.text = price != 0 ? (price).ToString() : ScriptLocalization.free;
+						    priceText.text = price != 0 ? price.ToString() : ScriptLocalization.free;
                         if (promoImg != null && promoTxt != null) {
                             Dictionary<string, string> dicData = JsonWrapper.DeserializeObject<Dictionary<string, string>>(PlayFabManager.instance.Store[i].CustomData);
                             if (dicData != null && dicData.ContainsKey("promo")) {
@@ -305,23 +305,23 @@ public class StoreProduct : MonoBehaviour
 
 	bool isSelected()
 	{
-		bool temp = false;
+		bool isCurrent = false;
 		switch (category)
 		{
 			case Category.Basic:
 				if (GameData.instance.gameSave.currentCharacter != string.Empty && GameData.instance.gameSave.currentCharacter == identifier || GameData.instance.gameSave.currentCharacter == string.Empty && this.gameObject.name == "char_maxim")
 				{
-					temp = true;
+					isCurrent = true;
 				}
 				break;
 			case Category.Hats:
 				if (GameData.instance.gameSave.currentHat != string.Empty && GameData.instance.gameSave.currentHat == identifier)
 				{
-					temp = true;
+					isCurrent = true;
 				}
 				break;
 		}
-		return temp;
+		return isCurrent;
 	}
 
 	void OnUpdateInfo()
@@ -424,25 +424,25 @@ public class StoreProduct : MonoBehaviour
 		PlayFabClientAPI.PurchaseItem(myRequest, response =>
 		{
 			//Success callback
-			string title = ScriptLocalization.Congratulations;
+			string popupTitle = ScriptLocalization.Congratulations;
             string msg = ScriptLocalization.IAP_Success + " : " + this.title.text;
-            Popup.instance.PopItUp(title, msg, icon.sprite, false, Popup.instance.successSound);
+            Popup.instance.PopItUp(popupTitle, msg, icon.sprite, false, Popup.instance.successSound);
 			if (identifier.Contains("char"))
 			{
-				PlayFab.ClientModels.GrantCharacterToUserRequest req = new PlayFab.ClientModels.GrantCharacterToUserRequest
+				GrantCharacterToUserRequest req = new GrantCharacterToUserRequest
 				{
 					CatalogVersion = "Catalog1",
 					CharacterName = identifier.Substring(5),
 					ItemId = identifier
 				};
-				PlayFabClientAPI.GrantCharacterToUser(req, new System.Action<GrantCharacterToUserResult>((PlayFab.ClientModels.GrantCharacterToUserResult grantResult) =>
+				PlayFabClientAPI.GrantCharacterToUser(req, grantResult =>
 				{
 					GameData.instance.userInfo.CharacterList.Add(new CharacterResult { CharacterType = identifier });
 					PlayFabManager.instance.UpdateInfo();
-				}), new System.Action<PlayFabError>((PlayFabError grantError) =>
+				}, grantError =>
 				{
 					PlayFabManager.instance.UpdateInfo();
-				}));
+				});
 			}
 			else
 			{
@@ -511,9 +511,9 @@ public class StoreProduct : MonoBehaviour
 		GameData.instance.gameSave.prodsToAdd.Add(identifier);
 		GameData.instance.userInfo.UserInventory.Add(new ItemInstance() { ItemId = identifier});
 		GameData.instance.SaveLocal();
-        string title = ScriptLocalization.Congratulations;
+        string popupTitle = ScriptLocalization.Congratulations;
         string msg = ScriptLocalization.IAP_Success + " : " + this.title.text;
-        Popup.instance.PopItUp(title, msg, icon.sprite, false, Popup.instance.successSound);
+        Popup.instance.PopItUp(popupTitle, msg, icon.sprite, false, Popup.instance.successSound);
 		PlayFabManager.instance.UpdateInfo();
 	}
 
