@@ -500,15 +500,15 @@ public class WorldMapUI : MonoBehaviour
         bool showPrev;
         if (previousLevelData != null)
         {
-            Level LevelR1 = GameData.instance.GetLevelByName(previousLevelData.levelName);
+            Level prevLevel = GameData.instance.GetLevelByName(previousLevelData.levelName);
             // A neighbour arrow shows when the neighbour is reachable: every level is unlocked, or
             // it is unlocked and not an unbought world opener. World 1 openers never need buying,
             // but that exemption exists only for the previous arrow. Coming-soon stages never show
             // an arrow.
             showPrev = (GameData.instance.AllLevelsUnlocked ||
-                        (previousLevelData.unlocked && (LevelR1.worldNb == 1 ||
+                        (previousLevelData.unlocked && (prevLevel.worldNb == 1 ||
                                                         !previousLevelData.firstOfWorld ||
-                                                        previousLevelData.bought))) && !LevelR1.comingSoon;
+                                                        previousLevelData.bought))) && !prevLevel.comingSoon;
         }
         else
         {
@@ -518,9 +518,9 @@ public class WorldMapUI : MonoBehaviour
         bool showNext;
         if (nextLevelData != null)
         {
-            Level LevelR2 = GameData.instance.GetLevelByName(nextLevelData.levelName);
+            Level nextLevel = GameData.instance.GetLevelByName(nextLevelData.levelName);
             showNext =  (GameData.instance.AllLevelsUnlocked || (nextLevelData.unlocked && (!nextLevelData.firstOfWorld ||
-                                                        nextLevelData.bought))) && !LevelR2.comingSoon;
+                                                        nextLevelData.bought))) && !nextLevel.comingSoon;
         }
         else
         {
