@@ -668,7 +668,7 @@ public class WorldMapUI : MonoBehaviour
             if (StatsManager.instance.CanShowAd && Advertisement.IsReady("shortvideo"))
             {
                 ShowOptions options = new ShowOptions();
-                options.resultCallback = new Action<ShowResult>(LoadLevelResult);
+                options.resultCallback = LoadLevelResult;
                 Advertisement.Show("shortvideo", options);
             }
             else
