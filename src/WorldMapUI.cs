@@ -260,17 +260,17 @@ public class WorldMapUI : MonoBehaviour
     {
         if (player != null)
         {
-            LB = (player.GetButtonDown("LB"));
-            RB = (player.GetButtonDown("RB"));
+            LB = player.GetButtonDown("LB");
+            RB = player.GetButtonDown("RB");
 
-            LT = (player.GetButtonDown("LeftTrig"));
-            RT = (player.GetButtonDown("RightTrig"));
+            LT = player.GetButtonDown("LeftTrig");
+            RT = player.GetButtonDown("RightTrig");
 
-            StartBtn = (player.GetButtonDown("Start"));
-            BackBtn = (player.GetButtonDown("Back"));
-            OkBtn = (player.GetButtonDown("Jump"));
+            StartBtn = player.GetButtonDown("Start");
+            BackBtn = player.GetButtonDown("Back");
+            OkBtn = player.GetButtonDown("Jump");
 
-            CancelBtn = (player.GetButtonDown("Fire"));
+            CancelBtn = player.GetButtonDown("Fire");
         }
 
         if (LevelSelectionParent.activeInHierarchy && !isLevelInTransition)
@@ -430,7 +430,7 @@ public class WorldMapUI : MonoBehaviour
     private IEnumerator ChangeLevel(bool isNext)
     {
         isLevelInTransition = true;
-        int mult = (!isNext ? 1 : -1);
+        int mult = !isNext ? 1 : -1;
         Debug.Log("Swipe level");
         if (isNext)
         {
@@ -466,7 +466,7 @@ public class WorldMapUI : MonoBehaviour
         // Mirrors x so the return tween starts on the far side. For example, -1.5×width becomes
         // +1.5×width.
         Vector3 pos = LevelSelectionContainer.GetComponent<RectTransform>().anchoredPosition;
-        pos.x = (0f - pos.x);
+        pos.x = -pos.x;
         LevelSelectionContainer.GetComponent<RectTransform>().anchoredPosition = pos;
         Tween resetPos = LevelSelectionContainer.GetComponent<RectTransform>()
             .DOLocalMove(Vector3.zero, 0.3f).SetEase(Ease.OutBack);
