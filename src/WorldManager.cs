@@ -152,12 +152,12 @@ public class WorldManager : MonoBehaviour
 						nextNode = mainPathContainer[c].GetChild(i);
 						Vector3 direction = nextNode.position - prevNode.position;
 						Vector3 dir = direction.normalized;
-						Vector3 dir2 = dir;
-						dir2.y = 0;
+						Vector3 flatDir = dir;
+						flatDir.y = 0;
 						// Starts 0.32 units along the flat direction, raised yOffset along the
 						// node's up, facing the 3D direction. It is then shifted lineWidth*0.25
 						// sideways.
-						Transform myLine = Instantiate(lineMeshPrefab, (prevNode.position) + prevNode.up*yOffset + dir2*0.32f, Quaternion.LookRotation(dir), lineContainer).transform;
+						Transform myLine = Instantiate(lineMeshPrefab, (prevNode.position) + prevNode.up*yOffset + flatDir*0.32f, Quaternion.LookRotation(dir), lineContainer).transform;
 							myLine.Translate(lineWidth*0.25f, 0, 0);
 						var mesh = new Mesh();
 						// Near edge spans x from -lineWidth/4 to 3*lineWidth/4; width 0.5 gives
@@ -166,8 +166,8 @@ public class WorldManager : MonoBehaviour
 						{
 							-Vector3.right* (lineWidth/2 - (lineWidth/4)),
 							Vector3.right* (lineWidth/2 + (lineWidth/4)),
-							myLine.InverseTransformPoint(nextNode.position - dir2*0.32f + nextNode.up * yOffset - myLine.right * ((lineWidth/2)-(lineWidth/4))),
-							myLine.InverseTransformPoint(nextNode.position - dir2*0.32f + nextNode.up * yOffset + myLine.right * ((lineWidth/2)+(lineWidth/4)))
+							myLine.InverseTransformPoint(nextNode.position - flatDir*0.32f + nextNode.up * yOffset - myLine.right * ((lineWidth/2)-(lineWidth/4))),
+							myLine.InverseTransformPoint(nextNode.position - flatDir*0.32f + nextNode.up * yOffset + myLine.right * ((lineWidth/2)+(lineWidth/4)))
 						};
 						// Two triangles, 0-2-1 and 2-3-1, cover the quad; this winding sets the
 						// visible side.
