@@ -157,7 +157,7 @@ public class WorldManager : MonoBehaviour
 						// Starts 0.32 units along the flat direction, raised yOffset along the
 						// node's up, facing the 3D direction. It is then shifted lineWidth*0.25
 						// sideways.
-						Transform myLine = Instantiate(lineMeshPrefab, (prevNode.position) + prevNode.up*yOffset + flatDir*0.32f, Quaternion.LookRotation(dir), lineContainer).transform;
+						Transform myLine = Instantiate(lineMeshPrefab, prevNode.position + prevNode.up*yOffset + flatDir*0.32f, Quaternion.LookRotation(dir), lineContainer).transform;
 							myLine.Translate(lineWidth*0.25f, 0, 0);
 						var mesh = new Mesh();
 						// Near edge spans x from -lineWidth/4 to 3*lineWidth/4; width 0.5 gives
