@@ -260,17 +260,17 @@ public class WorldMapUI : MonoBehaviour
     {
         if (player != null)
         {
-            LB = (player.GetButtonDown("LB"));
-            RB = (player.GetButtonDown("RB"));
+            LB = player.GetButtonDown("LB");
+            RB = player.GetButtonDown("RB");
 
-            LT = (player.GetButtonDown("LeftTrig"));
-            RT = (player.GetButtonDown("RightTrig"));
+            LT = player.GetButtonDown("LeftTrig");
+            RT = player.GetButtonDown("RightTrig");
 
-            StartBtn = (player.GetButtonDown("Start"));
-            BackBtn = (player.GetButtonDown("Back"));
-            OkBtn = (player.GetButtonDown("Jump"));
+            StartBtn = player.GetButtonDown("Start");
+            BackBtn = player.GetButtonDown("Back");
+            OkBtn = player.GetButtonDown("Jump");
 
-            CancelBtn = (player.GetButtonDown("Fire"));
+            CancelBtn = player.GetButtonDown("Fire");
         }
 
         if (LevelSelectionParent.activeInHierarchy && !isLevelInTransition)
@@ -430,7 +430,7 @@ public class WorldMapUI : MonoBehaviour
     private IEnumerator ChangeLevel(bool isNext)
     {
         isLevelInTransition = true;
-        int mult = (!isNext ? 1 : -1);
+        int mult = !isNext ? 1 : -1;
         Debug.Log("Swipe level");
         if (isNext)
         {
@@ -466,7 +466,7 @@ public class WorldMapUI : MonoBehaviour
         // Mirrors x so the return tween starts on the far side. For example, -1.5×width becomes
         // +1.5×width.
         Vector3 pos = LevelSelectionContainer.GetComponent<RectTransform>().anchoredPosition;
-        pos.x = (0f - pos.x);
+        pos.x = -pos.x;
         LevelSelectionContainer.GetComponent<RectTransform>().anchoredPosition = pos;
         Tween resetPos = LevelSelectionContainer.GetComponent<RectTransform>()
             .DOLocalMove(Vector3.zero, 0.3f).SetEase(Ease.OutBack);
@@ -500,15 +500,15 @@ public class WorldMapUI : MonoBehaviour
         bool showPrev;
         if (previousLevelData != null)
         {
-            Level LevelR1 = GameData.instance.GetLevelByName(previousLevelData.levelName);
+            Level prevLevel = GameData.instance.GetLevelByName(previousLevelData.levelName);
             // A neighbour arrow shows when the neighbour is reachable: every level is unlocked, or
             // it is unlocked and not an unbought world opener. World 1 openers never need buying,
             // but that exemption exists only for the previous arrow. Coming-soon stages never show
             // an arrow.
             showPrev = (GameData.instance.AllLevelsUnlocked ||
-                        (previousLevelData.unlocked && (LevelR1.worldNb == 1 ||
+                        (previousLevelData.unlocked && (prevLevel.worldNb == 1 ||
                                                         !previousLevelData.firstOfWorld ||
-                                                        previousLevelData.bought))) && !LevelR1.comingSoon;
+                                                        previousLevelData.bought))) && !prevLevel.comingSoon;
         }
         else
         {
@@ -518,9 +518,9 @@ public class WorldMapUI : MonoBehaviour
         bool showNext;
         if (nextLevelData != null)
         {
-            Level LevelR2 = GameData.instance.GetLevelByName(nextLevelData.levelName);
+            Level nextLevel = GameData.instance.GetLevelByName(nextLevelData.levelName);
             showNext =  (GameData.instance.AllLevelsUnlocked || (nextLevelData.unlocked && (!nextLevelData.firstOfWorld ||
-                                                        nextLevelData.bought))) && !LevelR2.comingSoon;
+                                                        nextLevelData.bought))) && !nextLevel.comingSoon;
         }
         else
         {
@@ -668,7 +668,7 @@ public class WorldMapUI : MonoBehaviour
             if (StatsManager.instance.CanShowAd && Advertisement.IsReady("shortvideo"))
             {
                 ShowOptions options = new ShowOptions();
-                options.resultCallback = new Action<ShowResult>(LoadLevelResult);
+                options.resultCallback = LoadLevelResult;
                 Advertisement.Show("shortvideo", options);
             }
             else
