@@ -500,15 +500,15 @@ public class WorldMapUI : MonoBehaviour
         bool showPrev;
         if (previousLevelData != null)
         {
-            Level prevLevel = GameData.instance.GetLevelByName(previousLevelData.levelName);
+            Level LevelR1 = GameData.instance.GetLevelByName(previousLevelData.levelName);
             // A neighbour arrow shows when the neighbour is reachable: every level is unlocked, or
             // it is unlocked and not an unbought world opener. World 1 openers never need buying,
             // but that exemption exists only for the previous arrow. Coming-soon stages never show
             // an arrow.
             showPrev = (GameData.instance.AllLevelsUnlocked ||
-                        (previousLevelData.unlocked && (prevLevel.worldNb == 1 ||
+                        (previousLevelData.unlocked && (LevelR1.worldNb == 1 ||
                                                         !previousLevelData.firstOfWorld ||
-                                                        previousLevelData.bought))) && !prevLevel.comingSoon;
+                                                        previousLevelData.bought))) && !LevelR1.comingSoon;
         }
         else
         {
@@ -518,9 +518,9 @@ public class WorldMapUI : MonoBehaviour
         bool showNext;
         if (nextLevelData != null)
         {
-            Level nextLevel = GameData.instance.GetLevelByName(nextLevelData.levelName);
+            Level LevelR2 = GameData.instance.GetLevelByName(nextLevelData.levelName);
             showNext =  (GameData.instance.AllLevelsUnlocked || (nextLevelData.unlocked && (!nextLevelData.firstOfWorld ||
-                                                        nextLevelData.bought))) && !nextLevel.comingSoon;
+                                                        nextLevelData.bought))) && !LevelR2.comingSoon;
         }
         else
         {
