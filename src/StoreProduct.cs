@@ -141,7 +141,7 @@ public class StoreProduct : MonoBehaviour
 										}
 									}
 								}
-								initialized = InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified;
+								(initialized) = InternetReachabilityVerifier.Instance.status == InternetReachabilityVerifier.Status.NetVerified;
 								if (buyButton != null) buyButton.interactable = initialized;
 							}
 							else
