@@ -42,7 +42,7 @@ public class BossTNT : MonoBehaviour
 	void OnCollisionStay2D(Collision2D col)
 	{
 		// Ground contact only detonates once the timer has expired.
-		if (((int)layerList.layers.ground & (1 << col.gameObject.layer)) != 0 && (Time.time - startTime >= timeBeforeDestroy))
+		if ((layerList.layers.ground & (1 << col.gameObject.layer)) != 0 && (Time.time - startTime >= timeBeforeDestroy))
 			Kill();
 	}
 

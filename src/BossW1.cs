@@ -129,7 +129,7 @@ public class BossW1 : Boss
     private void Update()
     {
         if (boss == null) return;
-        boss.isGrounded = Physics2D.OverlapArea((Vector2)boss.groundCheck.transform.position + boss.groundCheck.offset - boss.groundCheck.size / 2, (Vector2)boss.groundCheck.transform.position + boss.groundCheck.offset + boss.groundCheck.size / 2, (int)layerList.layers.ground) != null;
+        boss.isGrounded = Physics2D.OverlapArea((Vector2)boss.groundCheck.transform.position + boss.groundCheck.offset - boss.groundCheck.size / 2, (Vector2)boss.groundCheck.transform.position + boss.groundCheck.offset + boss.groundCheck.size / 2, layerList.layers.ground) != null;
         if (Time.deltaTime > 0)
         {
             vel = (boss.transform.position - lastPos) / Time.deltaTime;

@@ -161,7 +161,7 @@ public class BossW3 : Boss
     {
         // Builds the ground check box from its centre plus or minus half its size. A 1x0.2 box
         // gives corners at offset (-0.5,-0.1) and (0.5,0.1).
-        isGrounded = Physics2D.OverlapArea((Vector2)boss.groundCheck.transform.position + boss.groundCheck.offset - boss.groundCheck.size / 2, (Vector2)boss.groundCheck.transform.position + boss.groundCheck.offset + boss.groundCheck.size / 2, (int)layerList.layers.ground) != null;
+        isGrounded = Physics2D.OverlapArea((Vector2)boss.groundCheck.transform.position + boss.groundCheck.offset - boss.groundCheck.size / 2, (Vector2)boss.groundCheck.transform.position + boss.groundCheck.offset + boss.groundCheck.size / 2, layerList.layers.ground) != null;
         // A zero deltaTime while paused would divide by zero.
         if (Time.deltaTime > 0)
         {
