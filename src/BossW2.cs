@@ -133,9 +133,9 @@ public class BossW2 : MonoBehaviour
 
 	private void SpawnBoss()
 	{
-		GameObject bossInstance = Instantiate(bossPrefab, startPos.position, bossPrefab.transform.rotation);
-		bossInstance.transform.SetParent(transform);
-		boss = bossInstance.GetComponent<BossControllerW2>();
+		GameObject bossObject = Instantiate(bossPrefab, startPos.position, bossPrefab.transform.rotation);
+		bossObject.transform.SetParent(transform);
+		boss = bossObject.GetComponent<BossControllerW2>();
 		boss.hurtZone.OnPlayerEnter += OnHit;
 		StartCoroutine(OrientTo(boss.transform.position - Vector3.right));
 	}
